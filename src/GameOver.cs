@@ -242,7 +242,7 @@ public class GameOver : MonoBehaviour {
 		// The amount is sent as a negative string, for example reduceVal 100 becomes " -100".
 		string paramJson ="{\"user_id\":\""+ this.giObj.localData.userId +"\", \"change_type\":\""+ chgType +"\", \"change_type_id\":\""+ chgTypeId +"\", \"change_type_value\":\""+ chgTypeVal +"\", \"amount\":\" -"+reduceVal+"\"}";
 		rcObj.clearResult();
-		yield return StartCoroutine(rcObj.serverRequest(urlPath, paramJson));
+		yield return StartCoroutine(rcObj.serverRequest(urlPath, paramJson, string.Empty, string.Empty, true, false));
 		string resJson = rcObj.getResult();
 		string errmsg = string.Empty;
 		

@@ -70,7 +70,7 @@ public class Initial : MonoBehaviour {
 				param["user_name"] = nameField.text;
 				string paramJson = param.ToJson();
 				
-				StartCoroutine(rcObj.serverRequest(urlPath, paramJson));
+				StartCoroutine(rcObj.serverRequest(urlPath, paramJson, string.Empty, string.Empty, true, false));
 			}
 			
 			//ユーザ名が入力されているので次画面へ
@@ -178,7 +178,7 @@ public class Initial : MonoBehaviour {
 			string paramJson = param.ToJson();
 			
 			rcObj.clearResult();
-			yield return StartCoroutine(rcObj.serverRequest(urlPath, paramJson));
+			yield return StartCoroutine(rcObj.serverRequest(urlPath, paramJson, string.Empty, string.Empty, true, false));
 			string getMemberJson = rcObj.getResult ();
 			JsonData memberJson = JsonMapper.ToObject(getMemberJson);
 

@@ -22,6 +22,10 @@ public class JsonMapper {
 		return obj;
 	}
 
+	public static JsonData ToObject(string json) {
+		return LitJson.JsonMapper.ToObject (json);
+	}
+
 	public static string ToJson(object obj) {
 		return LitJson.JsonMapper.ToJson (obj);
 	}
