@@ -125,7 +125,6 @@ namespace UnityEngine {
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) {}
 		public WWW(string url, byte[] postData, Hashtable headers) {
 			this.url = url;
-			StandIn.Print("request", url);
 			try {
 				HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
 				req.Method = "POST";

@@ -245,7 +245,15 @@ namespace UnityEngine {
 		internal bool done;
 		private Func<bool> wait;
 
+		private readonly List<Coroutine> waiters = new List<Coroutine>();
+
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
+
+		/// <summary>As in Unity, a coroutine waiting on this one goes on at once when it ends.</summary>
+		private void Finish() {
+			done = true;
+			foreach (Coroutine c in waiters) c.Step();
+		}
 
 		internal void Step() {
 			while (!done) {
@@ -253,7 +261,7 @@ namespace UnityEngine {
 				if (wait != null && !wait()) return;
 				wait = null;
 				try {
-					if (!routine.MoveNext()) { done = true; return; }
+					if (!routine.MoveNext()) { Finish(); return; }
 				} catch (Exception e) {
 					done = true;
 					StandIn.LogException(e);
@@ -261,7 +269,12 @@ namespace UnityEngine {
 				}
 				object y = routine.Current;
 				int f = StandIn.frame;
-				if (y is Coroutine) { Coroutine inner = (Coroutine)y; wait = () => inner.done; continue; }
+				if (y is Coroutine) {
+					Coroutine inner = (Coroutine)y;
+					wait = () => inner.done;
+					if (!inner.done) { inner.waiters.Add(this); return; }
+					continue;
+				}
 				if (y is WaitForSeconds) { float until = StandIn.time + ((WaitForSeconds)y).seconds; wait = () => StandIn.time >= until - 1e-4f; }
 				else wait = () => StandIn.frame > f;
 				return;
