@@ -22,7 +22,13 @@ namespace StandInPlayer {
 				StandIn.AddScene(menu, O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			StandIn.AddScene("Quest", O("QuestAcquirer", "QuestManager", typeof(QuestAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			StandIn.AddPrefab("Prefabs/QuestButton", typeof(QuestButton));
-			StandIn.AddScene("Stages", O("StageDataNavigation", "StageManager", typeof(StageDataNavigation)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
+			// Stages: the panels StageDataNavigation looks through by name, and line-up panels one screen apart for the swipe.
+			string mask = "canvas/stageDetailPanel/PartySelectPanel/MaskPanel";
+			StandIn.AddScene("Stages", O("stageContents", null), O("stageDetailPanelPrefab", null), O("canvas/PurchasePanel", null), new SceneObject(mask, null) { position = new Vector3(320, 568, 0) },
+				O(mask + "/PanelOrder1", null), new SceneObject(mask + "/PanelOrder2", null) { position = new Vector3(640, 0, 0) },
+				O("canvas/PitcherDetailPanel/ControllPanel", null), O("canvas/PitcherDetailPanel/PowerPanel", null), O("canvas/PitcherDetailPanel/SpeedPanel", null),
+				O("canvas/PitcherDetailPanel/BreakingBallPanel/indexcourse_r", null), O("canvas/PitcherDetailPanel/BreakingBallPanel/indexcourse_d", null),
+				O("StageDataNavigation", "StageManager", typeof(StageDataNavigation)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			for (int n = 1; n <= 10; n++) {
 				StandIn.AddPrefab("Prefabs/Stages/Stage" + n + "Button_on", typeof(StageButton));
 				StandIn.AddPrefab("Prefabs/Stages/Stage" + n + "Button_off", typeof(StageButton));

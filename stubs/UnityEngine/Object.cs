@@ -100,8 +100,9 @@ namespace UnityEngine {
 			if (c == null && (placeholder || type.Assembly != StandIn.ScriptAssembly) && !type.IsAbstract) c = AddComponent(type);
 			return c;
 		}
+		/// <summary>Depth first; with none found, the same blank as GetComponent gives.</summary>
 		public T GetComponentInChildren<T>() where T : Component {
-			return components.OfType<T>().FirstOrDefault(x => !x.IsGone) ?? transform.Children().Select(t => t.gameObject.GetComponentInChildren<T>()).FirstOrDefault(x => x != null);
+			return GetComponentsInChildren<T>().FirstOrDefault(x => !x.IsGone) ?? (placeholder || typeof(T).Assembly != StandIn.ScriptAssembly ? GetComponent<T>() : null);
 		}
 		internal IEnumerable<T> GetComponentsInChildren<T>() where T : Component {
 			return components.OfType<T>().Concat(transform.Children().SelectMany(t => t.gameObject.GetComponentsInChildren<T>())).ToList();

@@ -9,10 +9,11 @@ using System.Reflection;
 
 namespace UnityEngine {
 
-	/// <summary>An object of a scene: its path, tag, whether it starts inactive, and its scripts.</summary>
+	/// <summary>An object of a scene: its path, tag, whether it starts inactive, its scripts, and its local position.</summary>
 	public class SceneObject {
 		public readonly string path, tag;
 		public readonly Type[] scripts;
+		public Vector3 position;
 		public SceneObject(string path, string tag, params Type[] scripts) { this.path = path; this.tag = tag; this.scripts = scripts; }
 	}
 
@@ -84,15 +85,16 @@ namespace UnityEngine {
 			return prefabs[key] = go;
 		}
 
-		/// <summary>Null inspector fields of engine types get blank placeholders, as a scene or prefab would fill them.</summary>
+		/// <summary>Null inspector fields of engine types get the scene's declared object of the field's name, else blank placeholders, as a scene or prefab would fill them.</summary>
 		internal static void FillFields(Component c) {
 			if (!(c is MonoBehaviour) || c.GetType().Assembly == typeof(StandIn).Assembly) return;
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
-					if (ft == typeof(GameObject)) f.SetValue(c, Prefab(t.Name + "." + f.Name, f.Name));
-					else if (typeof(Component).IsAssignableFrom(ft) && ft.Assembly != ScriptAssembly) f.SetValue(c, Placeholder(f.Name, null).GetComponent(ft));
+					GameObject declared = building && !c.gameObject.prefab ? objects.FirstOrDefault(g => g.name == f.Name && !g.placeholder && !g.transform.root.gameObject.keep) : null;
+					if (ft == typeof(GameObject)) f.SetValue(c, declared ?? Prefab(t.Name + "." + f.Name, f.Name));
+					else if (typeof(Component).IsAssignableFrom(ft) && ft.Assembly != ScriptAssembly) f.SetValue(c, (declared ?? Placeholder(f.Name, null)).GetComponent(ft));
 					else if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Activator.CreateInstance(ft, true));
 				}
 			}
@@ -184,6 +186,7 @@ namespace UnityEngine {
 					if (!made.Contains(go)) made.Add(go);
 				}
 				if (o.tag != null) go.tag = o.tag;
+				if (o.position != Vector3.zero) go.transform.localPosition = o.position;
 				foreach (Type t in o.scripts) go.AddComponent(t);
 			}
 			building = false;
