@@ -115,8 +115,7 @@ public class QuestAcquirer : MonoBehaviour
     {
         yield return StartCoroutine(getAllQuestsData());
 
-        // Builds one button per entry in giObj.quests. If addMQuest keeps earlier entries, they
-        // are drawn again.
+        // Builds one button per entry in giObj.quests.
         if(0 < displayQuestCount) {
             //データロード成功時
             foreach(KeyValuePair <int, MQuest> que in giObj.quests) {
@@ -159,6 +158,7 @@ public class QuestAcquirer : MonoBehaviour
 			JsonData	getData									= getJson != "false" ? JsonMapper.ToObject(getJson) : null;
 			displayQuestCount									= null != getData ? getData.Count	: 0;
 			if(0 < displayQuestCount) {
+				giObj.quests = new Dictionary<int, MQuest>();
 				// Rows are added last to first, so entries end up in reverse server order.
 				int ii = getData.Count-1;
 				while (ii >= 0) {

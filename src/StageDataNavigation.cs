@@ -332,7 +332,7 @@ public class StageDataNavigation : MonoBehaviour {
 		//1チーム人数が4人の場合のメンバーボタン処理
 		} else {
 			for(int j = 1 ; j <= giObj.localData.orderMax ; ++j) {
-				for(int i = 1 ; i < maxPlayerNum ; ++i) {
+				for(int i = 1 ; i <= maxPlayerNum ; ++i) {
 					pnlMember.FindChild("PanelOrder"+j+"/PanelPlayer"+i+"/Player"+i).GetComponent<RawImage>().color = giObj.btnOnColor;
 				}
 			}
