@@ -1596,7 +1596,7 @@ public class BattingController : MonoBehaviour
 				break;
 			case	9:
 				nextStepBattingTutorial = stepBattingTutorial;
-				Application.LoadLevel("HOME");
+				Application.LoadLevel("Home");
 				break;
 			default:
 				text = string.Empty;

@@ -498,7 +498,7 @@ public class Tutorial : MonoBehaviour
 
 	private static string ToJsonString (string value)
 	{
-		return JsonMapper.ToJson (value ?? string.Empty);
+		return new JsonData (value ?? string.Empty).ToJson ();
 	}
 
 	/// <summary>

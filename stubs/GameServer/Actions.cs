@@ -396,6 +396,9 @@ namespace GameServer
 				}
 				order.player_ids[i] = pid;
 			}
+			u.dominant_arm = Int("dominant_arm");
+			u.dominant_bat = Int("dominant_bat");
+			u.position = Int("position");
 			order.status = 1;
 			u.main_order_number = 1;
 			return Ok(OrderRow(order), true);

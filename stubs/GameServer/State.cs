@@ -88,6 +88,8 @@ namespace GameServer
 		public int cleared_stage;
 		public int main_order_number = 1;
 		public int order_max = 2;
+		// The stance and position the tutorial sends with createInitialMember.
+		public int dominant_arm, dominant_bat, position;
 		public List<Order> orders = new List<Order>();
 		public List<Member> members = new List<Member>();
 		public Dictionary<int, int> items = new Dictionary<int, int>();

@@ -14,10 +14,12 @@ namespace StandInPlayer {
 				O("NendAdCs", null, typeof(NendAdCs)), O("AudioManager", null, typeof(AudioManager)));
 			StandIn.AddScene("Title", O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			StandIn.AddScene("Loading");
-			StandIn.AddScene("Tutorial1", O("Tutorial", null, typeof(Tutorial)));
+			StandIn.AddScene("Tutorial1", O("Tutorial", null, typeof(Tutorial)), O("CanvasTutorialUI/TutorialPlate1", null), O("CanvasTutorialUI/TutorialPlate2", null),
+				O("CanvasTutorialUI/TutorialPlate3", null), O("CanvasTutorialUI/TutorialPlate4", null), O("CanvasTutorialUI/TutorialPlate5", null),
+				O("CanvasTutorialUI/TutorialPlate6", null), O("CanvasTutorialUI/TutorialPlate7", null));
 			StandIn.AddScene("Tutorial2");
 			StandIn.AddScene("Tutorial3");
-			StandIn.AddScene("Initial", O("Initial", null, typeof(Initial)));
+			StandIn.AddScene("Initial", O("Initial", null, typeof(Initial)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			foreach (string menu in new[] { "Home", "Team", "Mail", "News", "Stage" })
 				StandIn.AddScene(menu, O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			StandIn.AddScene("Quest", O("QuestAcquirer", "QuestManager", typeof(QuestAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));

@@ -33,7 +33,9 @@ namespace UnityEngine.UI {
 	public class Button : Selectable {}
 
 	public class InputField : Selectable {
-		public string text = string.Empty;
+		private string value = string.Empty;
+		/// <summary>As in Unity, the field's child Text (its textComponent) shows what is typed.</summary>
+		public string text { get { return value; } set { this.value = value ?? string.Empty; transform.FindChild("Text").gameObject.GetComponent<Text>().text = this.value; } }
 	}
 
 	public class Mask : UIBehaviour {}

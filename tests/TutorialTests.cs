@@ -1,0 +1,129 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Tests {
+	public class TutorialTests {
+		static void RegisterInTutorial(string name) {
+			Game.Do("type CanvasTutorialUI/TutorialPlate2/NameInputField " + name);
+			Game.Do("type CanvasTutorialUI/TutorialPlate2/RomajiInputField YAMADA");
+			Game.Do("type CanvasTutorialUI/TutorialPlate2/NumberInputField 51");
+			Game.Do("tap Tutorial.ButtonGoTutorial");
+			Game.Do("wait 2");
+		}
+
+		[Fact]
+		public void TheTutorialRegistersThePlayerCreatesTheTeamBatsAndReachesHome() {
+			Game.Start();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			Game.Do("wait 1");
+			Game.Do("tap Tutorial.ButtonGoTutorial");
+			Game.Do("tap Tutorial.OpenHandVisible");
+			Game.Do("tap Tutorial.SelectDominantStanceValue 3");
+			Game.Do("tap Tutorial.OpenPositionVisible");
+			Game.Do("tap Tutorial.SelectPositionValue 1");
+			RegisterInTutorial("山田太郎");
+			Assert.Equal("山川 太一！ 中村 健二！ \n大西 翔！ 林 悠斗！ \n\n\nこのメンバーで\nしっかり頑張ってくれよ！", Game.Text("CanvasTutorialUI/TutorialPlate6/TextPlate/Text"));
+			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "img/player/p4_s.jpg")));
+			for (int i = 0; i < 5; i++) Game.Do("tap Tutorial.ButtonGoTutorial");
+			Game.RunUntil("Batting");
+			Game.Do("wait 1");
+			GameServer.User user = Game.User;
+			Assert.Equal(new object[] { "山田太郎", 1, 2, 1, 4 }, new object[] { user.user_name, user.dominant_arm, user.dominant_bat, user.position, user.members.Count });
+
+			// Until swings can hit in the batting stand-in, the two practice hits are stood in for
+			// by the step they lead to; the last two taps are the tutorial's own end.
+			var controller = (BattingController)Object.FindObjectOfType(typeof(BattingController));
+			typeof(BattingController).GetField("stepBattingTutorial", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(controller, 8);
+			Game.Do("tap BattingController.pressStartGame");
+			Game.Do("wait 1");
+			Game.Do("tap BattingController.pressStartGame");
+			Game.RunUntil("Home");
+			Assert.Equal(0, Game.User.tutorial_state);
+			Assert.Equal(4, GameInfo.getGameInfo().members.Count);
+		}
+
+		[Fact]
+		public void AUserWhoStoppedMidTutorialStartsItAgainAndKeepsOneTeam() {
+			Game.Start();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			Game.Do("wait 1");
+			Game.Do("tap Tutorial.ButtonGoTutorial");
+			RegisterInTutorial("山田太郎");
+
+			Game.Restart();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			Game.Do("wait 1");
+			Game.Do("tap Tutorial.ButtonGoTutorial");
+			RegisterInTutorial("田中");
+			Assert.Equal("田中", Game.User.user_name);
+			Assert.Equal(4, Game.User.members.Count);
+
+			Game.Server.Handle("updateTutorialState", "{\"user_id\":\"" + Game.User.user_id + "\",\"tutorial_state\":\"6\"}");
+			Game.Restart();
+			Game.Login();
+			Game.RunUntil("Batting");
+			Game.Do("wait 1");
+			Assert.True(((BattingController)Object.FindObjectOfType(typeof(BattingController))).GetIsTutorial());
+		}
+
+		[Fact]
+		public void TheFirstRunScreenRegistersTheNameShowsTheStartersAndGoesHome() {
+			Game.Start();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			Game.Do("scene Initial");
+			Game.Do("type InputName 佐藤一郎");
+			Game.Do("tap Initial.ButtonRegName");
+			Game.Do("wait 2");
+			Assert.Equal(new[] { "ヤマカワ", "ナカムラ", "オオニシ", "ハヤシ" }, new[] { Game.Text("PlayerName1"), Game.Text("PlayerName2"), Game.Text("PlayerName3"), Game.Text("PlayerName4") });
+			Assert.NotNull(GameObject.Find("Player4").GetComponent<UnityEngine.UI.RawImage>().texture);
+			Assert.Equal(-Screen.width, GameObject.Find("PanelMember").transform.position.x);
+			Assert.Equal("佐藤一郎", Game.User.user_name);
+			Assert.Equal(4, Game.User.members.Count);
+			Game.Do("tap Initial.ButtonGoHome");
+			Game.RunUntil("Home");
+		}
+
+		[Fact]
+		public void TheNameButtonSavesAndSendsTheNameThenGoesHome() {
+			Game.Start();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			Game.Do("scene Initial");
+			Game.Do("type InputName 鈴木\"次郎\"");
+			Game.Do("tap ButtonCs.ButtonRegName");
+			Game.RunUntil("Home");
+			Assert.Equal("鈴木\"次郎\"", Game.User.user_name);
+			Assert.Equal("鈴木\"次郎\"", StorageClass.readLocalData<LocalData>(GameInfo.LOCAL_DATA_FILE).userName);
+		}
+
+		[Fact]
+		public void AnEmptyNameIsRefusedWithTheHintAndNothingIsSent() {
+			Game.Start();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			Game.Do("wait 1");
+			Game.Do("tap Tutorial.ButtonGoTutorial");
+			RegisterInTutorial("");
+			Assert.Equal("名前を入力してください", Game.Text("CanvasTutorialUI/AlertInputPanel/HandWindow/TextArea/Text"));
+
+			string hint = "あなたの選手名を\n教えてください\n（無名選手は登録できません）";
+			Game.Do("scene Initial");
+			Game.Do("tap Initial.ButtonRegName");
+			Game.Do("wait 1");
+			Assert.Equal(hint, Game.Text("lblExplain"));
+			Assert.Equal(0, GameObject.Find("PanelMember").transform.position.x);
+			Game.Do("scene Initial");
+			Game.Do("tap ButtonCs.ButtonRegName");
+			Game.Do("wait 1");
+			Assert.Equal(hint, Game.Text("lblExplain"));
+			Assert.Equal("Initial", Application.loadedLevelName);
+			Assert.Equal("", Game.User.user_name);
+			Assert.Empty(Game.User.members);
+		}
+	}
+}
