@@ -49,8 +49,13 @@ namespace StandInPlayer {
 			StandIn.AddScene("Present", O("CanvasPresent", null, typeof(PresentAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			StandIn.AddPrefab("Prefabs/PresentPanel", typeof(PresentPanel));
 			StandIn.AddScene("PopupMenuList", O("CanvasPopupMenuUI", null, typeof(Menu)));
-			foreach (System.Type page in new[] { typeof(Help), typeof(Inquiry), typeof(Info), typeof(Option), typeof(Notation), typeof(Rule), typeof(Transaction), typeof(Policy), typeof(EventView), typeof(Serial) })
+			foreach (System.Type page in new[] { typeof(Info), typeof(Notation), typeof(Rule), typeof(Transaction), typeof(Policy), typeof(EventView), typeof(Serial) })
 				StandIn.AddScene(page.Name, O(page.Name, null, page));
+			foreach (System.Type page in new[] { typeof(Help), typeof(Inquiry) })
+				StandIn.AddScene(page.Name, O(page.Name, null, page), O("ButtonController", "ButtonController", typeof(ButtonCs)));
+			StandIn.AddScene("Option", O("Option", null, typeof(Option)), O("Option/CanvasOptionUI/UserIdPanel", null), O("Option/CanvasOptionUI/SoundPanel/BGM", null),
+				O("Option/CanvasOptionUI/SoundPanel/SE", null), O("Option/CanvasOptionUI/ChangeInfoPanel", null), O("Option/CanvasOptionUI/MenuPanel", null),
+				O("Option/CanvasOptionUI/PopupChangeInfoPanel", null));
 			StandIn.AddScene("BuyMegaphone", O("MegaphoneAcquirer", null, typeof(MegaphoneAcquirer)), O("BuyMegaphone", null, typeof(BuyMegaphone)));
 			StandIn.AddScene("RecoverStamina", O("StaminaAcquirer", null, typeof(StaminaAcquirer)));
 			StandIn.AddScene("Janken", O("CanvasJankenUI", null, typeof(Janken)));

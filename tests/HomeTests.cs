@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests {
+	public class HomeTests {
+		/// <summary>A user who finished the tutorial (server state as setUp leaves it) logs in again and reaches Home.</summary>
+		internal static void AtHome(Action<GameServer.User> setUp = null) {
+			Game.Start();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			string user = "{\"user_id\":\"" + Game.User.user_id + "\"";
+			Game.Server.Handle("createInitialMember", user + ",\"user_name\":\"Aoi\",\"back_number\":\"999\"}");
+			Game.Server.Handle("updateTutorialState", user + ",\"tutorial_state\":\"0\"}");
+			if (setUp != null) setUp(Game.User);
+			Game.Restart();
+			Game.Login();
+			Game.RunUntil("Home");
+			Game.Do("wait 1");
+		}
+
+		/// <summary>What the stand-ins print from now on.</summary>
+		internal static List<string> Record() {
+			List<string> lines = new List<string>();
+			StandIn.Output = lines.Add;
+			return lines;
+		}
+
+		[Fact]
+		public void HomeShowsTheServersLifeAndMegaphonesAndRecoversOneLifePer1800SecondsOfGameTime() {
+			DateTime now = new DateTime(2025, 4, 1, 12, 0, 0);
+			AtHome(u => {
+				Game.Server.Clock = () => now;
+				u.stamina_curr = 3;
+				u.dt_stamina = now.AddSeconds(-1000).ToString("yyyy-MM-dd HH:mm:ss");
+				u.megaphone = 250;
+			});
+			Assert.Equal("3", Game.Text("LifeUI/LifeText"));
+			Assert.StartsWith("0:43:", Game.Text("LifeUI/TimerText"));
+			Assert.Equal("250", Game.Text("MegaphoneUI/Text"));
+			Game.Do("wait 800");
+			Assert.Equal("4", Game.Text("LifeUI/LifeText"));
+			Assert.StartsWith("0:", Game.Text("LifeUI/TimerText"));
+			Game.Do("wait 1800");
+			Assert.Equal("5", Game.Text("LifeUI/LifeText"));
+			Assert.Equal("MAX", Game.Text("LifeUI/TimerText"));
+		}
+
+		[Fact]
+		public void HomeLoadsTheMainOrdersUniformsAndShowsThePresentBubbleOnlyWhilePresentsWait() {
+			AtHome();
+			GameObject uniforms = GameObject.Find("CanvasHome/TeamFrame/TeamUniforms");
+			Assert.NotNull(uniforms);
+			foreach (string back in new[] { "2", "6", "24", "9" })
+				Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "img/uniform/" + back + ".png")));
+			for (int i = 1; i <= 4; i++)
+				Assert.NotNull(uniforms.transform.FindChild("Player" + i).GetComponent<RawImage>().texture);
+			Assert.NotNull(GameObject.Find("CanvasHome/TigerFrame/Serif"));
+
+			foreach (GameServer.UserPresent p in Game.User.presents) p.status = 2;
+			Game.Do("tap ButtonCs.ButtonGoMail");
+			Game.Do("tap ButtonCs.ButtonGoHome");
+			Game.Do("wait 1");
+			Assert.Null(GameObject.Find("CanvasHome/TigerFrame/Serif"));
+		}
+
+		[Fact]
+		public void TheInterstitialAdComesOnNendAdCsChanceButNeverOnTheExcludedScenes() {
+			AtHome();
+			List<string> lines = Record();
+			for (int n = 0; n < 30; n++) Game.Do("scene Title");
+			Assert.DoesNotContain("[ad] interstitial shown", lines);
+			for (int n = 0; n < 30; n++) Game.Do("scene News");
+			int shown = lines.Count(l => l == "[ad] interstitial shown");
+			Assert.InRange(shown, 1, 10);
+		}
+	}
+}
