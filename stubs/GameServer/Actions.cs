@@ -1343,7 +1343,16 @@ namespace GameServer
 			}
 			List<int> only = IntList("player_id");
 			JsonData list = Json.Arr();
-			foreach (Member m in u.members)
+			List<Member> players = new List<Member>(u.members);
+			foreach (int pid in only)
+			{
+				// A player not owned yet is shown with the skills he would join with.
+				if (u.FindMember(pid) == null && master.Player(pid) != null)
+				{
+					players.Add(NewMember(pid));
+				}
+			}
+			foreach (Member m in players)
 			{
 				if (only.Count > 0 && !only.Contains(m.player_id))
 				{

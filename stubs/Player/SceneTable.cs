@@ -36,11 +36,19 @@ namespace StandInPlayer {
 			StandIn.AddPrefab("BattingController.pitcher", typeof(PitcherInfo));
 			StandIn.AddScene("GameOver", O("GameOver", null, typeof(GameOver)));
 			StandIn.AddScene("StageClear", O("StageClear", null, typeof(StageClear)));
-			StandIn.AddScene("EditTeam", O("TeamEdit", "CanvasContent", typeof(TeamEdit)), O("TeamEditPlayer", null, typeof(TeamEditPlayer)),
-				O("OrderTab", null, typeof(OrderTab)), O("PlayerCardButton", null, typeof(PlayerCardButton)),
-				O("TeamEditAcquirer", null, typeof(TeamEditAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
-			StandIn.AddScene("TeamMember", O("TeamMemberAcquirer", "TeamMemberAcquirer", typeof(TeamMemberAcquirer), typeof(TrainingManager), typeof(PurchasePlayerManager)),
+			var editTeam = new System.Collections.Generic.List<SceneObject> { O("TeamEdit", "CanvasContent", typeof(TeamEdit)),
+				new SceneObject("CanvasConditionRecovery/ConditionRecoveryPanel", null) { inactive = true },
+				O("TeamEditAcquirer", null, typeof(TeamEditAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)) };
+			for (int n = 1; n <= 5; n++) {
+				editTeam.Add(O("BtnOrder" + n, null, typeof(OrderTab)));
+				for (int m = 1; m <= 4; m++)
+					editTeam.AddRange(new[] { O("PanelOrder" + n + "/PanelPlayer" + m + "/Player", null, typeof(TeamEditPlayer)), O("PanelOrder" + n + "/PanelPlayer" + m + "/Condition/Button", null, typeof(PlayerCardButton)) });
+			}
+			StandIn.AddScene("EditTeam", editTeam.ToArray());
+			StandIn.AddField("TeamEditAcquirer.canvas", "CanvasConditionRecovery");
+			StandIn.AddScene("TeamMember", O("CanvasMemberCardsUI", null), O("TeamMemberAcquirer", "TeamMemberAcquirer", typeof(TeamMemberAcquirer), typeof(TrainingManager), typeof(PurchasePlayerManager)),
 				O("ButtonController", "ButtonController", typeof(ButtonCs)));
+			StandIn.AddField("TeamMemberAcquirer.canvas", "CanvasMemberCardsUI");
 			StandIn.AddPrefab("Prefabs/PlayerCardButton", typeof(PlayerCardButton));
 			StandIn.AddPrefab("Prefabs/PlayerSkillButton", typeof(PlayerSkillButton));
 			StandIn.AddPrefab("Prefabs/TrainingMurtonNotePanel", typeof(MurtonNotePanel));

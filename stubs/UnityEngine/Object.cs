@@ -134,7 +134,7 @@ namespace UnityEngine {
 			foreach (Component c in components.Where(c => !(c is Transform))) go.Attach(c.CloneFor());
 			foreach (Transform child in transform.Children().ToList()) child.gameObject.Clone(go.transform);
 			StandIn.building = parent != null;
-			if (parent == null) StandIn.Wake(go);
+			if (parent == null) { StandIn.Reuse(go.name); StandIn.Wake(go); }
 			return go;
 		}
 

@@ -13,6 +13,7 @@ namespace UnityEngine {
 	public class SceneObject {
 		public readonly string path, tag;
 		public readonly Type[] scripts;
+		public bool inactive;
 		public SceneObject(string path, string tag, params Type[] scripts) { this.path = path; this.tag = tag; this.scripts = scripts; }
 	}
 
@@ -31,6 +32,7 @@ namespace UnityEngine {
 		private static readonly Dictionary<string, SceneObject[]> scenes = new Dictionary<string, SceneObject[]>();
 		private static readonly Dictionary<string, Type[]> prefabScripts = new Dictionary<string, Type[]>();
 		private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+		private static readonly Dictionary<string, string> fieldObjects = new Dictionary<string, string>();
 		private static readonly List<KeyValuePair<float, Action>> scheduled = new List<KeyValuePair<float, Action>>();
 		private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -48,6 +50,8 @@ namespace UnityEngine {
 		}
 		/// <summary>Registers the scripts that a prefab brings: a Resources path, or "Type.field" for an inspector field.</summary>
 		public static void AddPrefab(string key, params Type[] scripts) { prefabScripts[key] = scripts; }
+		/// <summary>Wires an inspector field ("Type.field") to a scene object by path, as a scene would; the object must be listed before the script.</summary>
+		public static void AddField(string key, string path) { fieldObjects[key] = path; }
 
 		/// <summary>Forgets every object, scene and timer: a fresh player.</summary>
 		public static void Reset() {
@@ -64,6 +68,9 @@ namespace UnityEngine {
 		internal static void Schedule(float delay, Action action) {
 			scheduled.Add(new KeyValuePair<float, Action>(time + delay, action));
 		}
+
+		/// <summary>A new object put where a destroyed one was: lookups under it may make placeholders again.</summary>
+		internal static void Reuse(string path) { destroyedPaths.RemoveWhere(p => p == path || p.StartsWith(path + "/")); }
 
 		internal static void QueueLoad(string scene, bool additive) { pendingLoads.Add(new KeyValuePair<string, bool>(scene, additive)); }
 
@@ -91,7 +98,10 @@ namespace UnityEngine {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
-					if (ft == typeof(GameObject)) f.SetValue(c, Prefab(t.Name + "." + f.Name, f.Name));
+					string path;
+					GameObject bound = fieldObjects.TryGetValue(t.Name + "." + f.Name, out path) ? GameObject.Live().FirstOrDefault(g => g.transform.Path == path) : null;
+					if (bound != null) f.SetValue(c, ft == typeof(GameObject) ? bound : (object)bound.GetComponent(ft));
+					else if (ft == typeof(GameObject)) f.SetValue(c, Prefab(t.Name + "." + f.Name, f.Name));
 					else if (typeof(Component).IsAssignableFrom(ft) && ft.Assembly != ScriptAssembly) f.SetValue(c, Placeholder(f.Name, null).GetComponent(ft));
 					else if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Activator.CreateInstance(ft, true));
 				}
@@ -184,6 +194,7 @@ namespace UnityEngine {
 					if (!made.Contains(go)) made.Add(go);
 				}
 				if (o.tag != null) go.tag = o.tag;
+				if (o.inactive) go.active = false;
 				foreach (Type t in o.scripts) go.AddComponent(t);
 			}
 			building = false;

@@ -29,6 +29,7 @@ namespace UnityEngine {
 			if (parentT != null) parentT.children.Remove(this);
 			parentT = p;
 			if (p != null) p.children.Add(this);
+			if (p != null) StandIn.Reuse(Path);
 			if (worldPositionStays) position = world;
 		}
 
