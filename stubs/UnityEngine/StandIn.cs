@@ -14,6 +14,7 @@ namespace UnityEngine {
 		public readonly string path, tag;
 		public readonly Type[] scripts;
 		public Vector3 position;
+		public bool inactive;
 		public SceneObject(string path, string tag, params Type[] scripts) { this.path = path; this.tag = tag; this.scripts = scripts; }
 	}
 
@@ -32,6 +33,7 @@ namespace UnityEngine {
 		private static readonly Dictionary<string, SceneObject[]> scenes = new Dictionary<string, SceneObject[]>();
 		private static readonly Dictionary<string, Type[]> prefabScripts = new Dictionary<string, Type[]>();
 		private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+		private static readonly Dictionary<string, string> fieldObjects = new Dictionary<string, string>();
 		private static readonly List<KeyValuePair<float, Action>> scheduled = new List<KeyValuePair<float, Action>>();
 		private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -49,6 +51,8 @@ namespace UnityEngine {
 		}
 		/// <summary>Registers the scripts that a prefab brings: a Resources path, or "Type.field" for an inspector field.</summary>
 		public static void AddPrefab(string key, params Type[] scripts) { prefabScripts[key] = scripts; }
+		/// <summary>Wires an inspector field ("Type.field") to a scene object by path, as a scene would; the object must be listed before the script.</summary>
+		public static void AddField(string key, string path) { fieldObjects[key] = path; }
 
 		/// <summary>Forgets every object, scene and timer: a fresh player.</summary>
 		public static void Reset() {
@@ -65,6 +69,9 @@ namespace UnityEngine {
 		internal static void Schedule(float delay, Action action) {
 			scheduled.Add(new KeyValuePair<float, Action>(time + delay, action));
 		}
+
+		/// <summary>A new object put where a destroyed one was: lookups under it may make placeholders again.</summary>
+		internal static void Reuse(string path) { destroyedPaths.RemoveWhere(p => p == path || p.StartsWith(path + "/")); }
 
 		internal static void QueueLoad(string scene, bool additive) { pendingLoads.Add(new KeyValuePair<string, bool>(scene, additive)); }
 
@@ -92,9 +99,11 @@ namespace UnityEngine {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
-					GameObject declared = building && !c.gameObject.prefab ? objects.FirstOrDefault(g => g.name == f.Name && !g.placeholder && !g.transform.root.gameObject.keep) : null;
+					string path;
+					GameObject declared = fieldObjects.TryGetValue(t.Name + "." + f.Name, out path) ? GameObject.Live().FirstOrDefault(g => g.transform.Path == path)
+						: building && !c.gameObject.prefab ? objects.FirstOrDefault(g => g.name == f.Name && !g.placeholder && !g.transform.root.gameObject.keep) : null;
 					if (ft == typeof(GameObject)) f.SetValue(c, declared ?? Prefab(t.Name + "." + f.Name, f.Name));
-					else if (typeof(Component).IsAssignableFrom(ft) && ft.Assembly != ScriptAssembly) f.SetValue(c, (declared ?? Placeholder(f.Name, null)).GetComponent(ft));
+					else if (typeof(Component).IsAssignableFrom(ft) && (declared != null || ft.Assembly != ScriptAssembly)) f.SetValue(c, (declared ?? Placeholder(f.Name, null)).GetComponent(ft));
 					else if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Activator.CreateInstance(ft, true));
 				}
 			}
@@ -187,6 +196,7 @@ namespace UnityEngine {
 				}
 				if (o.tag != null) go.tag = o.tag;
 				if (o.position != Vector3.zero) go.transform.localPosition = o.position;
+				if (o.inactive) go.active = false;
 				foreach (Type t in o.scripts) go.AddComponent(t);
 			}
 			building = false;
