@@ -552,7 +552,7 @@ namespace GameServer
 				{
 					u.megaphone += Json.Int(products[i]["amount"]);
 					Reply r = Ok(Result(1), true);
-					r.LogText = "ok: megaphone " + u.megaphone;
+					r.LogText = "ok: " + code + " order " + Str("order_id") + " " + Str("total_price") + " yen, megaphone " + u.megaphone;
 					return r;
 				}
 			}

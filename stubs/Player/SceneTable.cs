@@ -45,15 +45,15 @@ namespace StandInPlayer {
 			StandIn.AddPrefab("Prefabs/PlayerSkillButton", typeof(PlayerSkillButton));
 			StandIn.AddPrefab("Prefabs/TrainingMurtonNotePanel", typeof(MurtonNotePanel));
 			StandIn.AddPrefab("Prefabs/TrainingSkillPanel", typeof(TrainingSkillPanel));
-			StandIn.AddScene("Shop", O("ShopAcquirer", null, typeof(ShopAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
+			StandIn.AddScene("Shop", O("canvas/AdPanel", null), O("ShopAcquirer", null, typeof(ShopAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			StandIn.AddScene("Present", O("CanvasPresent", null, typeof(PresentAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			StandIn.AddPrefab("Prefabs/PresentPanel", typeof(PresentPanel));
 			StandIn.AddScene("PopupMenuList", O("CanvasPopupMenuUI", null, typeof(Menu)));
 			foreach (System.Type page in new[] { typeof(Help), typeof(Inquiry), typeof(Info), typeof(Option), typeof(Notation), typeof(Rule), typeof(Transaction), typeof(Policy), typeof(EventView), typeof(Serial) })
 				StandIn.AddScene(page.Name, O(page.Name, null, page));
-			StandIn.AddScene("BuyMegaphone", O("MegaphoneAcquirer", null, typeof(MegaphoneAcquirer)), O("BuyMegaphone", null, typeof(BuyMegaphone)));
+			StandIn.AddScene("BuyMegaphone", O("canvas/pnlMegaphoneMenu", null), O("MegaphoneAcquirer", null, typeof(MegaphoneAcquirer)), O("BuyMegaphone", null, typeof(BuyMegaphone)));
 			StandIn.AddScene("RecoverStamina", O("StaminaAcquirer", null, typeof(StaminaAcquirer)));
-			StandIn.AddScene("Janken", O("CanvasJankenUI", null, typeof(Janken)));
+			StandIn.AddScene("Janken", O("CanvasJankenUI", null, typeof(Janken)), O("CanvasJankenUI/TutorialPlate/VoicePanel", null), O("CanvasJankenUI/TutorialPlate/ResultPanel", null));
 		}
 	}
 }

@@ -39,9 +39,9 @@ public class BillingResult {
 
 public class AndroidInventory {
 	public readonly List<GoogleProductTemplate> products = new List<GoogleProductTemplate>();
-	internal readonly HashSet<string> purchased = new HashSet<string>();
+	internal readonly Dictionary<string, GooglePurchaseTemplate> purchased = new Dictionary<string, GooglePurchaseTemplate>();
 	public GoogleProductTemplate GetProductDetails(string sku) { return products.FirstOrDefault(p => p.SKU == sku); }
-	public bool IsProductPurchased(string sku) { return sku != null && purchased.Contains(sku); }
+	public bool IsProductPurchased(string sku) { return sku != null && purchased.ContainsKey(sku); }
 }
 
 public class AndroidInAppPurchaseManager {
@@ -75,19 +75,21 @@ public class AndroidInAppPurchaseManager {
 	}
 	public void purchase(string sku) {
 		if (paidPrice < 0) {
-			Dispatch("on_product_purchased", new BillingResult(false, 7, "Unpaid: no store in this stand-in.", sku));
+			Dispatch("on_product_purchased", new BillingResult(false, 6, "Unpaid: no store in this stand-in.", sku));
 			return;
 		}
 		inventory.GetProductDetails(sku).price = "￥" + paidPrice;
 		paidPrice = -1;
-		inventory.purchased.Add(sku);
 		BillingResult result = new BillingResult(true, 0, "Purchase successful.", sku);
 		result.purchase.orderId = "standin-order-" + ++orders;
-		result.purchase.time = DateTime.UtcNow.Ticks;
+		result.purchase.time = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+		inventory.purchased[sku] = result.purchase;
 		Dispatch("on_product_purchased", result);
 	}
 	public void consume(string sku) {
-		BillingResult result = new BillingResult(inventory.purchased.Remove(sku), 0, "Consume.", sku);
+		GooglePurchaseTemplate bought;
+		BillingResult result = new BillingResult(inventory.purchased.TryGetValue(sku, out bought) && inventory.purchased.Remove(sku), 0, "Consume.", sku);
+		if (bought != null) result.purchase = bought;
 		Dispatch("on_product_consumed", result);
 	}
 }

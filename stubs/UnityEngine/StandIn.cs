@@ -28,6 +28,7 @@ namespace UnityEngine {
 		internal static readonly HashSet<string> destroyedPaths = new HashSet<string>();
 		internal static readonly HashSet<string> knownNames = new HashSet<string>(), knownTags = new HashSet<string>();
 		internal static bool building;
+		private static List<GameObject> made = new List<GameObject>();
 		private static readonly Dictionary<string, SceneObject[]> scenes = new Dictionary<string, SceneObject[]>();
 		private static readonly Dictionary<string, Type[]> prefabScripts = new Dictionary<string, Type[]>();
 		private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
@@ -84,15 +85,17 @@ namespace UnityEngine {
 			return prefabs[key] = go;
 		}
 
-		/// <summary>Null inspector fields of engine types get blank placeholders, as a scene or prefab would fill them.</summary>
+		/// <summary>Null inspector fields of engine types get blank placeholders, as a scene or prefab would fill them;
+		/// while a scene is built, an object of the field's name that the table put before the script fills it.</summary>
 		internal static void FillFields(Component c) {
 			if (!(c is MonoBehaviour) || c.GetType().Assembly == typeof(StandIn).Assembly) return;
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
-					if (ft == typeof(GameObject)) f.SetValue(c, Prefab(t.Name + "." + f.Name, f.Name));
-					else if (typeof(Component).IsAssignableFrom(ft) && ft.Assembly != ScriptAssembly) f.SetValue(c, Placeholder(f.Name, null).GetComponent(ft));
+					GameObject inScene = building && !c.gameObject.prefab ? made.FirstOrDefault(g => g.name == f.Name) : null;
+					if (ft == typeof(GameObject)) f.SetValue(c, inScene ?? Prefab(t.Name + "." + f.Name, f.Name));
+					else if (typeof(Component).IsAssignableFrom(ft) && ft.Assembly != ScriptAssembly) f.SetValue(c, (inScene ?? Placeholder(f.Name, null)).GetComponent(ft));
 					else if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Activator.CreateInstance(ft, true));
 				}
 			}
@@ -137,12 +140,12 @@ namespace UnityEngine {
 			return null;
 		}
 
-		/// <summary>Calls a public or private method with arguments converted from text: the player's taps.</summary>
+		/// <summary>Calls a public or private method with arguments converted from text (a GameObject one: the active object at that path, as show lists paths, else the script's own): the player's taps.</summary>
 		public static bool Tap(MonoBehaviour mb, string name, string arg) {
 			MethodInfo m = Method(mb.GetType(), name);
 			if (m == null) return false;
 			ParameterInfo[] ps = m.GetParameters();
-			object value = ps.Length == 0 ? null : ps[0].ParameterType == typeof(GameObject) ? (object)mb.gameObject : Convert.ChangeType(arg, ps[0].ParameterType);
+			object value = ps.Length == 0 ? null : ps[0].ParameterType == typeof(GameObject) ? (object)(arg == null ? mb.gameObject : GameObject.Live().FirstOrDefault(g => g.transform.Path == arg && g.activeInHierarchy)) : Convert.ChangeType(arg, ps[0].ParameterType);
 			Call(mb, name, value);
 			return true;
 		}
@@ -170,7 +173,7 @@ namespace UnityEngine {
 			}
 			loadedScenes.Add(scene);
 			Print("scene", (additive ? "additive " : "") + scene);
-			List<GameObject> made = new List<GameObject>();
+			made = new List<GameObject>();
 			building = true;
 			foreach (SceneObject o in objs) {
 				Transform parent = null;
