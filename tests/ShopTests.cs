@@ -98,15 +98,15 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void APresentReceivedAgainIsRefusedWithTheServersMessage() {
+		public void APresentReceivedMeanwhileIsRefusedWithTheServersMessageAndStaysOpen() {
 			Home();
 			Game.Do("tap ButtonCs.ButtonGoPresent");
 			Game.RunUntil("Present");
 			Game.Do("wait 1");
-			Game.Do("tap PresentPanel#0.OnPrstButton");
-			Game.Do("tap MessageBox.clickOK");
+			Game.Server.Handle("receiveUserPresent", "{\"user_id\":\"" + Game.User.user_id + "\",\"user_present_id\":\"" + Game.User.presents[0].user_present_id + "\"}");
 			Game.Do("tap PresentPanel#0.OnPrstButton");
 			Assert.Equal("present already received", Game.Text("MessageBox/BoxArea/TextArea/TextMsg"));
+			Assert.Empty(Texts("/Btn/Text"));
 			Assert.Equal(400, Game.User.megaphone);
 		}
 
