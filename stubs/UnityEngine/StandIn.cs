@@ -148,12 +148,12 @@ namespace UnityEngine {
 			return null;
 		}
 
-		/// <summary>Calls a public or private method with arguments converted from text: the player's taps.</summary>
+		/// <summary>Calls a public or private method with arguments converted from text (a GameObject one: the active object at that path, as show lists paths, else the script's own): the player's taps.</summary>
 		public static bool Tap(MonoBehaviour mb, string name, string arg) {
 			MethodInfo m = Method(mb.GetType(), name);
 			if (m == null) return false;
 			ParameterInfo[] ps = m.GetParameters();
-			object value = ps.Length == 0 ? null : ps[0].ParameterType == typeof(GameObject) ? (object)mb.gameObject : Convert.ChangeType(arg, ps[0].ParameterType);
+			object value = ps.Length == 0 ? null : ps[0].ParameterType == typeof(GameObject) ? (object)(arg == null ? mb.gameObject : GameObject.Live().FirstOrDefault(g => g.transform.Path == arg && g.activeInHierarchy)) : Convert.ChangeType(arg, ps[0].ParameterType);
 			Call(mb, name, value);
 			return true;
 		}
