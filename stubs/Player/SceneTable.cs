@@ -13,7 +13,7 @@ namespace StandInPlayer {
 				O("RequestClass", null, typeof(RequestClass)), O("MessageBox", null, typeof(MessageBox)),
 				O("NendAdCs", null, typeof(NendAdCs)), O("AudioManager", null, typeof(AudioManager)));
 			StandIn.AddScene("Title", O("ButtonController", "ButtonController", typeof(ButtonCs)));
-			StandIn.AddScene("Loading");
+			StandIn.AddScene("Loading", O("LoadingCanvas", null));
 			StandIn.AddScene("Tutorial1", O("Tutorial", null, typeof(Tutorial)), O("CanvasTutorialUI/TutorialPlate1", null), O("CanvasTutorialUI/TutorialPlate2", null),
 				O("CanvasTutorialUI/TutorialPlate3", null), O("CanvasTutorialUI/TutorialPlate4", null), O("CanvasTutorialUI/TutorialPlate5", null),
 				O("CanvasTutorialUI/TutorialPlate6", null), O("CanvasTutorialUI/TutorialPlate7", null));

@@ -41,11 +41,12 @@ namespace UnityEngine {
 
 		public static void Print(string kind, string text) { Output("[" + kind + "] " + text); }
 
-		/// <summary>Registers a scene of the table: the objects it holds, named and tagged as the scripts find them.</summary>
+		/// <summary>Registers a scene of the table: the objects it holds, named and tagged as the scripts find them. Root objects and
+		/// objects with scripts are known: where absent, a lookup finds nothing instead of a placeholder.</summary>
 		public static void AddScene(string scene, params SceneObject[] objs) {
 			scenes[scene] = objs;
 			foreach (SceneObject o in objs) {
-				if (o.scripts.Length > 0) knownNames.Add(o.path.Split('/').Last());
+				if (o.scripts.Length > 0 || !o.path.Contains("/")) knownNames.Add(o.path.Split('/').Last());
 				if (o.tag != null) knownTags.Add(o.tag);
 			}
 		}
