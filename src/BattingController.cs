@@ -640,6 +640,11 @@ public class BattingController : MonoBehaviour
 				default:
 					break;
 			}
+			// 本盗で本塁に達したランナーは得点して塁から外す
+			if (0 < isRunner[3]) {
+				isRunner[3] = 0;
+				ownTeamScore++;
+			}
 
 			//3StrikeOutは、打者君の結果保存用
 			if (strikeCount >= 3)
@@ -679,6 +684,7 @@ public class BattingController : MonoBehaviour
 										isRunner [i] = 0;
 										if (runIndex == 3) {			//ホームへ
 											ownTeamScore++;
+											isRunner [runIndex] = 0;
 										}	
 									} else {
 										//塁が重なってなかったらアウト
@@ -789,14 +795,14 @@ public class BattingController : MonoBehaviour
 					for(int i=0;i<3;i++){
 						if(isRunner[i] == 0){	//空いている塁発見
 							isRunner[i] = reteTarget;
-							if(i == 2){
-								ownTeamScore ++;
-							}
 							break;
 						}else{
 							int tempRete = isRunner[i];
 							isRunner[i] = reteTarget;
 							reteTarget = tempRete;
+							if(i == 2){
+								ownTeamScore ++;
+							}
 						}
 					}
 				} else {	//ヒット以外なら

@@ -27,14 +27,25 @@ namespace StandInPlayer {
 				StandIn.AddPrefab("Prefabs/Stages/Stage" + n + "Button_on", typeof(StageButton));
 				StandIn.AddPrefab("Prefabs/Stages/Stage" + n + "Button_off", typeof(StageButton));
 			}
-			StandIn.AddScene("Batting", O("BattingController", "ScenesController", typeof(BattingController)), O("Canvas/StageUI", null, typeof(StageUI)),
-				O("CameraController", null, typeof(CameraController)), O("Main Camera", "MainCamera", typeof(CameraSc)),
-				O("CameraLookAt", null, typeof(CameraLookAt)), O("CameraLookAt2", null, typeof(CameraLookAt2)),
-				O("ZoneLocation", "StrikeZone", typeof(ZoneLocation)), O("StraikeZoneFrame", null, typeof(StraikeZoneFrame)), O("BallTarget", null, typeof(BallTarget)));
-			StandIn.AddPrefab("BattingController.ball", typeof(Ball));
-			StandIn.AddPrefab("BattingController.batter", typeof(BatterInfo));
-			StandIn.AddPrefab("BattingController.pitcher", typeof(PitcherInfo));
-			StandIn.AddScene("GameOver", O("GameOver", null, typeof(GameOver)));
+			// Batting's inspector: the meet depth, the HUD's objects (20 pitch lamps), the main camera, the strike zone
+			// (x ±0.28, y 0.295–1.005 at the batting point, as Ball.checkStrike reads it) and a fence 100 beyond home.
+			StandIn.AddScene("Batting", O("BattingController", "ScenesController", typeof(BattingController)).With(go => go.GetComponent<BattingController>().meetRangeBaseZ = 0.1f),
+				O("Canvas/StageUI", null, typeof(StageUI)).With(go => {
+					StageUI ui = go.GetComponent<StageUI>();
+					foreach (System.Reflection.FieldInfo f in typeof(StageUI).GetFields()) if (f.FieldType == typeof(GameObject)) f.SetValue(ui, go.transform.FindChild(f.Name).gameObject);
+					ui.pitchCount = new GameObject[20];
+					for (int i = 0; i < 20; i++) ui.pitchCount[i] = go.transform.FindChild("PitchCount" + i).gameObject;
+				}),
+				O("CameraController", null, typeof(CameraController)).With(go => go.GetComponent<CameraController>().mainCamera = GameObject.Find("Main Camera")),
+				O("Main Camera", "MainCamera", typeof(CameraSc)), O("CameraLookAt", null, typeof(CameraLookAt)), O("CameraLookAt2", null, typeof(CameraLookAt2)),
+				O("ZoneLocation", "StrikeZone", typeof(ZoneLocation)).With(go => { go.transform.position = new Vector3(0, 0.65f, -8.814f); go.transform.localScale = new Vector3(0.56f, 0.71f, 0.05f); }),
+				O("StraikeZoneFrame", null, typeof(StraikeZoneFrame)), O("BallTarget", null, typeof(BallTarget)),
+				O("Fence", "Fence", typeof(Collider)).With(go => { go.transform.position = new Vector3(0, 0, 591.186f); go.transform.localScale = new Vector3(2000, 2000, 1000); }));
+			StandIn.AddPrefab("BattingController.ballPrefab", typeof(Ball));
+			StandIn.AddPrefab("Ball.pointerPrefab", go => go.tag = "pointer");
+			StandIn.AddPrefab("BattingController.batterPrefab", typeof(BatterInfo));
+			StandIn.AddPrefab("BattingController.pitcherPrefab", go => go.name = "playerA_pitcher", typeof(PitcherInfo));
+			StandIn.AddScene("GameOver", O("GameOver", null, typeof(GameOver)), O("CanvasCommonUI", null));
 			StandIn.AddScene("StageClear", O("StageClear", null, typeof(StageClear)));
 			StandIn.AddScene("EditTeam", O("TeamEdit", "CanvasContent", typeof(TeamEdit)), O("TeamEditPlayer", null, typeof(TeamEditPlayer)),
 				O("OrderTab", null, typeof(OrderTab)), O("PlayerCardButton", null, typeof(PlayerCardButton)),

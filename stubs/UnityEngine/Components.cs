@@ -1,5 +1,6 @@
 // Stand-in for Unity's built-in components and assets: nothing is drawn and nothing is heard.
-// Camera projects with a plain pinhole model, Rigidbody moves by its velocity, AudioSource records
+// Camera projects with a plain pinhole model, Rigidbody moves by its velocity into box colliders'
+// triggers, Physics.Raycast finds those boxes, AudioSource records
 // and prints what it plays, Texture2D keeps the bytes it is given.
 using System;
 using System.Collections;
@@ -15,7 +16,26 @@ namespace UnityEngine {
 	public class Material : Object { public Color color = Color.white; }
 	public class RuntimeAnimatorController : Object {}
 	public class Canvas : Behaviour {}
-	public class Collider : Component {}
+	/// <summary>A box: the unit cube of its transform (a default BoxCollider).</summary>
+	public class Collider : Component {
+		internal static IEnumerable<Collider> All() { return GameObject.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).ToList(); }
+		internal bool Contains(Vector3 p) {
+			Vector3 l = transform.InverseTransformPoint(p);
+			return Mathf.Abs(l.x) <= 0.5f && Mathf.Abs(l.y) <= 0.5f && Mathf.Abs(l.z) <= 0.5f;
+		}
+		/// <summary>Where a ray enters the box, as a distance along it, or -1.</summary>
+		internal float Enter(Vector3 origin, Vector3 dir) {
+			Vector3 o = transform.InverseTransformPoint(origin), d = transform.InverseTransformPoint(origin + dir) - o;
+			float near = 0, far = float.MaxValue;
+			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z };
+			for (int i = 0; i < 3; i++) {
+				if (ds[i] == 0) { if (Mathf.Abs(os[i]) > 0.5f) return -1; continue; }
+				float a = (-0.5f - os[i]) / ds[i], b = (0.5f - os[i]) / ds[i];
+				near = Math.Max(near, Math.Min(a, b)); far = Math.Min(far, Math.Max(a, b));
+			}
+			return near <= far ? near * dir.magnitude : -1;
+		}
+	}
 
 	public class Renderer : Component {
 		public bool enabled = true;
@@ -30,9 +50,17 @@ namespace UnityEngine {
 	public class Rigidbody : Component {
 		public Vector3 velocity;
 		public bool useGravity = true;
+		private readonly List<Collider> inside = new List<Collider>();
+		/// <summary>Moves by the velocity; entering another object's collider calls OnTriggerEnter on this object's scripts.</summary>
 		internal void Step(float dt) {
 			if (useGravity) velocity += new Vector3(0, -9.81f, 0) * dt;
 			transform.position += velocity * dt;
+			foreach (Collider c in Collider.All().Where(c => c.gameObject != gameObject)) {
+				if (!c.Contains(transform.position)) { inside.Remove(c); continue; }
+				if (inside.Contains(c)) continue;
+				inside.Add(c);
+				foreach (MonoBehaviour mb in gameObject.components.OfType<MonoBehaviour>().ToList()) StandIn.Call(mb, "OnTriggerEnter", c);
+			}
 		}
 	}
 
@@ -72,7 +100,18 @@ namespace UnityEngine {
 	}
 
 	public static class Physics {
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { hit = new RaycastHit(); return false; }
+		/// <summary>The nearest collider box the ray enters within that distance.</summary>
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) {
+			hit = new RaycastHit();
+			float best = distance;
+			foreach (Collider c in Collider.All()) {
+				float d = c.Enter(origin, direction);
+				if (d < 0 || d > best) continue;
+				best = d;
+				hit = new RaycastHit { collider = c, point = origin + direction.normalized * d };
+			}
+			return hit.collider != null;
+		}
 		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return new RaycastHit[0]; }
 	}

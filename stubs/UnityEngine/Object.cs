@@ -27,7 +27,12 @@ namespace UnityEngine {
 		public override string ToString() { return name; }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float delay) { if (!Missing(obj)) StandIn.Schedule(delay, () => DestroyImmediate(obj)); }
+		/// <summary>As in Unity, with no delay the object goes at the end of the current frame.</summary>
+		public static void Destroy(Object obj, float delay) {
+			if (Missing(obj)) return;
+			if (delay <= 0) StandIn.endOfFrame.Add(obj);
+			else StandIn.Schedule(delay, () => DestroyImmediate(obj));
+		}
 		public static void DestroyImmediate(Object obj) {
 			if (Missing(obj)) return;
 			if (obj is GameObject) ((GameObject)obj).Dispose();
@@ -101,7 +106,10 @@ namespace UnityEngine {
 			return c;
 		}
 		public T GetComponentInChildren<T>() where T : Component {
-			return components.OfType<T>().FirstOrDefault(x => !x.IsGone) ?? transform.Children().Select(t => t.gameObject.GetComponentInChildren<T>()).FirstOrDefault(x => x != null);
+			return FindInChildren<T>() ?? GetComponent<T>();
+		}
+		private T FindInChildren<T>() where T : Component {
+			return components.OfType<T>().FirstOrDefault(x => !x.IsGone) ?? transform.Children().Select(t => t.gameObject.FindInChildren<T>()).FirstOrDefault(x => x != null);
 		}
 		internal IEnumerable<T> GetComponentsInChildren<T>() where T : Component {
 			return components.OfType<T>().Concat(transform.Children().SelectMany(t => t.gameObject.GetComponentsInChildren<T>())).ToList();

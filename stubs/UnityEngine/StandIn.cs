@@ -13,7 +13,10 @@ namespace UnityEngine {
 	public class SceneObject {
 		public readonly string path, tag;
 		public readonly Type[] scripts;
+		internal Action<GameObject> setup;
 		public SceneObject(string path, string tag, params Type[] scripts) { this.path = path; this.tag = tag; this.scripts = scripts; }
+		/// <summary>What the scene's inspector holds (transform, field values), set once the scene's objects are made, before Awake.</summary>
+		public SceneObject With(Action<GameObject> setup) { this.setup = setup; return this; }
 	}
 
 	public static class StandIn {
@@ -30,8 +33,10 @@ namespace UnityEngine {
 		internal static bool building;
 		private static readonly Dictionary<string, SceneObject[]> scenes = new Dictionary<string, SceneObject[]>();
 		private static readonly Dictionary<string, Type[]> prefabScripts = new Dictionary<string, Type[]>();
+		private static readonly Dictionary<string, Action<GameObject>> prefabSetups = new Dictionary<string, Action<GameObject>>();
 		private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		private static readonly List<KeyValuePair<float, Action>> scheduled = new List<KeyValuePair<float, Action>>();
+		internal static readonly List<Object> endOfFrame = new List<Object>();
 		private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		private static readonly List<KeyValuePair<string, bool>> pendingLoads = new List<KeyValuePair<string, bool>>();
@@ -48,11 +53,13 @@ namespace UnityEngine {
 		}
 		/// <summary>Registers the scripts that a prefab brings: a Resources path, or "Type.field" for an inspector field.</summary>
 		public static void AddPrefab(string key, params Type[] scripts) { prefabScripts[key] = scripts; }
+		/// <summary>A prefab with what its inspector holds (name, tag, field values), set once its scripts are added.</summary>
+		public static void AddPrefab(string key, Action<GameObject> setup, params Type[] scripts) { AddPrefab(key, scripts); prefabSetups[key] = setup; }
 
 		/// <summary>Forgets every object, scene and timer: a fresh player.</summary>
 		public static void Reset() {
 			foreach (GameObject go in objects.ToList()) go.Dispose();
-			objects.Clear(); destroyedPaths.Clear(); scheduled.Clear(); behaviours.Clear(); coroutines.Clear();
+			objects.Clear(); destroyedPaths.Clear(); scheduled.Clear(); endOfFrame.Clear(); behaviours.Clear(); coroutines.Clear();
 			pendingLoads.Clear(); loadedScenes.Clear(); prefabs.Clear();
 			time = 0; frame = 0; building = false;
 			Application.level = string.Empty;
@@ -81,6 +88,8 @@ namespace UnityEngine {
 			Type[] scripts;
 			if (prefabScripts.TryGetValue(key, out scripts)) foreach (Type t in scripts) go.AddComponent(t);
 			else go.placeholder = true;
+			Action<GameObject> setup;
+			if (prefabSetups.TryGetValue(key, out setup)) setup(go);
 			return prefabs[key] = go;
 		}
 
@@ -163,14 +172,16 @@ namespace UnityEngine {
 			SceneObject[] objs;
 			if (!scenes.TryGetValue(scene, out objs)) { Print("error", "Scene '" + scene + "' couldn't be loaded"); return; }
 			if (!additive) {
-				foreach (GameObject go in GameObject.Live().Where(g => g.transform.parent == null && !g.keep)) go.Dispose();
+				foreach (GameObject go in GameObject.Live().Where(g => !g.transform.root.gameObject.keep)) go.Dispose();
 				destroyedPaths.Clear();
+				prefabs.Clear();	// what the new scene's fields hold comes fresh, as a scene's objects do
 				loadedScenes.Clear();
 				Application.level = scene;
 			}
 			loadedScenes.Add(scene);
 			Print("scene", (additive ? "additive " : "") + scene);
 			List<GameObject> made = new List<GameObject>();
+			List<Action> setups = new List<Action>();
 			building = true;
 			foreach (SceneObject o in objs) {
 				Transform parent = null;
@@ -185,13 +196,17 @@ namespace UnityEngine {
 				}
 				if (o.tag != null) go.tag = o.tag;
 				foreach (Type t in o.scripts) go.AddComponent(t);
+				if (o.setup != null) setups.Add(() => o.setup(go));
 			}
+			foreach (Action setup in setups) setup();
 			building = false;
+			// An additive scene loaded again brings its objects and their children anew.
+			foreach (GameObject go in made) destroyedPaths.RemoveWhere(p => p == go.transform.Path || p.StartsWith(go.transform.Path + "/"));
 			foreach (GameObject go in made) Wake(go);
 			if (!additive) foreach (MonoBehaviour mb in behaviours.ToList()) if (!mb.IsGone) Call(mb, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 
-		/// <summary>One frame: input, physics, Start, Update, coroutines, timers, then the level loads asked for.</summary>
+		/// <summary>One frame: input, physics, Start, Update, coroutines, timers, destroys, then the level loads asked for.</summary>
 		public static void Frame() {
 			frame++;
 			time += deltaTime;
@@ -207,6 +222,11 @@ namespace UnityEngine {
 			coroutines.RemoveAll(c => c.done);
 			List<KeyValuePair<float, Action>> due = scheduled.Where(s => s.Key <= time + 1e-4f).ToList();
 			foreach (var s in due) { scheduled.Remove(s); s.Value(); }
+			while (endOfFrame.Count > 0) {
+				Object o = endOfFrame[0];
+				endOfFrame.RemoveAt(0);
+				Object.DestroyImmediate(o);
+			}
 			while (pendingLoads.Count > 0) {
 				var load = pendingLoads[0];
 				pendingLoads.RemoveAt(0);

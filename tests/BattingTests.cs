@@ -1,0 +1,126 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests {
+	public class BattingTests {
+		/// <summary>A user past the tutorial goes Home → Quest → quest 1 → Stages → stage 1 → start, and Batting plays ball.</summary>
+		static BattingController StartStageOne() {
+			Game.Start();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			string user = "{\"user_id\":\"" + Game.User.user_id + "\"";
+			Game.Server.Handle("createInitialMember", user + ",\"user_name\":\"Aoi\",\"back_number\":\"999\"}");
+			Game.Server.Handle("updateTutorialState", user + ",\"tutorial_state\":\"0\"}");
+			Game.Restart();
+			Game.Login();
+			Game.RunUntil("Home");
+			Game.Do("tap ButtonCs.ButtonGoQuest");
+			Game.RunUntil("Quest");
+			Game.Do("wait 1");
+			Game.Do("tap QuestButton.OnQuestBtn");
+			Game.RunUntil("Stages");
+			Game.Do("wait 1");
+			Game.Do("tap StageButton.OnStageBtn");
+			Game.Do("wait 1");
+			Game.Do("tap StageDataNavigation.OnSetUpStartGame");
+			Game.RunUntil("Batting");
+			// The seed setting again, so the pitches below repeat whatever the screens before drew.
+			Random.Seed(1);
+			Game.Do("wait 4");
+			return (BattingController)StandIn.Scripts("BattingController")[0];
+		}
+
+		[Fact]
+		public void AHitClearsStageOneTheServerAddsTheExpAndTheNextStageOpens() {
+			StartStageOne();
+			Assert.Equal("ヒットを1本打て(0/1)", Game.Text("Canvas/StageUI/mainMissionText"));
+			Assert.Equal("20", Game.Text("Canvas/StageUI/pitchCountText"));
+			for (int pitch = 0; pitch < 10 && !StandIn.loadedScenes.Contains("StageClear"); pitch++) {
+				Game.Do("tap BattingController.pressStartGame");
+				Game.Do("wait 1.9");
+				Game.Do("touch 400 460");
+				Game.Do("wait 6");
+			}
+			Assert.Contains("StageClear", StandIn.loadedScenes);
+			Assert.Contains("１塁打", Game.Text("uiStatusText"));
+			Assert.Equal("+ 11.Ex", Game.Text("StageClear/PlayerImage1/Text"));
+			Assert.Equal(1, Game.User.cleared_stage);
+			Assert.Equal(new[] { 11, 10, 10, 10 }, Game.User.members.Select(m => m.exp));
+
+			Game.Do("tap StageClear.GoToHome");
+			Game.RunUntil("Stages");
+			Game.Do("wait 1");
+			Assert.Contains(2, StandIn.Scripts("StageButton").Select(b => ((StageButton)b).btnStageId));
+		}
+
+		[Fact]
+		public void StageOneIsLostAtItsPitchLimitAndRetriedByLifeOnceTheStaminaMenuRefillsIt() {
+			StartStageOne();
+			for (int pitch = 0; pitch < 100 && !StandIn.loadedScenes.Contains("GameOver"); pitch++) {
+				Game.Do("tap BattingController.pressStartGame");
+				Game.Do("wait 4");
+			}
+			Assert.Contains("GameOver", StandIn.loadedScenes);
+			Assert.Equal("0", Game.Text("Canvas/StageUI/pitchCountText"));
+			Assert.Equal(new[] { 90, 92, 88, 75 }, Game.User.members.Select(m => m.cond));
+			Assert.Equal(0, Game.User.cleared_stage);
+			// One hit was needed and none was made: no retry by megaphones here.
+			Assert.False(GameObject.Find("GameOver/BtnRetryByMeg").GetComponent<UnityEngine.UI.Button>().interactable);
+
+			// With no life left, the retry by life opens the stamina menu; a stamina drink refills it.
+			string user = "{\"user_id\":\"" + Game.User.user_id + "\",\"spend_life_point\":\"1\"}";
+			while (Game.User.stamina_curr > 0) Game.Server.Handle("spendUserLife", user);
+			Game.Do("tap GameOver.GoToRetryGame 1");
+			Game.Do("tap MessageBox.clickOK");
+			Game.Do("wait 1");
+			Assert.Contains("RecoverStamina", StandIn.loadedScenes);
+			Game.Do("tap StaminaAcquirer.OnRecoverByItem");
+			Game.Do("tap MessageBox.clickOK");
+			Game.Do("tap MessageBox.clickOK");
+			Assert.Equal(5, Game.User.stamina_curr);
+
+			Game.Do("tap GameOver.GoToRetryGame 1");
+			Game.Do("wait 4");
+			Assert.Equal(new[] { "Batting" }, StandIn.loadedScenes);
+			Assert.Equal(4, Game.User.stamina_curr);
+			Assert.Equal("20", Game.Text("Canvas/StageUI/pitchCountText"));
+		}
+
+		[Fact]
+		public void ARunnerForcedHomeStealingHomeOrOnAWildPitchScoresOnceAndLeavesTheBase() {
+			BattingController game = StartStageOne();
+			StolenBase.StolenRate[,] steal = GameInfo.getGameInfo().stolenBase.stolenRate;
+			// A pitch set up before it ends, then ended as Ball.ToNextPitch ends it: result reported, next pitch asked for.
+			System.Action<System.Action, Ball.E_BallResult> pitch = (setUp, result) => {
+				Game.Do("tap BattingController.pressStartGame");
+				Game.Do("wait 0.05");
+				setUp();
+				game.isResult = result;
+				game.isPitching = false;
+				game.isPitchingStart = true;
+				Object.Destroy(game.ballObj.gameObject);
+				Game.Do("wait 0.1");
+			};
+
+			// Ball four with the bases loaded forces the runner on third home.
+			pitch(() => { game.isRunner = new[] { 2, 3, 4, 0 }; game.ballCount = 3; }, Ball.E_BallResult.BALL);
+			Assert.Equal(new[] { 1, 2, 3, 0 }, game.isRunner);
+			Assert.Equal(1, game.ownTeamScore);
+
+			// A steal of home (certain in this table) scores.
+			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 0; steal[0, 4].happenRate[3] = 100; steal[0, 4].successRate[3] = 100; }, Ball.E_BallResult.STRIKE);
+			Assert.Equal(new[] { 0, 0, 0, 0 }, game.isRunner);
+			Assert.Equal(2, game.ownTeamScore);
+
+			// A wild pitch sends the runner on third home: seed 35 rolls 1 and 8, under the chances of 2 and 80.
+			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; steal[0, 4].happenRate[3] = 0; game.isWildPitch = true; Random.Seed(35); }, Ball.E_BallResult.BALL);
+			Assert.Equal(new[] { 0, 0, 0, 0 }, game.isRunner);
+			Assert.Equal(3, game.ownTeamScore);
+
+			// A home run then brings in the batter alone.
+			pitch(() => {}, Ball.E_BallResult.HOMERUN);
+			Assert.Equal(4, game.ownTeamScore);
+		}
+	}
+}
