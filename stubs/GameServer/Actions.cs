@@ -8,10 +8,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using LitJson;
 
-namespace GameServer
-{
-	public class Actions
-	{
+namespace GameServer {
+	/// <summary>A refused action: it answers 0 under its result key, with this errmsg.</summary>
+	class Refused : Exception {
+		public readonly string resultKey;
+		public Refused(string errmsg, string resultKey) : base(errmsg) { this.resultKey = resultKey; }
+	}
+
+	public class Actions {
 		const int LifeInterval = 1800;
 		const int MegaphoneRecoverStamina = 100;
 		const int MegaphoneRecoverCondition = 100;
@@ -23,18 +27,23 @@ namespace GameServer
 		readonly Master master;
 		JsonData req;
 
-		public Actions(Server server)
-		{
+		public Actions(Server server) {
 			this.server = server;
 			state = server.State;
 			master = server.Master;
 		}
 
-		public Reply Run(string action, string requestJson)
-		{
+		public Reply Run(string action, string requestJson) {
 			req = ParseRequest(requestJson);
-			switch (action)
-			{
+			try {
+				return Dispatch(action);
+			} catch (Refused e) {
+				return Reply.Fail(e.Message, e.resultKey);
+			}
+		}
+
+		Reply Dispatch(string action) {
+			switch (action) {
 				case "entryUser": return EntryUser();
 				case "getUser": return GetUser();
 				case "setUserName": return SetUserName();
@@ -81,84 +90,84 @@ namespace GameServer
 
 		// ---------------------------------------------------------------- request helpers
 
-		static JsonData ParseRequest(string text)
-		{
-			if (text != null && text.Trim().Length > 0)
-			{
-				try
-				{
+		static JsonData ParseRequest(string text) {
+			if (text != null && text.Trim().Length > 0) {
+				try {
 					JsonData d = JsonMapper.ToObject(text);
-					if (d != null && d.IsObject)
-					{
+					if (d != null && d.IsObject) {
 						return d;
 					}
-				}
-				catch (Exception)
-				{
+				} catch (Exception) {
 				}
 			}
 			return Json.Obj();
 		}
 
-		bool Has(string key)
-		{
+		bool Has(string key) {
 			return req.Keys.Contains(key) && req[key] != null;
 		}
 
-		string Str(string key)
-		{
+		string Str(string key) {
 			return Has(key) ? req[key].ToString() : "";
 		}
 
-		int Int(string key, int fallback = 0)
-		{
+		int Int(string key, int fallback = 0) {
 			int n;
 			return Has(key) && int.TryParse(Str(key).Trim(), out n) ? n : fallback;
 		}
 
-		List<int> IntList(string key)
-		{
+		List<int> IntList(string key) {
 			List<int> ids = new List<int>();
-			foreach (string part in Str(key).Split(','))
-			{
+			foreach (string part in Str(key).Split(',')) {
 				int n;
-				if (int.TryParse(part.Trim(), out n))
-				{
+				if (int.TryParse(part.Trim(), out n)) {
 					ids.Add(n);
 				}
 			}
 			return ids;
 		}
 
-		User RequestUser()
-		{
+		User FindUser() {
 			return Has("user_id") ? state.FindUser(Int("user_id")) : null;
 		}
 
-		DateTime Now()
-		{
+		/// <summary>The request's user; an unknown one refuses the action.</summary>
+		User RequestUser(string resultKey = "result") {
+			User u = FindUser();
+			if (u == null) {
+				throw new Refused("unknown user", resultKey);
+			}
+			return u;
+		}
+
+		/// <summary>The request's player among the user's members; another refuses the action.</summary>
+		static Member RequestMember(User u, int playerId) {
+			Member m = u.FindMember(playerId);
+			if (m == null) {
+				throw new Refused("player is not on the team", "result");
+			}
+			return m;
+		}
+
+		DateTime Now() {
 			DateTime t = server.Clock();
 			return new DateTime(t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second, t.Kind);
 		}
 
-		static string Format(DateTime t)
-		{
+		static string Format(DateTime t) {
 			return t.ToString(TimeFormat, CultureInfo.InvariantCulture);
 		}
 
-		static DateTime ParseTime(string s, DateTime fallback)
-		{
+		static DateTime ParseTime(string s, DateTime fallback) {
 			DateTime t;
 			return DateTime.TryParseExact(s, TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out t) ? t : fallback;
 		}
 
-		static Reply Ok(JsonData data, bool changed = false)
-		{
+		static Reply Ok(JsonData data, bool changed = false) {
 			return Reply.Json(data, changed);
 		}
 
-		static JsonData Result(int result)
-		{
+		static JsonData Result(int result) {
 			JsonData o = Json.Obj();
 			o["result"] = result;
 			o["errmsg"] = "";
@@ -168,17 +177,14 @@ namespace GameServer
 		// ---------------------------------------------------------------- row builders
 
 		/// <summary>A Player row; an owned player also carries technique, power, cond and exp.</summary>
-		JsonData PlayerRow(int playerId, User user)
-		{
+		JsonData PlayerRow(int playerId, User user) {
 			JsonData m = master.Player(playerId);
-			if (m == null)
-			{
+			if (m == null) {
 				return null;
 			}
 			JsonData row = Json.Copy(m);
 			Member member = user != null ? user.FindMember(playerId) : null;
-			if (member != null)
-			{
+			if (member != null) {
 				row["technique"] = member.technique;
 				row["power"] = member.power;
 				row["cond"] = member.cond;
@@ -187,23 +193,19 @@ namespace GameServer
 			return row;
 		}
 
-		static JsonData OrderRow(Order o)
-		{
+		static JsonData OrderRow(Order o) {
 			JsonData row = Json.Obj();
 			row["order_number"] = o.order_number;
-			for (int i = 0; i < 4; i++)
-			{
+			for (int i = 0; i < 4; i++) {
 				row["player_id" + (i + 1)] = i < o.player_ids.Length ? o.player_ids[i] : 0;
 			}
 			row["status"] = o.status;
 			return row;
 		}
 
-		JsonData ItemRow(int itemId, int amount)
-		{
+		JsonData ItemRow(int itemId, int amount) {
 			JsonData m = master.Item(itemId);
-			if (m == null)
-			{
+			if (m == null) {
 				return null;
 			}
 			JsonData row = Json.Copy(m);
@@ -211,8 +213,7 @@ namespace GameServer
 			return row;
 		}
 
-		JsonData PresentRow(UserPresent p)
-		{
+		JsonData PresentRow(UserPresent p) {
 			JsonData m = master.Present(p.present_id);
 			JsonData row = Json.Obj();
 			row["user_present_id"] = p.user_present_id;
@@ -232,16 +233,12 @@ namespace GameServer
 		}
 
 		/// <summary>A StageMaster row: the stage, its missions, and every NpcPitcher key of its pitcher.</summary>
-		JsonData StageRow(JsonData stage)
-		{
+		JsonData StageRow(JsonData stage) {
 			JsonData row = Json.Copy(stage);
 			JsonData pitcher = master.NpcPitcher(Json.Int(stage["npc_pitcher_id"]));
-			if (pitcher != null)
-			{
-				foreach (string key in pitcher.Keys)
-				{
-					if (!row.Keys.Contains(key))
-					{
+			if (pitcher != null) {
+				foreach (string key in pitcher.Keys) {
+					if (!row.Keys.Contains(key)) {
 						row[key] = pitcher[key];
 					}
 				}
@@ -251,8 +248,7 @@ namespace GameServer
 
 		// ---------------------------------------------------------------- account
 
-		Reply EntryUser()
-		{
+		Reply EntryUser() {
 			JsonData nu = master.List("new_user");
 			User u = new User();
 			u.user_id = state.next_user_id++;
@@ -264,18 +260,14 @@ namespace GameServer
 			u.dt_stamina = Format(Now());
 			u.order_max = Json.Int(nu["order_max"]);
 			u.main_order_number = 1;
-			for (int i = 1; i <= u.order_max; i++)
-			{
+			for (int i = 1; i <= u.order_max; i++) {
 				u.orders.Add(new Order { order_number = i });
 			}
-			foreach (DictionaryEntry e in (IDictionary)nu["items"])
-			{
+			foreach (DictionaryEntry e in (IDictionary)nu["items"]) {
 				u.items[int.Parse(e.Key.ToString())] = Json.Int((JsonData)e.Value);
 			}
-			for (int i = 0; i < nu["presents"].Count; i++)
-			{
-				u.presents.Add(new UserPresent
-				{
+			for (int i = 0; i < nu["presents"].Count; i++) {
+				u.presents.Add(new UserPresent {
 					user_present_id = state.next_user_present_id++,
 					present_id = Json.Int(nu["presents"][i]),
 					status = 1,
@@ -293,13 +285,8 @@ namespace GameServer
 			return r;
 		}
 
-		Reply GetUser()
-		{
+		Reply GetUser() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			JsonData o = Json.Obj();
 			o["user_id"] = u.user_id;
 			o["user_name"] = u.user_name;
@@ -314,39 +301,26 @@ namespace GameServer
 			return Ok(o);
 		}
 
-		Reply SetUserName()
-		{
+		Reply SetUserName() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			string name = Str("user_name").Trim();
-			if (name.Length == 0)
-			{
+			if (name.Length == 0) {
 				return Reply.Fail("empty name");
 			}
 			u.user_name = name;
 			return Ok(Result(1), true);
 		}
 
-		Reply UpdateTutorialState()
-		{
+		Reply UpdateTutorialState() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
-			if (!Has("tutorial_state"))
-			{
+			if (!Has("tutorial_state")) {
 				return Reply.Fail("no tutorial state");
 			}
 			u.tutorial_state = Int("tutorial_state");
 			return Ok(Result(1), true);
 		}
 
-		Member NewMember(int playerId)
-		{
+		Member NewMember(int playerId) {
 			JsonData p = master.Player(playerId);
 			Member m = new Member();
 			m.player_id = playerId;
@@ -355,14 +329,11 @@ namespace GameServer
 			m.cond = Json.Int(master.List("new_user")["member_cond"]);
 			m.exp = 0;
 			JsonData ps = master.List("player_skills");
-			for (int i = 0; i < ps.Count; i++)
-			{
-				if (Json.Int(ps[i]["player_id"]) != playerId)
-				{
+			for (int i = 0; i < ps.Count; i++) {
+				if (Json.Int(ps[i]["player_id"]) != playerId) {
 					continue;
 				}
-				m.skills.Add(new MemberSkill
-				{
+				m.skills.Add(new MemberSkill {
 					skill_id = Json.Int(ps[i]["skill_id"]),
 					skill_level = Json.Int(ps[i]["skill_level"]),
 					skill_level_initial = Json.Int(ps[i]["skill_level_initial"]),
@@ -372,26 +343,18 @@ namespace GameServer
 			return m;
 		}
 
-		Reply CreateInitialMember()
-		{
+		Reply CreateInitialMember() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			JsonData starters = master.List("new_user")["starter_players"];
 			Order order = u.FindOrder(1);
-			if (order == null)
-			{
+			if (order == null) {
 				order = new Order { order_number = 1 };
 				u.orders.Insert(0, order);
 			}
 			// Asking again (a tutorial restarted) gives the same team, not a second one.
-			for (int i = 0; i < 4; i++)
-			{
+			for (int i = 0; i < 4; i++) {
 				int pid = i < starters.Count ? Json.Int(starters[i]) : 0;
-				if (pid != 0 && u.FindMember(pid) == null)
-				{
+				if (pid != 0 && u.FindMember(pid) == null) {
 					u.members.Add(NewMember(pid));
 				}
 				order.player_ids[i] = pid;
@@ -407,34 +370,28 @@ namespace GameServer
 		// ---------------------------------------------------------------- life and megaphones
 
 		/// <summary>Credits one life per 1800 s since dt_stamina, up to stamina_max.</summary>
-		void CreditLife(User u, DateTime now)
-		{
-			if (u.stamina_curr >= u.stamina_max)
-			{
+		void CreditLife(User u, DateTime now) {
+			if (u.stamina_curr >= u.stamina_max) {
 				return;
 			}
 			DateTime since = ParseTime(u.dt_stamina, now);
 			int elapsed = (int)Math.Max(0, (now - since).TotalSeconds);
 			int gained = elapsed / LifeInterval;
-			if (gained <= 0)
-			{
+			if (gained <= 0) {
 				return;
 			}
 			u.stamina_curr = Math.Min(u.stamina_max, u.stamina_curr + gained);
 			u.dt_stamina = u.stamina_curr >= u.stamina_max ? Format(now) : Format(since.AddSeconds(gained * LifeInterval));
 		}
 
-		JsonData LifeRow(User u, DateTime now, bool withElapsed)
-		{
+		JsonData LifeRow(User u, DateTime now, bool withElapsed) {
 			JsonData o = Json.Obj();
 			o["stamina_max"] = u.stamina_max;
 			o["stamina_curr"] = u.stamina_curr;
 			o["dt_stamina"] = u.dt_stamina;
-			if (withElapsed)
-			{
+			if (withElapsed) {
 				int elapsed = 0;
-				if (u.stamina_curr < u.stamina_max)
-				{
+				if (u.stamina_curr < u.stamina_max) {
 					elapsed = (int)Math.Max(0, (now - ParseTime(u.dt_stamina, now)).TotalSeconds);
 				}
 				o["elapsed_sec"] = elapsed;
@@ -443,23 +400,16 @@ namespace GameServer
 		}
 
 		/// <summary>Sets life and restarts the recovery period when it was full before.</summary>
-		void SetLife(User u, int newValue, DateTime now)
-		{
+		void SetLife(User u, int newValue, DateTime now) {
 			bool wasFull = u.stamina_curr >= u.stamina_max;
 			u.stamina_curr = Math.Max(0, newValue);
-			if (wasFull || u.stamina_curr >= u.stamina_max)
-			{
+			if (wasFull || u.stamina_curr >= u.stamina_max) {
 				u.dt_stamina = Format(now);
 			}
 		}
 
-		Reply GetUserLife()
-		{
+		Reply GetUserLife() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			DateTime now = Now();
 			string before = u.dt_stamina;
 			int curr = u.stamina_curr;
@@ -469,18 +419,12 @@ namespace GameServer
 			return r;
 		}
 
-		Reply SpendUserLife()
-		{
+		Reply SpendUserLife() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			DateTime now = Now();
 			CreditLife(u, now);
 			int spend = Math.Max(0, Int("spend_life_point", 1));
-			if (u.stamina_curr < spend)
-			{
+			if (u.stamina_curr < spend) {
 				// The client reads the life keys even here.
 				JsonData refused = LifeRow(u, now, false);
 				refused["result"] = 0;
@@ -497,32 +441,20 @@ namespace GameServer
 			return r;
 		}
 
-		Reply GetUserMegaphone()
-		{
+		Reply GetUserMegaphone() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			JsonData o = Json.Obj();
 			o["megaphone"] = u.megaphone;
 			return Ok(o);
 		}
 
-		Reply ChangeMegaphone()
-		{
+		Reply ChangeMegaphone() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			int amount;
-			if (!int.TryParse(Str("amount").Trim(), NumberStyles.AllowLeadingSign | NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite, CultureInfo.InvariantCulture, out amount))
-			{
+			if (!int.TryParse(Str("amount").Trim(), NumberStyles.AllowLeadingSign | NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite, CultureInfo.InvariantCulture, out amount)) {
 				return Reply.Fail("bad amount");
 			}
-			if (u.megaphone + amount < 0)
-			{
+			if (u.megaphone + amount < 0) {
 				return Reply.Fail("too few megaphones");
 			}
 			u.megaphone += amount;
@@ -531,28 +463,17 @@ namespace GameServer
 			return r;
 		}
 
-		Reply GetMegaphoneProducts()
-		{
-			if (RequestUser() == null)
-			{
-				return Reply.Fail("unknown user");
-			}
+		Reply GetMegaphoneProducts() {
+			RequestUser();
 			return Ok(Json.Copy(master.List("megaphone_products")));
 		}
 
-		Reply BuyMegaphone()
-		{
+		Reply BuyMegaphone() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			string code = Str("product_code");
 			JsonData products = master.List("megaphone_products");
-			for (int i = 0; i < products.Count; i++)
-			{
-				if ((string)products[i]["product_code"] == code)
-				{
+			for (int i = 0; i < products.Count; i++) {
+				if ((string)products[i]["product_code"] == code) {
 					u.megaphone += Json.Int(products[i]["amount"]);
 					Reply r = Ok(Result(1), true);
 					r.LogText = "ok: " + code + " order " + Str("order_id") + " " + Str("total_price") + " yen, megaphone " + u.megaphone;
@@ -563,30 +484,21 @@ namespace GameServer
 		}
 
 		/// <summary>The first item of the given effect type that the user holds, or 0.</summary>
-		int HeldItemOfType(User u, int effectType)
-		{
+		int HeldItemOfType(User u, int effectType) {
 			JsonData items = master.List("items");
-			for (int i = 0; i < items.Count; i++)
-			{
+			for (int i = 0; i < items.Count; i++) {
 				int id = Json.Int(items[i]["item_id"]);
-				if (Json.Int(items[i]["effect_type"]) == effectType && u.ItemCount(id) > 0)
-				{
+				if (Json.Int(items[i]["effect_type"]) == effectType && u.ItemCount(id) > 0) {
 					return id;
 				}
 			}
 			return 0;
 		}
 
-		Reply GetUserRecoverItem()
-		{
+		Reply GetUserRecoverItem() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			int itemId = HeldItemOfType(u, 1);
-			if (itemId == 0)
-			{
+			if (itemId == 0) {
 				JsonData none = Result(0);
 				none["count"] = 0;
 				none["errmsg"] = "no recovery item";
@@ -601,17 +513,11 @@ namespace GameServer
 			return Ok(o);
 		}
 
-		Reply RecoverUserLife()
-		{
+		Reply RecoverUserLife() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			DateTime now = Now();
 			CreditLife(u, now);
-			if (u.stamina_curr >= u.stamina_max)
-			{
+			if (u.stamina_curr >= u.stamina_max) {
 				JsonData full = Result(2);
 				full["errmsg"] = "life already full";
 				Reply rf = Ok(full, true);
@@ -619,32 +525,24 @@ namespace GameServer
 				return rf;
 			}
 			int type = Int("recover_type");
-			if (type == 1)
-			{
+			if (type == 1) {
 				int itemId = Int("item_id");
 				JsonData item = master.Item(itemId);
-				if (item == null || Json.Int(item["effect_type"]) != 1)
-				{
+				if (item == null || Json.Int(item["effect_type"]) != 1) {
 					return Reply.Fail("not a recovery item");
 				}
-				if (u.ItemCount(itemId) <= 0)
-				{
+				if (u.ItemCount(itemId) <= 0) {
 					return Reply.Fail("no item left");
 				}
 				u.items[itemId] = u.ItemCount(itemId) - 1;
 				SetLife(u, Math.Min(u.stamina_max, u.stamina_curr + Math.Max(1, Json.Int(item["effect_value"]))), now);
-			}
-			else if (type == 2)
-			{
-				if (u.megaphone < MegaphoneRecoverStamina)
-				{
+			} else if (type == 2) {
+				if (u.megaphone < MegaphoneRecoverStamina) {
 					return Reply.Fail("too few megaphones");
 				}
 				u.megaphone -= MegaphoneRecoverStamina;
 				SetLife(u, u.stamina_max, now);
-			}
-			else
-			{
+			} else {
 				return Reply.Fail("unknown recover type");
 			}
 			Reply r = Ok(Result(1), true);
@@ -654,27 +552,19 @@ namespace GameServer
 
 		// ---------------------------------------------------------------- team and players
 
-		Reply GetAllTeamData()
-		{
+		Reply GetAllTeamData() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			JsonData o = Json.Obj();
 			JsonData members = Json.Arr();
-			foreach (Member m in u.members)
-			{
+			foreach (Member m in u.members) {
 				JsonData row = PlayerRow(m.player_id, u);
-				if (row != null)
-				{
+				if (row != null) {
 					members.Add(row);
 				}
 			}
 			o["members"] = members;
 			JsonData orders = Json.Arr();
-			for (int n = 1; n <= Math.Min(u.order_max, 5); n++)
-			{
+			for (int n = 1; n <= Math.Min(u.order_max, 5); n++) {
 				Order ord = u.FindOrder(n) ?? new Order { order_number = n };
 				orders.Add(OrderRow(ord));
 			}
@@ -686,14 +576,11 @@ namespace GameServer
 			return Ok(o);
 		}
 
-		Reply PlayerList(IEnumerable<int> ids, User u)
-		{
+		Reply PlayerList(IEnumerable<int> ids, User u) {
 			JsonData list = Json.Arr();
-			foreach (int id in ids)
-			{
+			foreach (int id in ids) {
 				JsonData row = PlayerRow(id, u);
-				if (row != null)
-				{
+				if (row != null) {
 					list.Add(row);
 				}
 			}
@@ -702,73 +589,47 @@ namespace GameServer
 			return r;
 		}
 
-		Reply GetPlayer()
-		{
+		Reply GetPlayer() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			return PlayerList(IntList("player_id"), u);
 		}
 
-		Reply GetAllTeamMembers()
-		{
+		Reply GetAllTeamMembers() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			List<int> ids = new List<int>();
-			foreach (Member m in u.members)
-			{
+			foreach (Member m in u.members) {
 				ids.Add(m.player_id);
 			}
 			return PlayerList(ids, u);
 		}
 
-		List<int> AllPlayerIds()
-		{
+		List<int> AllPlayerIds() {
 			List<int> ids = new List<int>();
 			JsonData players = master.List("players");
-			for (int i = 0; i < players.Count; i++)
-			{
+			for (int i = 0; i < players.Count; i++) {
 				ids.Add(Json.Int(players[i]["player_id"]));
 			}
 			return ids;
 		}
 
-		Reply GetBuyablePlayers()
-		{
+		Reply GetBuyablePlayers() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			List<int> ids = new List<int>();
-			foreach (int id in AllPlayerIds())
-			{
-				if (u.FindMember(id) == null)
-				{
+			foreach (int id in AllPlayerIds()) {
+				if (u.FindMember(id) == null) {
 					ids.Add(id);
 				}
 			}
 			return PlayerList(ids, u);
 		}
 
-		Reply GetAllPlayers()
-		{
+		Reply GetAllPlayers() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			List<int> all = AllPlayerIds();
 			int first = Math.Max(0, Int("limit_num_first"));
 			int amount = Int("limit_num_amount");
 			JsonData players = Json.Arr();
-			for (int i = first; i < all.Count && (amount <= 0 || players.Count < amount); i++)
-			{
+			for (int i = first; i < all.Count && (amount <= 0 || players.Count < amount); i++) {
 				players.Add(PlayerRow(all[i], u));
 			}
 			JsonData o = Json.Obj();
@@ -779,35 +640,24 @@ namespace GameServer
 			return r;
 		}
 
-		Reply BuyPlayer()
-		{
+		Reply BuyPlayer() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			int pid = Int("player_id");
 			JsonData p = master.Player(pid);
-			if (p == null)
-			{
+			if (p == null) {
 				return Reply.Fail("unknown player");
 			}
-			if (u.FindMember(pid) != null)
-			{
+			if (u.FindMember(pid) != null) {
 				return Reply.Fail("already on the team");
 			}
 			int type = Int("purchase_type", 1);
-			if (type == 1)
-			{
+			if (type == 1) {
 				int price = Json.Int(p["price_megaphone"]);
-				if (u.megaphone < price)
-				{
+				if (u.megaphone < price) {
 					return Reply.Fail("too few megaphones");
 				}
 				u.megaphone -= price;
-			}
-			else
-			{
+			} else {
 				// Trophies are never earned here.
 				return Reply.Fail("too few trophies");
 			}
@@ -819,59 +669,41 @@ namespace GameServer
 			return r;
 		}
 
-		Reply ChangeMainOrderNumber()
-		{
+		Reply ChangeMainOrderNumber() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			int n = Int("main_order_number");
-			if (n < 1 || n > u.order_max)
-			{
+			if (n < 1 || n > u.order_max) {
 				return Reply.Fail("no such order");
 			}
 			u.main_order_number = n;
 			return Ok(Result(1), true);
 		}
 
-		Reply SetTeamOrder()
-		{
+		Reply SetTeamOrder() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			int n = Int("order_number");
-			if (n < 1 || n > u.order_max)
-			{
+			if (n < 1 || n > u.order_max) {
 				return Reply.Fail("no such order");
 			}
 			List<int> ids = IntList("player_ids");
-			if (ids.Count != 4)
-			{
+			if (ids.Count != 4) {
 				return Reply.Fail("an order has four places");
 			}
 			List<int> seen = new List<int>();
-			foreach (int id in ids)
-			{
-				if (id == 0)
-				{
+			foreach (int id in ids) {
+				if (id == 0) {
 					continue;
 				}
-				if (u.FindMember(id) == null)
-				{
+				if (u.FindMember(id) == null) {
 					return Reply.Fail("player " + id + " is not on the team");
 				}
-				if (seen.Contains(id))
-				{
+				if (seen.Contains(id)) {
 					return Reply.Fail("player " + id + " placed twice");
 				}
 				seen.Add(id);
 			}
 			Order order = u.FindOrder(n);
-			if (order == null)
-			{
+			if (order == null) {
 				order = new Order { order_number = n };
 				u.orders.Add(order);
 				u.orders.Sort((a, b) => a.order_number.CompareTo(b.order_number));
@@ -883,12 +715,10 @@ namespace GameServer
 		}
 
 		/// <summary>MPitcher rows, made from the NPC pitcher of the same id (no caller reaches this).</summary>
-		Reply GetMPitchersData()
-		{
+		Reply GetMPitchersData() {
 			JsonData npc = master.NpcPitcher(Int("pitcher_id"));
 			JsonData list = Json.Arr();
-			if (npc != null)
-			{
+			if (npc != null) {
 				JsonData row = Json.Obj();
 				row["pitcher_id"] = Json.Int(npc["npc_pitcher_id"]);
 				row["player_id"] = Json.Int(npc["player_id"]);
@@ -900,8 +730,7 @@ namespace GameServer
 				row["power_max"] = Json.Int(npc["power"]);
 				row["control_max"] = Json.Int(npc["control"]);
 				string[,] map = { { "slider", "r" }, { "shoot", "l" }, { "curve", "r_d" }, { "sinker", "l_d" }, { "fork", "d" } };
-				for (int i = 0; i < map.GetLength(0); i++)
-				{
+				for (int i = 0; i < map.GetLength(0); i++) {
 					row[map[i, 0] + "_course"] = Json.Int(npc["course_" + map[i, 1]]);
 					row[map[i, 0] + "_speed"] = Json.Int(npc["speed_" + map[i, 1]]);
 				}
@@ -915,20 +744,16 @@ namespace GameServer
 
 		// ---------------------------------------------------------------- quest, stage, battle
 
-		Reply GetQuest()
-		{
+		Reply GetQuest() {
 			int type = Int("type", 0);
 			JsonData quests = master.List("quests");
 			JsonData list = Json.Arr();
-			for (int i = 0; i < quests.Count; i++)
-			{
-				if (type == 0 || Json.Int(quests[i]["quest_type"]) == type)
-				{
+			for (int i = 0; i < quests.Count; i++) {
+				if (type == 0 || Json.Int(quests[i]["quest_type"]) == type) {
 					list.Add(Json.Copy(quests[i]));
 				}
 			}
-			if (list.Count == 0)
-			{
+			if (list.Count == 0) {
 				return Reply.False("no quest of type " + type);
 			}
 			Reply r = Ok(list);
@@ -936,26 +761,21 @@ namespace GameServer
 			return r;
 		}
 
-		Reply GetStage()
-		{
+		Reply GetStage() {
 			int questId = Int("quest_id");
 			JsonData stages = master.List("stages");
 			List<JsonData> found = new List<JsonData>();
-			for (int i = 0; i < stages.Count; i++)
-			{
-				if (Json.Int(stages[i]["quest_id"]) == questId)
-				{
+			for (int i = 0; i < stages.Count; i++) {
+				if (Json.Int(stages[i]["quest_id"]) == questId) {
 					found.Add(stages[i]);
 				}
 			}
-			if (found.Count == 0)
-			{
+			if (found.Count == 0) {
 				return Reply.False("no stage in quest " + questId);
 			}
 			found.Sort((a, b) => Json.Int(a["stage_number"]).CompareTo(Json.Int(b["stage_number"])));
 			JsonData list = Json.Arr();
-			foreach (JsonData s in found)
-			{
+			foreach (JsonData s in found) {
 				list.Add(StageRow(s));
 			}
 			Reply r = Ok(list);
@@ -963,35 +783,25 @@ namespace GameServer
 			return r;
 		}
 
-		Reply GetNpcPitcher()
-		{
+		Reply GetNpcPitcher() {
 			JsonData npc = master.NpcPitcher(Int("npc_pitcher_id"));
-			if (npc == null)
-			{
+			if (npc == null) {
 				return Reply.False("no such pitcher");
 			}
 			return Ok(Json.Copy(npc));
 		}
 
-		Reply UseStrategyBoard()
-		{
+		Reply UseStrategyBoard() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			int itemId = Int("item_id", 4);
 			JsonData item = master.Item(itemId);
-			if (item == null || Json.Int(item["effect_type"]) != 4)
-			{
+			if (item == null || Json.Int(item["effect_type"]) != 4) {
 				return Reply.Fail("not a strategy board");
 			}
-			if (master.Stage(Int("stage_id")) == null)
-			{
+			if (master.Stage(Int("stage_id")) == null) {
 				return Reply.Fail("unknown stage");
 			}
-			if (u.ItemCount(itemId) <= 0)
-			{
+			if (u.ItemCount(itemId) <= 0) {
 				return Reply.Fail("no item left");
 			}
 			u.items[itemId] = u.ItemCount(itemId) - 1;
@@ -1001,41 +811,30 @@ namespace GameServer
 		}
 
 		/// <summary>Lowers a member's condition and records it in the reply's cond map.</summary>
-		void LowerCondition(Member m, int by, JsonData cond)
-		{
+		void LowerCondition(Member m, int by, JsonData cond) {
 			m.cond = Math.Max(0, m.cond - Math.Max(0, by));
 			cond[m.player_id.ToString()] = m.cond;
 		}
 
-		Reply UpStageClear()
-		{
-			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user", "Result");
-			}
+		Reply UpStageClear() {
+			User u = RequestUser("Result");
 			int stageId = Int("stage_id");
 			JsonData stage = master.Stage(stageId);
-			if (stage == null || Json.Int(stage["quest_id"]) != Int("quest_id"))
-			{
+			if (stage == null || Json.Int(stage["quest_id"]) != Int("quest_id")) {
 				return Reply.Fail("unknown stage", "Result");
 			}
-			if (u.cleared_stage < Json.Int(stage["pre_stage_id"]))
-			{
+			if (u.cleared_stage < Json.Int(stage["pre_stage_id"])) {
 				return Reply.Fail("stage not open yet", "Result");
 			}
 			JsonData cond = Json.Obj();
 			List<string> gains = new List<string>();
-			foreach (string key in req.Keys)
-			{
-				if (!key.StartsWith("exp_"))
-				{
+			foreach (string key in req.Keys) {
+				if (!key.StartsWith("exp_")) {
 					continue;
 				}
 				int pid;
 				Member m = int.TryParse(key.Substring(4), out pid) ? u.FindMember(pid) : null;
-				if (m == null)
-				{
+				if (m == null) {
 					continue;
 				}
 				int gain = Math.Max(0, Json.Int(req[key]));
@@ -1054,15 +853,9 @@ namespace GameServer
 			return r;
 		}
 
-		Reply UpGameOver()
-		{
-			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user", "Result");
-			}
-			if (master.Stage(Int("stage_id")) == null)
-			{
+		Reply UpGameOver() {
+			User u = RequestUser("Result");
+			if (master.Stage(Int("stage_id")) == null) {
 				return Reply.Fail("unknown stage", "Result");
 			}
 			JsonData o = Json.Obj();
@@ -1070,19 +863,12 @@ namespace GameServer
 			return Ok(o);
 		}
 
-		Reply UpTeamMemberCondition()
-		{
+		Reply UpTeamMemberCondition() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			JsonData cond = Json.Obj();
-			foreach (int pid in IntList("down_players"))
-			{
+			foreach (int pid in IntList("down_players")) {
 				Member m = u.FindMember(pid);
-				if (m != null && !cond.Keys.Contains(pid.ToString()))
-				{
+				if (m != null && !cond.Keys.Contains(pid.ToString())) {
 					LowerCondition(m, Json.Int(master.Player(pid)["condition_consumption"]), cond);
 				}
 			}
@@ -1095,35 +881,25 @@ namespace GameServer
 
 		// ---------------------------------------------------------------- items and presents
 
-		Reply GetUserItem()
-		{
+		Reply GetUserItem() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			int effectType = Int("effect_type", 0);
 			List<int> ids = new List<int>(u.items.Keys);
 			ids.Sort();
 			// sort_item_ids, when given, come first in that order.
 			List<int> order = IntList("sort_item_ids");
-			foreach (int id in ids)
-			{
-				if (!order.Contains(id))
-				{
+			foreach (int id in ids) {
+				if (!order.Contains(id)) {
 					order.Add(id);
 				}
 			}
 			JsonData list = Json.Arr();
-			foreach (int id in order)
-			{
-				if (!u.items.ContainsKey(id))
-				{
+			foreach (int id in order) {
+				if (!u.items.ContainsKey(id)) {
 					continue;
 				}
 				JsonData row = ItemRow(id, u.items[id]);
-				if (row != null && (effectType == 0 || Json.Int(row["effect_type"]) == effectType))
-				{
+				if (row != null && (effectType == 0 || Json.Int(row["effect_type"]) == effectType)) {
 					list.Add(row);
 				}
 			}
@@ -1132,24 +908,19 @@ namespace GameServer
 			return r;
 		}
 
-		Reply GetUserPresent()
-		{
-			User u = RequestUser();
-			if (u == null)
-			{
+		Reply GetUserPresent() {
+			User u = FindUser();
+			if (u == null) {
 				return Reply.False("unknown user");
 			}
 			int max = Int("max_present_count", 200);
 			JsonData list = Json.Arr();
-			foreach (UserPresent p in u.presents)
-			{
-				if (p.status != 0 && (max <= 0 || list.Count < max))
-				{
+			foreach (UserPresent p in u.presents) {
+				if (p.status != 0 && (max <= 0 || list.Count < max)) {
 					list.Add(PresentRow(p));
 				}
 			}
-			if (list.Count == 0)
-			{
+			if (list.Count == 0) {
 				return Reply.False("no presents");
 			}
 			Reply r = Ok(list);
@@ -1157,51 +928,36 @@ namespace GameServer
 			return r;
 		}
 
-		Reply ReceiveUserPresent()
-		{
+		Reply ReceiveUserPresent() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
 			int id = Int("user_present_id");
 			UserPresent present = null;
-			foreach (UserPresent p in u.presents)
-			{
-				if (p.user_present_id == id)
-				{
+			foreach (UserPresent p in u.presents) {
+				if (p.user_present_id == id) {
 					present = p;
 				}
 			}
-			if (present == null || present.status == 0)
-			{
+			if (present == null || present.status == 0) {
 				return Reply.Fail("no such present");
 			}
-			if (present.status == 2)
-			{
+			if (present.status == 2) {
 				return Reply.Fail("present already received");
 			}
 			JsonData m = master.Present(present.present_id);
-			if (m == null)
-			{
+			if (m == null) {
 				return Reply.Fail("no such present");
 			}
 			int type = Json.Int(m["present_type"]);
 			int amount = Json.Int(m["present_amount"]);
 			string got;
-			if (type == 1)
-			{
+			if (type == 1) {
 				u.megaphone += amount;
 				got = amount + " megaphones";
-			}
-			else if (type == 2)
-			{
+			} else if (type == 2) {
 				int itemId = Json.Int(m["present_type_id"]);
 				u.items[itemId] = u.ItemCount(itemId) + amount;
 				got = amount + " of item " + itemId;
-			}
-			else
-			{
+			} else {
 				return Reply.Fail("unknown present type");
 			}
 			present.status = 2;
@@ -1211,27 +967,16 @@ namespace GameServer
 			return r;
 		}
 
-		Reply UseNote()
-		{
+		Reply UseNote() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
-			Member m = u.FindMember(Int("player_id"));
-			if (m == null)
-			{
-				return Reply.Fail("player is not on the team");
-			}
+			Member m = RequestMember(u, Int("player_id"));
 			int itemId = Int("item_id");
 			JsonData item = master.Item(itemId);
-			if (item == null || Json.Int(item["effect_type"]) != 2)
-			{
+			if (item == null || Json.Int(item["effect_type"]) != 2) {
 				return Reply.Fail("not a note");
 			}
 			int count = Math.Max(1, Int("cnt_use", 1));
-			if (u.ItemCount(itemId) < count)
-			{
+			if (u.ItemCount(itemId) < count) {
 				return Reply.Fail("no item left");
 			}
 			u.items[itemId] = u.ItemCount(itemId) - count;
@@ -1244,43 +989,27 @@ namespace GameServer
 			return r;
 		}
 
-		Reply RecoveryCondition()
-		{
+		Reply RecoveryCondition() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
-			Member m = u.FindMember(Int("player_id"));
-			if (m == null)
-			{
-				return Reply.Fail("player is not on the team");
-			}
-			if (m.cond >= FullCondition)
-			{
+			Member m = RequestMember(u, Int("player_id"));
+			if (m.cond >= FullCondition) {
 				return Reply.Fail("condition already full");
 			}
 			int itemId = Int("item_id", -1);
 			int pre, post;
-			if (itemId == 0)
-			{
-				if (u.megaphone < MegaphoneRecoverCondition)
-				{
+			if (itemId == 0) {
+				if (u.megaphone < MegaphoneRecoverCondition) {
 					return Reply.Fail("too few megaphones");
 				}
 				pre = u.megaphone;
 				u.megaphone -= MegaphoneRecoverCondition;
 				post = u.megaphone;
-			}
-			else
-			{
+			} else {
 				JsonData item = master.Item(itemId);
-				if (item == null || Json.Int(item["effect_type"]) != 3)
-				{
+				if (item == null || Json.Int(item["effect_type"]) != 3) {
 					return Reply.Fail("not a condition item");
 				}
-				if (u.ItemCount(itemId) <= 0)
-				{
+				if (u.ItemCount(itemId) <= 0) {
 					return Reply.Fail("no item left");
 				}
 				pre = u.ItemCount(itemId);
@@ -1300,22 +1029,18 @@ namespace GameServer
 
 		// ---------------------------------------------------------------- skills and training
 
-		Reply GetSkillMaster()
-		{
+		Reply GetSkillMaster() {
 			JsonData skills = master.List("skills");
 			JsonData bySkill = Json.Obj();
-			for (int i = 0; i < skills.Count; i++)
-			{
+			for (int i = 0; i < skills.Count; i++) {
 				string id = Json.Int(skills[i]["skill_id"]).ToString();
 				string level = Json.Int(skills[i]["skill_level"]).ToString();
-				if (!bySkill.Keys.Contains(id))
-				{
+				if (!bySkill.Keys.Contains(id)) {
 					bySkill[id] = Json.Obj();
 				}
 				bySkill[id][level] = Json.Copy(skills[i]);
 			}
-			if (bySkill.Count == 0)
-			{
+			if (bySkill.Count == 0) {
 				return Reply.False("no skills");
 			}
 			JsonData o = Json.Obj();
@@ -1324,54 +1049,41 @@ namespace GameServer
 			return Ok(o);
 		}
 
-		int SkillNegative(int skillId)
-		{
+		int SkillNegative(int skillId) {
 			JsonData rows = master.List("skills");
-			for (int i = 0; i < rows.Count; i++)
-			{
-				if (Json.Int(rows[i]["skill_id"]) == skillId)
-				{
+			for (int i = 0; i < rows.Count; i++) {
+				if (Json.Int(rows[i]["skill_id"]) == skillId) {
 					return Json.Int(rows[i]["skill_negative"]);
 				}
 			}
 			return 0;
 		}
 
-		Reply GetMemberSkills()
-		{
-			User u = RequestUser();
-			if (u == null)
-			{
+		Reply GetMemberSkills() {
+			User u = FindUser();
+			if (u == null) {
 				return Reply.False("unknown user");
 			}
 			List<int> only = IntList("player_id");
 			JsonData list = Json.Arr();
 			List<Member> players = new List<Member>(u.members);
-			foreach (int pid in only)
-			{
+			foreach (int pid in only) {
 				// A player not owned yet is shown with the skills he would join with.
-				if (u.FindMember(pid) == null && master.Player(pid) != null)
-				{
+				if (u.FindMember(pid) == null && master.Player(pid) != null) {
 					players.Add(NewMember(pid));
 				}
 			}
-			foreach (Member m in players)
-			{
-				if (only.Count > 0 && !only.Contains(m.player_id))
-				{
+			foreach (Member m in players) {
+				if (only.Count > 0 && !only.Contains(m.player_id)) {
 					continue;
 				}
-				foreach (MemberSkill s in m.skills)
-				{
+				foreach (MemberSkill s in m.skills) {
 					JsonData row = Json.Obj();
 					row["player_id"] = m.player_id;
 					row["skill_id"] = s.skill_id;
-					if (s.skill_level > 0)
-					{
+					if (s.skill_level > 0) {
 						row["skill_level"] = s.skill_level;
-					}
-					else
-					{
+					} else {
 						row["skill_level"] = null;
 					}
 					row["skill_level_initial"] = s.skill_level_initial;
@@ -1380,8 +1092,7 @@ namespace GameServer
 					list.Add(row);
 				}
 			}
-			if (list.Count == 0)
-			{
+			if (list.Count == 0) {
 				return Reply.False("no skills");
 			}
 			Reply r = Ok(list);
@@ -1390,83 +1101,58 @@ namespace GameServer
 		}
 
 		/// <summary>The level after the current one, as the client works it out (-1 = none).</summary>
-		static int NextSkillLevel(MemberSkill s, int negative)
-		{
-			if (s.skill_level_max <= s.skill_level)
-			{
+		static int NextSkillLevel(MemberSkill s, int negative) {
+			if (s.skill_level_max <= s.skill_level) {
 				return -1;
 			}
-			if (negative == 1)
-			{
+			if (negative == 1) {
 				return s.skill_level - 1;
 			}
 			return Math.Max(s.skill_level + 1, s.skill_level_initial);
 		}
 
-		Reply UpSkillLevel()
-		{
+		Reply UpSkillLevel() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
-			Member m = u.FindMember(Int("player_id"));
-			if (m == null)
-			{
-				return Reply.Fail("player is not on the team");
-			}
+			Member m = RequestMember(u, Int("player_id"));
 			int skillId = Int("skill_id");
 			MemberSkill s = m.FindSkill(skillId);
-			if (s == null)
-			{
+			if (s == null) {
 				return Reply.Fail("the player cannot learn this skill");
 			}
 			int next = NextSkillLevel(s, SkillNegative(skillId));
-			if (next < 0)
-			{
+			if (next < 0) {
 				return Reply.Fail("skill already at its highest level");
 			}
-			if (Has("skill_level") && Int("skill_level") != next)
-			{
+			if (Has("skill_level") && Int("skill_level") != next) {
 				return Reply.Fail("the next level is " + next);
 			}
 			JsonData row = master.Skill(skillId, next);
-			if (row == null)
-			{
+			if (row == null) {
 				return Reply.Fail("no such skill level");
 			}
 			int costType = Int("cost_type");
 			int postCost;
-			if (costType == 2)
-			{
+			if (costType == 2) {
 				int cost = Json.Int(row["need_megaphone"]);
-				if (cost <= 0)
-				{
+				if (cost <= 0) {
 					return Reply.Fail("this level is not paid with megaphones");
 				}
-				if (u.megaphone < cost)
-				{
+				if (u.megaphone < cost) {
 					return Reply.Fail("too few megaphones");
 				}
 				u.megaphone -= cost;
 				postCost = u.megaphone;
-			}
-			else if (costType == 1)
-			{
+			} else if (costType == 1) {
 				int cost = Json.Int(row["need_exp"]);
-				if (cost <= 0)
-				{
+				if (cost <= 0) {
 					return Reply.Fail("this level is not paid with exp");
 				}
-				if (m.exp < cost)
-				{
+				if (m.exp < cost) {
 					return Reply.Fail("too little exp");
 				}
 				m.exp -= cost;
 				postCost = m.exp;
-			}
-			else
-			{
+			} else {
 				return Reply.Fail("unknown cost type");
 			}
 			s.skill_level = next;
@@ -1481,15 +1167,12 @@ namespace GameServer
 		}
 
 		/// <summary>Exp to raise an ability from curr to last, band by band as the client sums it.</summary>
-		int AbilityUpExp(int curr, int last)
-		{
+		int AbilityUpExp(int curr, int last) {
 			JsonData bands = master.List("ability_ups");
 			int pt = 0;
 			int check = curr + 1;
-			for (int i = 0; i < bands.Count; i++)
-			{
-				while (check <= last && check <= Json.Int(bands[i]["ability_max"]))
-				{
+			for (int i = 0; i < bands.Count; i++) {
+				while (check <= last && check <= Json.Int(bands[i]["ability_max"])) {
 					pt += Json.Int(bands[i]["need_exp"]);
 					check++;
 				}
@@ -1497,21 +1180,11 @@ namespace GameServer
 			return pt;
 		}
 
-		Reply UpAbility()
-		{
+		Reply UpAbility() {
 			User u = RequestUser();
-			if (u == null)
-			{
-				return Reply.Fail("unknown user");
-			}
-			Member m = u.FindMember(Int("player_id"));
-			if (m == null)
-			{
-				return Reply.Fail("player is not on the team");
-			}
+			Member m = RequestMember(u, Int("player_id"));
 			int target = Int("target_ability");
-			if (target != 1 && target != 2)
-			{
+			if (target != 1 && target != 2) {
 				return Reply.Fail("unknown ability");
 			}
 			JsonData p = master.Player(m.player_id);
@@ -1519,22 +1192,17 @@ namespace GameServer
 			int pre = target == 1 ? m.technique : m.power;
 			int up = Math.Max(1, Int("up_value", 1));
 			int after = Math.Min(max, pre + up);
-			if (after <= pre)
-			{
+			if (after <= pre) {
 				return Reply.Fail("ability already at its maximum");
 			}
 			int cost = AbilityUpExp(pre, after);
-			if (m.exp < cost)
-			{
+			if (m.exp < cost) {
 				return Reply.Fail("too little exp");
 			}
 			m.exp -= cost;
-			if (target == 1)
-			{
+			if (target == 1) {
 				m.technique = after;
-			}
-			else
-			{
+			} else {
 				m.power = after;
 			}
 			JsonData o = Result(1);
@@ -1547,8 +1215,7 @@ namespace GameServer
 			return r;
 		}
 
-		Reply GetMasterData()
-		{
+		Reply GetMasterData() {
 			JsonData o = Json.Obj();
 			o["ability_ups"] = Json.Copy(master.List("ability_ups"));
 			o["player_conditions"] = Json.Copy(master.List("player_conditions"));
@@ -1559,8 +1226,7 @@ namespace GameServer
 		// ---------------------------------------------------------------- images
 
 		/// <summary>No art is kept: every image is a blank 1x1 PNG (missing art is a blank placeholder).</summary>
-		Reply GetImg()
-		{
+		Reply GetImg() {
 			string path = Str("img");
 			Reply r = new Reply { Bytes = BlankPng, ContentType = "image/png" };
 			r.LogText = "ok: blank image for " + (path.Length > 0 ? path : "(no path)");

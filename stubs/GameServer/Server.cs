@@ -12,10 +12,8 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-namespace GameServer
-{
-	public class Server
-	{
+namespace GameServer {
+	public class Server {
 		readonly string stateFile;
 		readonly object gate = new object();
 		TcpListener listener;
@@ -29,15 +27,13 @@ namespace GameServer
 		/// <summary>Where the one-line-per-request log goes (null = nowhere).</summary>
 		public TextWriter Log = Console.Out;
 
-		public Server(string stateFile, string masterFile)
-		{
+		public Server(string stateFile, string masterFile) {
 			this.stateFile = stateFile;
 			Master = new Master(masterFile);
 			State = (stateFile != null && File.Exists(stateFile)) ? State.Load(stateFile) : new State();
 		}
 
-		public int Start(int port)
-		{
+		public int Start(int port) {
 			listener = new TcpListener(IPAddress.Loopback, port);
 			listener.Start();
 			running = true;
@@ -47,32 +43,23 @@ namespace GameServer
 			return ((IPEndPoint)listener.LocalEndpoint).Port;
 		}
 
-		public void Stop()
-		{
+		public void Stop() {
 			running = false;
-			if (listener != null)
-			{
+			if (listener != null) {
 				listener.Stop();
 			}
-			if (acceptThread != null)
-			{
+			if (acceptThread != null) {
 				acceptThread.Join(2000);
 			}
 		}
 
-		void AcceptLoop()
-		{
-			while (running)
-			{
+		void AcceptLoop() {
+			while (running) {
 				TcpClient client;
-				try
-				{
+				try {
 					client = listener.AcceptTcpClient();
-				}
-				catch (Exception)
-				{
-					if (!running)
-					{
+				} catch (Exception) {
+					if (!running) {
 						return;
 					}
 					continue;
@@ -82,21 +69,15 @@ namespace GameServer
 		}
 
 		/// <summary>Runs one action on the state; the answer is JSON text, or raw bytes for getImg.</summary>
-		public Reply Handle(string action, string requestJson)
-		{
-			lock (gate)
-			{
+		public Reply Handle(string action, string requestJson) {
+			lock (gate) {
 				Reply reply;
-				try
-				{
+				try {
 					reply = new Actions(this).Run(action, requestJson);
-				}
-				catch (Exception e)
-				{
+				} catch (Exception e) {
 					reply = Reply.Fail("server error: " + e.Message);
 				}
-				if (reply.Changed && stateFile != null)
-				{
+				if (reply.Changed && stateFile != null) {
 					State.Save(stateFile);
 				}
 				WriteLog(action + " " + reply.LogText);
@@ -104,36 +85,29 @@ namespace GameServer
 			}
 		}
 
-		void WriteLog(string line)
-		{
+		void WriteLog(string line) {
 			TextWriter w = Log;
-			if (w != null)
-			{
+			if (w != null) {
 				w.WriteLine(line);
 				w.Flush();
 			}
 		}
 
-		void Serve(TcpClient client)
-		{
-			try
-			{
-				using (client)
-				{
+		void Serve(TcpClient client) {
+			try {
+				using (client) {
 					client.ReceiveTimeout = 30000;
 					NetworkStream stream = client.GetStream();
 					string requestLine;
 					Dictionary<string, string> headers = ReadHead(stream, out requestLine);
-					if (requestLine == null)
-					{
+					if (requestLine == null) {
 						return;
 					}
 					string[] parts = requestLine.Split(' ');
 					string target = parts.Length > 1 ? parts[1] : "/";
 
 					string expect;
-					if (headers.TryGetValue("expect", out expect) && expect.Trim().ToLowerInvariant() == "100-continue")
-					{
+					if (headers.TryGetValue("expect", out expect) && expect.Trim().ToLowerInvariant() == "100-continue") {
 						byte[] cont = Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n");
 						stream.Write(cont, 0, cont.Length);
 					}
@@ -141,17 +115,14 @@ namespace GameServer
 
 					string query = "";
 					int q = target.IndexOf('?');
-					if (q >= 0)
-					{
+					if (q >= 0) {
 						query = target.Substring(q + 1);
 					}
 					Dictionary<string, string> args = ParseForm(query);
 					string contentType;
 					headers.TryGetValue("content-type", out contentType);
-					if (contentType == null || contentType.IndexOf("multipart", StringComparison.OrdinalIgnoreCase) < 0)
-					{
-						foreach (KeyValuePair<string, string> kv in ParseForm(Encoding.UTF8.GetString(body)))
-						{
+					if (contentType == null || contentType.IndexOf("multipart", StringComparison.OrdinalIgnoreCase) < 0) {
+						foreach (KeyValuePair<string, string> kv in ParseForm(Encoding.UTF8.GetString(body))) {
 							args[kv.Key] = kv.Value;
 						}
 					}
@@ -160,129 +131,97 @@ namespace GameServer
 					args.TryGetValue("action", out action);
 					string param;
 					args.TryGetValue("params", out param);
-					if (param == null)
-					{
+					if (param == null) {
 						param = "";
 					}
 
 					// The client encrypts every request; a plain one is answered plainly.
 					bool encrypted = false;
 					string requestJson = param;
-					if (param.Length > 0)
-					{
-						try
-						{
+					if (param.Length > 0) {
+						try {
 							requestJson = AppEncrypt.decrypt(param.Replace(' ', '+')).Trim('\0');
 							encrypted = true;
-						}
-						catch (Exception)
-						{
+						} catch (Exception) {
 							requestJson = param;
 						}
-					}
-					else
-					{
+					} else {
 						encrypted = false;
 					}
 
-					if (string.IsNullOrEmpty(action))
-					{
+					if (string.IsNullOrEmpty(action)) {
 						WriteLog("(no action) " + requestLine);
 						Respond(stream, "404 Not Found", "text/plain", Encoding.UTF8.GetBytes("no action"));
 						return;
 					}
 
 					Reply reply = Handle(action, requestJson);
-					if (reply.Unknown)
-					{
+					if (reply.Unknown) {
 						Respond(stream, "404 Not Found", "text/plain", Encoding.UTF8.GetBytes("unknown action " + action));
-					}
-					else if (reply.Bytes != null)
-					{
+					} else if (reply.Bytes != null) {
 						Respond(stream, "200 OK", reply.ContentType, reply.Bytes);
-					}
-					else
-					{
+					} else {
 						string text = encrypted ? AppEncrypt.encrypt(reply.Text) : reply.Text;
 						Respond(stream, "200 OK", "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(text));
 					}
 				}
-			}
-			catch (Exception e)
-			{
+			} catch (Exception e) {
 				WriteLog("(connection error) " + e.Message);
 			}
 		}
 
-		static Dictionary<string, string> ReadHead(Stream stream, out string requestLine)
-		{
+		static Dictionary<string, string> ReadHead(Stream stream, out string requestLine) {
 			Dictionary<string, string> headers = new Dictionary<string, string>();
 			requestLine = ReadLine(stream);
-			while (requestLine != null && requestLine.Length == 0)
-			{
+			while (requestLine != null && requestLine.Length == 0) {
 				requestLine = ReadLine(stream);
 			}
-			if (requestLine == null)
-			{
+			if (requestLine == null) {
 				return headers;
 			}
 			string line;
-			while ((line = ReadLine(stream)) != null && line.Length > 0)
-			{
+			while ((line = ReadLine(stream)) != null && line.Length > 0) {
 				int c = line.IndexOf(':');
-				if (c > 0)
-				{
+				if (c > 0) {
 					headers[line.Substring(0, c).Trim().ToLowerInvariant()] = line.Substring(c + 1).Trim();
 				}
 			}
 			return headers;
 		}
 
-		static string ReadLine(Stream stream)
-		{
+		static string ReadLine(Stream stream) {
 			List<byte> bytes = new List<byte>();
-			while (true)
-			{
+			while (true) {
 				int b = stream.ReadByte();
-				if (b < 0)
-				{
+				if (b < 0) {
 					return bytes.Count > 0 ? Encoding.ASCII.GetString(bytes.ToArray()) : null;
 				}
-				if (b == '\n')
-				{
+				if (b == '\n') {
 					break;
 				}
-				if (b != '\r')
-				{
+				if (b != '\r') {
 					bytes.Add((byte)b);
 				}
 			}
 			return Encoding.ASCII.GetString(bytes.ToArray());
 		}
 
-		static byte[] ReadBody(Stream stream, Dictionary<string, string> headers)
-		{
+		static byte[] ReadBody(Stream stream, Dictionary<string, string> headers) {
 			string te;
-			if (headers.TryGetValue("transfer-encoding", out te) && te.ToLowerInvariant().Contains("chunked"))
-			{
+			if (headers.TryGetValue("transfer-encoding", out te) && te.ToLowerInvariant().Contains("chunked")) {
 				MemoryStream all = new MemoryStream();
-				while (true)
-				{
+				while (true) {
 					string sizeLine = ReadLine(stream);
-					if (sizeLine == null)
-					{
+					if (sizeLine == null) {
 						break;
 					}
 					int semi = sizeLine.IndexOf(';');
-					if (semi >= 0)
-					{
+					if (semi >= 0) {
 						sizeLine = sizeLine.Substring(0, semi);
 					}
 					int size = Convert.ToInt32(sizeLine.Trim(), 16);
-					if (size == 0)
-					{
-						while (!string.IsNullOrEmpty(ReadLine(stream)))
-						{
+					if (size == 0) {
+						while (!string.IsNullOrEmpty(ReadLine(stream))) {
 						}
 						break;
 					}
@@ -294,40 +233,32 @@ namespace GameServer
 			}
 			string len;
 			int n;
-			if (headers.TryGetValue("content-length", out len) && int.TryParse(len.Trim(), out n) && n > 0)
-			{
+			if (headers.TryGetValue("content-length", out len) && int.TryParse(len.Trim(), out n) && n > 0) {
 				return ReadExact(stream, n);
 			}
 			return new byte[0];
 		}
 
-		static byte[] ReadExact(Stream stream, int n)
-		{
+		static byte[] ReadExact(Stream stream, int n) {
 			byte[] buf = new byte[n];
 			int got = 0;
-			while (got < n)
-			{
+			while (got < n) {
 				int r = stream.Read(buf, got, n - got);
-				if (r <= 0)
-				{
+				if (r <= 0) {
 					break;
 				}
 				got += r;
 			}
-			if (got < n)
-			{
+			if (got < n) {
 				Array.Resize(ref buf, got);
 			}
 			return buf;
 		}
 
-		static Dictionary<string, string> ParseForm(string text)
-		{
+		static Dictionary<string, string> ParseForm(string text) {
 			Dictionary<string, string> result = new Dictionary<string, string>();
-			foreach (string pair in text.Split('&'))
-			{
-				if (pair.Length == 0)
-				{
+			foreach (string pair in text.Split('&')) {
+				if (pair.Length == 0) {
 					continue;
 				}
 				int eq = pair.IndexOf('=');
@@ -338,13 +269,11 @@ namespace GameServer
 			return result;
 		}
 
-		static string UrlDecode(string s)
-		{
+		static string UrlDecode(string s) {
 			return Uri.UnescapeDataString(s.Replace('+', ' '));
 		}
 
-		static void Respond(Stream stream, string status, string contentType, byte[] body)
-		{
+		static void Respond(Stream stream, string status, string contentType, byte[] body) {
 			string head = "HTTP/1.1 " + status + "\r\n"
 				+ "Content-Type: " + contentType + "\r\n"
 				+ "Content-Length: " + body.Length + "\r\n"
@@ -357,8 +286,7 @@ namespace GameServer
 	}
 
 	/// <summary>What an action answers: JSON text (encrypted on the way out) or raw bytes.</summary>
-	public class Reply
-	{
+	public class Reply {
 		public string Text;
 		public byte[] Bytes;
 		public string ContentType;
@@ -366,20 +294,17 @@ namespace GameServer
 		public bool Unknown;
 		public string LogText = "ok";
 
-		public static Reply Json(LitJson.JsonData data, bool changed)
-		{
+		public static Reply Json(LitJson.JsonData data, bool changed) {
 			return new Reply { Text = data.ToJson(), Changed = changed };
 		}
 
 		/// <summary>The literal body `false`, which several client sites accept as "nothing".</summary>
-		public static Reply False(string why)
-		{
+		public static Reply False(string why) {
 			return new Reply { Text = "false", LogText = "false: " + why };
 		}
 
 		/// <summary>A refusal: {"result":0,"errmsg":...} (key name given for upStageClear's "Result").</summary>
-		public static Reply Fail(string errmsg, string resultKey = "result")
-		{
+		public static Reply Fail(string errmsg, string resultKey = "result") {
 			LitJson.JsonData o = GameServer.Json.Obj();
 			o[resultKey] = 0;
 			o["errmsg"] = errmsg;
@@ -387,12 +312,9 @@ namespace GameServer
 		}
 	}
 
-	public static class Program
-	{
-		public static int Main(string[] args)
-		{
-			if (args.Length < 2)
-			{
+	public static class Program {
+		public static int Main(string[] args) {
+			if (args.Length < 2) {
 				Console.Error.WriteLine("usage: GameServer.exe PORT STATEFILE [MASTERFILE]");
 				return 2;
 			}
@@ -405,8 +327,7 @@ namespace GameServer
 			Console.WriteLine("listening 127.0.0.1:" + bound);
 			Console.Out.Flush();
 			// Runs until standard input closes (or the process is killed).
-			while (Console.In.ReadLine() != null)
-			{
+			while (Console.In.ReadLine() != null) {
 			}
 			server.Stop();
 			return 0;

@@ -7,42 +7,32 @@ using System.IO;
 using System.Text;
 using LitJson;
 
-namespace GameServer
-{
-	public class State
-	{
+namespace GameServer {
+	public class State {
 		public int next_user_id = 1;
 		public int next_user_present_id = 1;
 		public List<User> users = new List<User>();
 
-		public User FindUser(int userId)
-		{
-			foreach (User u in users)
-			{
-				if (u.user_id == userId)
-				{
+		public User FindUser(int userId) {
+			foreach (User u in users) {
+				if (u.user_id == userId) {
 					return u;
 				}
 			}
 			return null;
 		}
 
-		public static State Load(string path)
-		{
+		public static State Load(string path) {
 			// items is keyed by int, which LitJson writes but cannot read back, so it is taken
 			// out of each user before the typed read and put back afterwards.
 			JsonData root = JsonMapper.ToObject(File.ReadAllText(path, Encoding.UTF8));
 			List<Dictionary<int, int>> itemsPerUser = new List<Dictionary<int, int>>();
-			if (root.Keys.Contains("users"))
-			{
-				for (int i = 0; i < root["users"].Count; i++)
-				{
+			if (root.Keys.Contains("users")) {
+				for (int i = 0; i < root["users"].Count; i++) {
 					JsonData u = root["users"][i];
 					Dictionary<int, int> items = new Dictionary<int, int>();
-					if (u.Keys.Contains("items") && u["items"] != null)
-					{
-						foreach (DictionaryEntry e in (IDictionary)u["items"])
-						{
+					if (u.Keys.Contains("items") && u["items"] != null) {
+						foreach (DictionaryEntry e in (IDictionary)u["items"]) {
 							items[int.Parse(e.Key.ToString())] = int.Parse(e.Value.ToString());
 						}
 					}
@@ -53,27 +43,23 @@ namespace GameServer
 				}
 			}
 			State state = JsonMapper.ToObject<State>(root.ToJson());
-			for (int i = 0; i < state.users.Count && i < itemsPerUser.Count; i++)
-			{
+			for (int i = 0; i < state.users.Count && i < itemsPerUser.Count; i++) {
 				state.users[i].items = itemsPerUser[i];
 			}
 			return state;
 		}
 
-		public void Save(string path)
-		{
+		public void Save(string path) {
 			string tmp = path + ".tmp";
 			File.WriteAllText(tmp, JsonMapper.ToJson(this), new UTF8Encoding(false));
-			if (File.Exists(path))
-			{
+			if (File.Exists(path)) {
 				File.Delete(path);
 			}
 			File.Move(tmp, path);
 		}
 	}
 
-	public class User
-	{
+	public class User {
 		public int user_id;
 		public string user_name = "";
 		public int status = 1;
@@ -95,46 +81,37 @@ namespace GameServer
 		public Dictionary<int, int> items = new Dictionary<int, int>();
 		public List<UserPresent> presents = new List<UserPresent>();
 
-		public Member FindMember(int playerId)
-		{
-			foreach (Member m in members)
-			{
-				if (m.player_id == playerId)
-				{
+		public Member FindMember(int playerId) {
+			foreach (Member m in members) {
+				if (m.player_id == playerId) {
 					return m;
 				}
 			}
 			return null;
 		}
 
-		public Order FindOrder(int orderNumber)
-		{
-			foreach (Order o in orders)
-			{
-				if (o.order_number == orderNumber)
-				{
+		public Order FindOrder(int orderNumber) {
+			foreach (Order o in orders) {
+				if (o.order_number == orderNumber) {
 					return o;
 				}
 			}
 			return null;
 		}
 
-		public int ItemCount(int itemId)
-		{
+		public int ItemCount(int itemId) {
 			int n;
 			return items.TryGetValue(itemId, out n) ? n : 0;
 		}
 	}
 
-	public class Order
-	{
+	public class Order {
 		public int order_number;
 		public int[] player_ids = new int[4];
 		public int status = 1;
 	}
 
-	public class Member
-	{
+	public class Member {
 		public int player_id;
 		public int exp;
 		public int technique;
@@ -142,12 +119,9 @@ namespace GameServer
 		public int cond;
 		public List<MemberSkill> skills = new List<MemberSkill>();
 
-		public MemberSkill FindSkill(int skillId)
-		{
-			foreach (MemberSkill s in skills)
-			{
-				if (s.skill_id == skillId)
-				{
+		public MemberSkill FindSkill(int skillId) {
+			foreach (MemberSkill s in skills) {
+				if (s.skill_id == skillId) {
 					return s;
 				}
 			}
@@ -155,8 +129,7 @@ namespace GameServer
 		}
 	}
 
-	public class MemberSkill
-	{
+	public class MemberSkill {
 		public int skill_id;
 		// 0 = not learned yet (sent as null).
 		public int skill_level;
@@ -164,8 +137,7 @@ namespace GameServer
 		public int skill_level_max;
 	}
 
-	public class UserPresent
-	{
+	public class UserPresent {
 		public int user_present_id;
 		public int present_id;
 		// 0 invalid, 1 not received, 2 received.
@@ -175,27 +147,21 @@ namespace GameServer
 	}
 
 	/// <summary>The master data file, kept as parsed JSON rows with lookups by id.</summary>
-	public class Master
-	{
+	public class Master {
 		public JsonData Root;
 
-		public Master(string path)
-		{
+		public Master(string path) {
 			Root = JsonMapper.ToObject(File.ReadAllText(path, Encoding.UTF8));
 		}
 
-		public JsonData List(string name)
-		{
+		public JsonData List(string name) {
 			return Root[name];
 		}
 
-		public JsonData Find(string list, string key, int id)
-		{
+		public JsonData Find(string list, string key, int id) {
 			JsonData rows = Root[list];
-			for (int i = 0; i < rows.Count; i++)
-			{
-				if (Json.Int(rows[i][key]) == id)
-				{
+			for (int i = 0; i < rows.Count; i++) {
+				if (Json.Int(rows[i][key]) == id) {
 					return rows[i];
 				}
 			}
@@ -209,13 +175,10 @@ namespace GameServer
 		public JsonData NpcPitcher(int id) { return Find("npc_pitchers", "npc_pitcher_id", id); }
 		public JsonData Present(int id) { return Find("presents", "present_id", id); }
 
-		public JsonData Skill(int skillId, int level)
-		{
+		public JsonData Skill(int skillId, int level) {
 			JsonData rows = Root["skills"];
-			for (int i = 0; i < rows.Count; i++)
-			{
-				if (Json.Int(rows[i]["skill_id"]) == skillId && Json.Int(rows[i]["skill_level"]) == level)
-				{
+			for (int i = 0; i < rows.Count; i++) {
+				if (Json.Int(rows[i]["skill_id"]) == skillId && Json.Int(rows[i]["skill_level"]) == level) {
 					return rows[i];
 				}
 			}
@@ -224,40 +187,32 @@ namespace GameServer
 	}
 
 	/// <summary>Small helpers for reading and building LitJson values.</summary>
-	public static class Json
-	{
-		public static int Int(JsonData v)
-		{
-			if (v == null)
-			{
+	public static class Json {
+		public static int Int(JsonData v) {
+			if (v == null) {
 				return 0;
 			}
-			if (v.IsInt)
-			{
+			if (v.IsInt) {
 				return (int)v;
 			}
-			if (v.IsLong)
-			{
+			if (v.IsLong) {
 				return (int)(long)v;
 			}
 			int n;
 			return int.TryParse(v.ToString().Trim(), out n) ? n : 0;
 		}
 
-		public static JsonData Copy(JsonData v)
-		{
+		public static JsonData Copy(JsonData v) {
 			return JsonMapper.ToObject(v.ToJson());
 		}
 
-		public static JsonData Obj()
-		{
+		public static JsonData Obj() {
 			JsonData o = new JsonData();
 			o.SetJsonType(JsonType.Object);
 			return o;
 		}
 
-		public static JsonData Arr()
-		{
+		public static JsonData Arr() {
 			JsonData a = new JsonData();
 			a.SetJsonType(JsonType.Array);
 			return a;
