@@ -6,15 +6,7 @@ namespace Tests {
 	public class BattingTests {
 		/// <summary>A user past the tutorial goes Home → Quest → quest 1 → Stages → stage 1 → start, and Batting plays ball.</summary>
 		static BattingController StartStageOne() {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
-			string user = "{\"user_id\":\"" + Game.User.user_id + "\"";
-			Game.Server.Handle("createInitialMember", user + ",\"user_name\":\"Aoi\",\"back_number\":\"999\"}");
-			Game.Server.Handle("updateTutorialState", user + ",\"tutorial_state\":\"0\"}");
-			Game.Restart();
-			Game.Login();
-			Game.RunUntil("Home");
+			Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoQuest");
 			Game.RunUntil("Quest");
 			Game.Do("wait 1");

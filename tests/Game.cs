@@ -52,5 +52,21 @@ namespace Tests {
 		}
 
 		public static GameServer.User User { get { return Server.State.users.Last(); } }
+
+		/// <summary>A user past the tutorial (starter members 1-4 in order 1), arranged on the server, logged in again at Home.</summary>
+		public static GameServer.User AtHome(Action<GameServer.User> arrange = null) {
+			Start();
+			Login();
+			RunUntil("Tutorial1");
+			string user = "{\"user_id\":\"" + User.user_id + "\"";
+			Server.Handle("createInitialMember", user + ",\"user_name\":\"Aoi\",\"back_number\":\"999\"}");
+			Server.Handle("updateTutorialState", user + ",\"tutorial_state\":\"0\"}");
+			if (arrange != null) arrange(User);
+			Restart();
+			Login();
+			RunUntil("Home");
+			Do("wait 1");
+			return User;
+		}
 	}
 }

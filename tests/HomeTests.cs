@@ -8,21 +8,6 @@ using Xunit;
 
 namespace Tests {
 	public class HomeTests {
-		/// <summary>A user who finished the tutorial (server state as setUp leaves it) logs in again and reaches Home.</summary>
-		internal static void AtHome(Action<GameServer.User> setUp = null) {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
-			string user = "{\"user_id\":\"" + Game.User.user_id + "\"";
-			Game.Server.Handle("createInitialMember", user + ",\"user_name\":\"Aoi\",\"back_number\":\"999\"}");
-			Game.Server.Handle("updateTutorialState", user + ",\"tutorial_state\":\"0\"}");
-			if (setUp != null) setUp(Game.User);
-			Game.Restart();
-			Game.Login();
-			Game.RunUntil("Home");
-			Game.Do("wait 1");
-		}
-
 		/// <summary>What the stand-ins print from now on.</summary>
 		internal static List<string> Record() {
 			List<string> lines = new List<string>();
@@ -33,7 +18,7 @@ namespace Tests {
 		[Fact]
 		public void HomeShowsTheServersLifeAndMegaphonesAndRecoversOneLifePer1800SecondsOfGameTime() {
 			DateTime now = new DateTime(2025, 4, 1, 12, 0, 0);
-			AtHome(u => {
+			Game.AtHome(u => {
 				Game.Server.Clock = () => now;
 				u.stamina_curr = 3;
 				u.dt_stamina = now.AddSeconds(-1000).ToString("yyyy-MM-dd HH:mm:ss");
@@ -52,7 +37,7 @@ namespace Tests {
 
 		[Fact]
 		public void HomeLoadsTheMainOrdersUniformsAndShowsThePresentBubbleOnlyWhilePresentsWait() {
-			AtHome();
+			Game.AtHome();
 			GameObject uniforms = GameObject.Find("CanvasHome/TeamFrame/TeamUniforms");
 			Assert.NotNull(uniforms);
 			foreach (string back in new[] { "2", "6", "24", "9" })
@@ -70,7 +55,7 @@ namespace Tests {
 
 		[Fact]
 		public void TheInterstitialAdComesOnNendAdCsChanceButNeverOnTheExcludedScenes() {
-			AtHome();
+			Game.AtHome();
 			List<string> lines = Record();
 			for (int n = 0; n < 30; n++) Game.Do("scene Title");
 			Assert.DoesNotContain("[ad] interstitial shown", lines);

@@ -16,18 +16,7 @@ namespace Tests {
 
 		[Fact]
 		public void ALaterLoginWithTheTutorialDoneLoadsTheTeamAndReachesHome() {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
-			string user = "{\"user_id\":\"" + Game.User.user_id + "\"";
-			Game.Server.Handle("createInitialMember", user + ",\"user_name\":\"Aoi\",\"back_number\":\"999\"}");
-			Game.Server.Handle("updateTutorialState", user + ",\"tutorial_state\":\"0\"}");
-			Game.Server.Handle("spendUserLife", user + ",\"spend_life_point\":\"1\"}");
-
-			Game.Restart();
-			Game.Login();
-			Game.RunUntil("Home");
-			Game.Do("wait 1");
+			Game.AtHome(u => Game.Server.Handle("spendUserLife", "{\"user_id\":\"" + u.user_id + "\",\"spend_life_point\":\"1\"}"));
 			Assert.Single(Game.Server.State.users);
 			Assert.Equal(4, GameInfo.getGameInfo().members.Count);
 			Assert.Equal("4", Game.Text("LifeUI/LifeText"));

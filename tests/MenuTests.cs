@@ -10,7 +10,7 @@ namespace Tests {
 
 		[Fact]
 		public void TheMenuButtonTogglesThePopupWhoseButtonsOpenAndCloseTheirOverlays() {
-			HomeTests.AtHome();
+			Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonMenu");
 			Assert.NotNull(GameObject.Find("CanvasPopupMenuUI"));
 			Game.Do("tap ButtonCs.ButtonMenu");
@@ -41,7 +41,7 @@ namespace Tests {
 
 		[Fact]
 		public void InquirySendsAMailWithTheDeviceAndHistoryBackReturnsAlongTheLoadedScenes() {
-			HomeTests.AtHome();
+			Game.AtHome();
 			List<string> lines = HomeTests.Record();
 			Game.Do("tap ButtonCs.ButtonMenu");
 			Game.Do("tap Menu.HelpButton");
@@ -65,7 +65,7 @@ namespace Tests {
 
 		[Fact]
 		public void BackInsideTeamMemberReopensTheListOfTheModeAsTheCodeSays() {
-			HomeTests.AtHome();
+			Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoTeamMember");
 			Game.Do("tap ButtonCs.ButtonGoTraining");
 			int depth = ButtonCs.historyCnt;
@@ -77,7 +77,7 @@ namespace Tests {
 
 		[Fact]
 		public void EventViewAndSerialLoadTheirPagesIntoTheWebView() {
-			HomeTests.AtHome();
+			Game.AtHome();
 			Game.Do("scene EventView");
 			Game.Do("wait 0.1");
 			Assert.Equal("http://event-host.example/mouko/event/", Url("EventView"));
@@ -88,7 +88,7 @@ namespace Tests {
 
 		[Fact]
 		public void OptionTurnsBgmAndSeOffAndOnAndTheSoundsFollow() {
-			HomeTests.AtHome();
+			Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonMenu");
 			Game.Do("tap Menu.OptionButton");
 			Game.Do("wait 0.1");
@@ -118,7 +118,7 @@ namespace Tests {
 
 		[Fact]
 		public void EachNavigationHandlerReachesItsSceneOrOverlay() {
-			HomeTests.AtHome();
+			Game.AtHome();
 			foreach (string[] go in new[] {
 				new[] { "GoQuest", "Quest" }, new[] { "GoTeam", "Team" }, new[] { "GoShop", "Shop" }, new[] { "GoEvent", "Home", "Info" },
 				new[] { "GoMail", "Mail" }, new[] { "GoPresent", "Present" }, new[] { "GoHelp", "Help" }, new[] { "GoNews", "News" },

@@ -10,20 +10,13 @@ namespace Tests {
 
 		/// <summary>A user past the tutorial, with stage 1 cleared and some life spent, logs in and reaches Home.</summary>
 		static void Home(int lifeSpent = 0, int megaphone = 300, bool recoverItem = true) {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
-			string user = "{\"user_id\":\"" + Game.User.user_id + "\"";
-			Game.Server.Handle("createInitialMember", user + ",\"user_name\":\"Aoi\",\"back_number\":\"999\"}");
-			Game.Server.Handle("updateTutorialState", user + ",\"tutorial_state\":\"0\"}");
-			Game.Server.Handle("upStageClear", user + ",\"quest_id\":1,\"stage_id\":1}");
-			if (lifeSpent > 0) Game.Server.Handle("spendUserLife", user + ",\"spend_life_point\":\"" + lifeSpent + "\"}");
-			Game.User.megaphone = megaphone;
-			if (!recoverItem) Game.User.items.Remove(1);
-			Game.Restart();
-			Game.Login();
-			Game.RunUntil("Home");
-			Game.Do("wait 1");
+			Game.AtHome(u => {
+				string user = "{\"user_id\":\"" + u.user_id + "\"";
+				Game.Server.Handle("upStageClear", user + ",\"quest_id\":1,\"stage_id\":1}");
+				if (lifeSpent > 0) Game.Server.Handle("spendUserLife", user + ",\"spend_life_point\":\"" + lifeSpent + "\"}");
+				u.megaphone = megaphone;
+				if (!recoverItem) u.items.Remove(1);
+			});
 		}
 
 		/// <summary>From Home through the normal quest to the stage list of Stages.</summary>

@@ -7,22 +7,8 @@ using Xunit;
 
 namespace Tests {
 	public class ShopTests {
-		/// <summary>A user who finished the tutorial logs in and reaches Home.</summary>
-		static void Home() {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
-			string user = "{\"user_id\":\"" + Game.User.user_id + "\"";
-			Game.Server.Handle("createInitialMember", user + ",\"user_name\":\"Aoi\",\"back_number\":\"999\"}");
-			Game.Server.Handle("updateTutorialState", user + ",\"tutorial_state\":\"0\"}");
-			Game.Restart();
-			Game.Login();
-			Game.RunUntil("Home");
-			Game.Do("wait 1");
-		}
-
 		static void MegaphoneProducts() {
-			Home();
+			Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoShop");
 			Game.RunUntil("Shop");
 			Game.Do("tap ButtonCs.ButtonGoBuyMegaphone");
@@ -31,7 +17,7 @@ namespace Tests {
 
 		[Fact]
 		public void ShopOpensAndClosesTheAdPanelAndAsksBeforeErasingAds() {
-			Home();
+			Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoShop");
 			Game.RunUntil("Shop");
 			GameObject adPanel = GameObject.Find("canvas").transform.FindChild("AdPanel").gameObject;
@@ -77,7 +63,7 @@ namespace Tests {
 
 		[Fact]
 		public void ReceivingEveryPresentMarksThePanelsAndHidesTheHomeBubble() {
-			Home();
+			Game.AtHome();
 			Assert.True(GameObject.Find("CanvasHome").transform.FindChild("TigerFrame/Serif").gameObject.activeSelf);
 			Game.Do("tap ButtonCs.ButtonGoPresent");
 			Game.RunUntil("Present");
@@ -99,7 +85,7 @@ namespace Tests {
 
 		[Fact]
 		public void APresentReceivedMeanwhileIsRefusedWithTheServersMessageAndStaysOpen() {
-			Home();
+			Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoPresent");
 			Game.RunUntil("Present");
 			Game.Do("wait 1");

@@ -5,22 +5,6 @@ using Xunit;
 
 namespace Tests {
 	public class TeamTests {
-		/// <summary>A user past the tutorial (starter members 1-4 in order 1), arranged on the server, logged in at Home.</summary>
-		static GameServer.User AtHome(Action<GameServer.User> arrange = null) {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
-			string user = "{\"user_id\":\"" + Game.User.user_id + "\"";
-			Game.Server.Handle("createInitialMember", user + ",\"user_name\":\"Aoi\",\"back_number\":\"999\"}");
-			Game.Server.Handle("updateTutorialState", user + ",\"tutorial_state\":\"0\"}");
-			if (arrange != null) arrange(Game.User);
-			Game.Restart();
-			Game.Login();
-			Game.RunUntil("Home");
-			Game.Do("wait 1");
-			return Game.User;
-		}
-
 		static void TapCard(int playerId, string method) {
 			int n = StandIn.Scripts("PlayerCardButton").FindIndex(s => ((PlayerCardButton)s).btnCardPlayerId == playerId);
 			Game.Do("tap PlayerCardButton#" + n + "." + method);
@@ -31,7 +15,7 @@ namespace Tests {
 
 		[Fact]
 		public void EditTeamPutsAMemberInASlotSwappingAndSavesTheOrderLeftOn() {
-			GameServer.User u = AtHome();
+			GameServer.User u = Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoEditTeam");
 			Game.Do("wait 3");
 			Assert.Equal("ヤマカワ", Game.Text("PanelOrder1/PanelPlayer1/PlayerName"));
@@ -65,7 +49,7 @@ namespace Tests {
 
 		[Fact]
 		public void ConditionRecoveryByItemRestoresTheMemberToFull() {
-			GameServer.User u = AtHome(user => Game.Server.Handle("upTeamMemberCondition", "{\"user_id\":\"" + user.user_id + "\",\"down_players\":\"4\"}"));
+			GameServer.User u = Game.AtHome(user => Game.Server.Handle("upTeamMemberCondition", "{\"user_id\":\"" + user.user_id + "\",\"down_players\":\"4\"}"));
 			Game.Do("tap ButtonCs.ButtonGoEditTeam");
 			Game.Do("wait 3");
 			Assert.Equal("1", Game.Text("PanelOrder1/PanelPlayer4/Condition/con_time"));
@@ -83,7 +67,7 @@ namespace Tests {
 
 		[Fact]
 		public void ConditionRecoveryIsRefusedAtFullConditionAndWithoutItemsOrMegaphones() {
-			GameServer.User u = AtHome(user => {
+			GameServer.User u = Game.AtHome(user => {
 				Game.Server.Handle("upTeamMemberCondition", "{\"user_id\":\"" + user.user_id + "\",\"down_players\":\"4\"}");
 				user.items[2] = 0;
 				user.megaphone = 50;
@@ -104,7 +88,7 @@ namespace Tests {
 
 		[Fact]
 		public void MemberListShowsEveryPlayerSortsAndOpensTheDetailWithSkills() {
-			AtHome();
+			Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoTeamMember");
 			Game.Do("wait 3");
 			var cards = StandIn.Scripts("PlayerCardButton").Cast<PlayerCardButton>().ToList();
@@ -134,7 +118,7 @@ namespace Tests {
 
 		[Fact]
 		public void TrainingSpendsNotesExpAndMegaphonesOnAbilitiesAndSkills() {
-			GameServer.User u = AtHome();
+			GameServer.User u = Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoTraining");
 			Game.Do("wait 3");
 			Assert.Equal(4, StandIn.Scripts("PlayerCardButton").Count);
@@ -177,7 +161,7 @@ namespace Tests {
 
 		[Fact]
 		public void AbilityUpIsRefusedWithTooLittleExpAndAtTheMaximum() {
-			GameServer.User u = AtHome(user => user.FindMember(1).power = 80);
+			GameServer.User u = Game.AtHome(user => user.FindMember(1).power = 80);
 			Game.Do("tap ButtonCs.ButtonGoTraining");
 			Game.Do("wait 3");
 			TapCard(1, "OnPlcdButton");
@@ -191,7 +175,7 @@ namespace Tests {
 
 		[Fact]
 		public void ScoutingBuysAPlayerForMegaphonesAndOpensTheMegaphoneShopWhenShort() {
-			GameServer.User u = AtHome();
+			GameServer.User u = Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoTeam");
 			Game.Do("wait 1");
 			Game.Do("tap ButtonCs.ButtonGoBuyPlayer");
