@@ -12,6 +12,17 @@ namespace Tests {
 			Game.Do("wait 2");
 		}
 
+		/// <summary>The start button throws a practice pitch and the touch meets it at the plate; after a miss the coach has it pitched again.</summary>
+		static void PracticeSwing(string touch, string praise) {
+			for (int pitch = 0; pitch < 5 && !Game.Text("tutorialPanel/Message/Text").StartsWith(praise); pitch++) {
+				Game.Do("tap BattingController.pressStartGame");
+				Game.Do("wait 2.18");
+				Game.Do("touch " + touch);
+				Game.Do("wait 9");
+			}
+			Assert.StartsWith(praise, Game.Text("tutorialPanel/Message/Text"));
+		}
+
 		[Fact]
 		public void TheTutorialRegistersThePlayerCreatesTheTeamBatsAndReachesHome() {
 			Game.Start();
@@ -28,14 +39,18 @@ namespace Tests {
 			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "img/player/p4_s.jpg")));
 			for (int i = 0; i < 5; i++) Game.Do("tap Tutorial.ButtonGoTutorial");
 			Game.RunUntil("Batting");
+			// The seed setting again, so the pitches below repeat whatever the screens before drew.
+			Random.Seed(1);
 			Game.Do("wait 1");
 			GameServer.User user = Game.User;
 			Assert.Equal(new object[] { "山田太郎", 1, 2, 1, 4 }, new object[] { user.user_name, user.dominant_arm, user.dominant_bat, user.position, user.members.Count });
 
-			// Until swings can hit in the batting stand-in, the two practice hits are stood in for
-			// by the step they lead to; the last two taps are the tutorial's own end.
-			var controller = (BattingController)Object.FindObjectOfType(typeof(BattingController));
-			typeof(BattingController).GetField("stepBattingTutorial", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(controller, 8);
+			// The two practice swings, a tap for the full swing and a swipe for the meet swing, then the tutorial's end.
+			Game.Do("tap BattingController.pressStartGame");
+			PracticeSwing("442 496", "やるやないか！");
+			Game.Do("tap BattingController.pressStartGame");
+			Game.Do("tap BattingController.pressStartGame");
+			PracticeSwing("442 496 462 496", "スワイプ方向に打球が飛んだやろ？");
 			Game.Do("tap BattingController.pressStartGame");
 			Game.Do("wait 1");
 			Game.Do("tap BattingController.pressStartGame");
