@@ -155,7 +155,7 @@ namespace UnityEngine {
 	}
 
 	/// <summary>Real HTTP through HttpWebRequest (so the http_proxy setting applies), done at once so runs repeat exactly.</summary>
-	public sealed class WWW : IDisposable {
+	public sealed class WWW {
 		private byte[] body = new byte[0];
 		public string error;
 		public readonly string url;
@@ -183,7 +183,6 @@ namespace UnityEngine {
 			}
 		}
 		public string text { get { return Encoding.UTF8.GetString(body); } }
-		public byte[] bytes { get { return body; } }
 		public Texture2D texture {
 			get {
 				Texture2D t = new Texture2D(2, 2);
@@ -191,6 +190,5 @@ namespace UnityEngine {
 				return t;
 			}
 		}
-		public void Dispose() {}
 	}
 }

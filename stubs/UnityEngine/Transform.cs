@@ -50,7 +50,6 @@ namespace UnityEngine {
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
@@ -64,7 +63,6 @@ namespace UnityEngine {
 		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(new Vector3(x, y, z)); }
 		public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
 
-		public Transform Find(string path) { return FindChild(path); }
 		public Transform FindChild(string path) {
 			Transform t = this;
 			foreach (string part in path.Split('/')) {
