@@ -7,12 +7,7 @@ namespace Tests {
 		/// <summary>A user past the tutorial goes Home → Quest → quest 1 → Stages → stage 1 → start, and Batting plays ball.</summary>
 		static BattingController StartStageOne() {
 			Game.AtHome();
-			Game.Do("tap ButtonCs.ButtonGoQuest");
-			Game.RunUntil("Quest");
-			Game.Do("wait 1");
-			Game.Do("tap QuestButton.OnQuestBtn");
-			Game.RunUntil("Stages");
-			Game.Do("wait 1");
+			Game.ToStages();
 			Game.Do("tap StageButton.OnStageBtn");
 			Game.Do("wait 1");
 			Game.Do("tap StageDataNavigation.OnSetUpStartGame");

@@ -53,6 +53,16 @@ namespace Tests {
 
 		public static GameServer.User User { get { return Server.State.users.Last(); } }
 
+		/// <summary>From Home through the first quest to its stage list.</summary>
+		public static void ToStages() {
+			Do("tap ButtonCs.ButtonGoQuest");
+			RunUntil("Quest");
+			Do("wait 1");
+			Do("tap QuestButton.OnQuestBtn");
+			RunUntil("Stages");
+			Do("wait 1");
+		}
+
 		/// <summary>A user past the tutorial (starter members 1-4 in order 1), arranged on the server, logged in again at Home.</summary>
 		public static GameServer.User AtHome(Action<GameServer.User> arrange = null) {
 			Start();

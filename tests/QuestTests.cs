@@ -22,12 +22,7 @@ namespace Tests {
 		/// <summary>From Home through the normal quest to the stage list of Stages.</summary>
 		static void Stages(int lifeSpent = 0) {
 			Home(lifeSpent);
-			Game.Do("tap ButtonCs.ButtonGoQuest");
-			Game.RunUntil("Quest");
-			Game.Do("wait 1");
-			Game.Do("tap QuestButton.OnQuestBtn");
-			Game.RunUntil("Stages");
-			Game.Do("wait 1");
+			Game.ToStages();
 		}
 
 		static string[] Texts(string pathEnd) { return StandIn.Live<Text>().Where(p => p.Key.EndsWith(pathEnd)).Select(p => p.Value.text).ToArray(); }
