@@ -9,9 +9,8 @@ using UnityEngine;
 
 namespace UnionAssets.FLE {
 	public class CEvent {
-		public readonly string name;
 		public readonly object data;
-		public CEvent(string name, object data) { this.name = name; this.data = data; }
+		public CEvent(object data) { this.data = data; }
 	}
 }
 
@@ -51,7 +50,7 @@ public class AndroidInAppPurchaseManager {
 	private readonly Dictionary<string, List<Action<CEvent>>> listeners = new Dictionary<string, List<Action<CEvent>>>();
 	private int paidPrice = -1, orders;
 
-	/// <summary>For tests only: the next purchase is paid at this price in yen.</summary>
+	/// <summary>For tests only: the next purchase is paid at this price in yen (-1: unpaid again).</summary>
 	public void PayNextPurchase(int priceYen) { paidPrice = priceYen; }
 
 	public void addEventListener(string name, Action<CEvent> handler) {
@@ -63,7 +62,7 @@ public class AndroidInAppPurchaseManager {
 	}
 	private void Dispatch(string name, BillingResult result) {
 		StandIn.Print("store", name + " " + (result.isSuccess ? "ok" : "failed " + result.response) + " " + result.purchase.SKU);
-		if (listeners.ContainsKey(name)) foreach (Action<CEvent> h in listeners[name].ToList()) h(new CEvent(name, result));
+		if (listeners.ContainsKey(name)) foreach (Action<CEvent> h in listeners[name].ToList()) h(new CEvent(result));
 	}
 
 	public void addProduct(string sku) { skus.Add(sku); }

@@ -112,7 +112,6 @@ namespace UnityEngine {
 			}
 			return hit.collider != null;
 		}
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return new RaycastHit[0]; }
 	}
 
@@ -140,8 +139,7 @@ namespace UnityEngine {
 	}
 
 	public class Sprite : Object {
-		public Texture2D texture;
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, name = texture == null ? "" : texture.name }; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { name = texture == null ? "" : texture.name }; }
 	}
 
 	public sealed class WWWForm {
@@ -158,12 +156,9 @@ namespace UnityEngine {
 	public sealed class WWW {
 		private byte[] body = new byte[0];
 		public string error;
-		public readonly string url;
-		public bool isDone { get { return true; } }
 
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) {}
 		public WWW(string url, byte[] postData, Hashtable headers) {
-			this.url = url;
 			try {
 				HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
 				req.Method = "POST";

@@ -60,7 +60,6 @@ namespace UnityEngine {
 		internal bool active = true, keep, prefab, placeholder;
 		private Transform trans;
 
-		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) : this(name, false) {}
 		internal GameObject(string name, bool prefab) {
 			this.name = name;
@@ -177,7 +176,7 @@ namespace UnityEngine {
 
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
+		public string tag { get { return owner.tag; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }

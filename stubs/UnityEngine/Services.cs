@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine {
 
-	public enum SystemLanguage { Japanese, English }
+	public enum SystemLanguage { Japanese }
 
 	public static class Application {
 		internal static string level = string.Empty;

@@ -13,7 +13,7 @@ namespace UnityEngine {
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 
-		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
+		public Transform parent { get { return parentT; } }
 		public Transform root { get { return parentT == null ? this : parentT.root; } }
 		public int childCount { get { return children.Count; } }
 		internal IEnumerable<Transform> Children() { return children.Where(t => !t.IsGone); }
@@ -23,7 +23,6 @@ namespace UnityEngine {
 
 		internal string Path { get { return parentT == null ? name : parentT.Path + "/" + name; } }
 
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {
 			Vector3 world = position;
 			if (parentT != null) parentT.children.Remove(this);
@@ -48,7 +47,7 @@ namespace UnityEngine {
 			get { return parentT == null ? localPosition : parentT.TransformPoint(localPosition); }
 			set { localPosition = parentT == null ? value : parentT.InverseTransformPoint(value); }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
