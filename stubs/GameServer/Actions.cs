@@ -1,7 +1,6 @@
 // Stand-in for the game server (not the real one).
 // Every action the client calls, computed from the request, the state and the master data.
-// Reply keys and JSON types follow what the client's parsing sites read (see
-// shared/server-contract.md).
+// Reply keys and JSON types follow what the client's parsing sites read.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -163,8 +162,8 @@ namespace GameServer {
 			return DateTime.TryParseExact(s, TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out t) ? t : fallback;
 		}
 
-		static Reply Ok(JsonData data, bool changed = false) {
-			return Reply.Json(data, changed);
+		static Reply Ok(JsonData data, bool changed = false, string logText = "ok") {
+			return new Reply { Text = data.ToJson(), Changed = changed, LogText = logText };
 		}
 
 		static JsonData Result(int result) {
@@ -178,12 +177,8 @@ namespace GameServer {
 
 		/// <summary>A Player row; an owned player also carries technique, power, cond and exp.</summary>
 		JsonData PlayerRow(int playerId, User user) {
-			JsonData m = master.Player(playerId);
-			if (m == null) {
-				return null;
-			}
-			JsonData row = Json.Copy(m);
-			Member member = user != null ? user.FindMember(playerId) : null;
+			JsonData row = Json.Copy(master.Player(playerId));
+			Member member = row != null && user != null ? user.FindMember(playerId) : null;
 			if (member != null) {
 				row["technique"] = member.technique;
 				row["power"] = member.power;
@@ -204,12 +199,10 @@ namespace GameServer {
 		}
 
 		JsonData ItemRow(int itemId, int amount) {
-			JsonData m = master.Item(itemId);
-			if (m == null) {
-				return null;
+			JsonData row = Json.Copy(master.Item(itemId));
+			if (row != null) {
+				row["amount"] = amount;
 			}
-			JsonData row = Json.Copy(m);
-			row["amount"] = amount;
 			return row;
 		}
 
@@ -280,9 +273,7 @@ namespace GameServer {
 			JsonData o = Json.Obj();
 			o["user_id"] = u.user_id;
 			o["user_name"] = u.user_name;
-			Reply r = Ok(o, true);
-			r.LogText = "ok: user " + u.user_id;
-			return r;
+			return Ok(o, true, "ok: user " + u.user_id);
 		}
 
 		Reply GetUser() {
@@ -414,9 +405,7 @@ namespace GameServer {
 			string before = u.dt_stamina;
 			int curr = u.stamina_curr;
 			CreditLife(u, now);
-			Reply r = Ok(LifeRow(u, now, true), before != u.dt_stamina || curr != u.stamina_curr);
-			r.LogText = "ok: life " + u.stamina_curr + "/" + u.stamina_max;
-			return r;
+			return Ok(LifeRow(u, now, true), before != u.dt_stamina || curr != u.stamina_curr, "ok: life " + u.stamina_curr + "/" + u.stamina_max);
 		}
 
 		Reply SpendUserLife() {
@@ -429,16 +418,12 @@ namespace GameServer {
 				JsonData refused = LifeRow(u, now, false);
 				refused["result"] = 0;
 				refused["errmsg"] = "no life left";
-				Reply rr = Ok(refused, true);
-				rr.LogText = "refused: no life left";
-				return rr;
+				return Ok(refused, true, "refused: no life left");
 			}
 			SetLife(u, u.stamina_curr - spend, now);
 			JsonData o = LifeRow(u, now, false);
 			o["result"] = 1;
-			Reply r = Ok(o, true);
-			r.LogText = "ok: life " + u.stamina_curr + "/" + u.stamina_max;
-			return r;
+			return Ok(o, true, "ok: life " + u.stamina_curr + "/" + u.stamina_max);
 		}
 
 		Reply GetUserMegaphone() {
@@ -458,9 +443,7 @@ namespace GameServer {
 				return Reply.Fail("too few megaphones");
 			}
 			u.megaphone += amount;
-			Reply r = Ok(Result(1), true);
-			r.LogText = "ok: megaphone " + u.megaphone;
-			return r;
+			return Ok(Result(1), true, "ok: megaphone " + u.megaphone);
 		}
 
 		Reply GetMegaphoneProducts() {
@@ -475,9 +458,7 @@ namespace GameServer {
 			for (int i = 0; i < products.Count; i++) {
 				if ((string)products[i]["product_code"] == code) {
 					u.megaphone += Json.Int(products[i]["amount"]);
-					Reply r = Ok(Result(1), true);
-					r.LogText = "ok: " + code + " order " + Str("order_id") + " " + Str("total_price") + " yen, megaphone " + u.megaphone;
-					return r;
+					return Ok(Result(1), true, "ok: " + code + " order " + Str("order_id") + " " + Str("total_price") + " yen, megaphone " + u.megaphone);
 				}
 			}
 			return Reply.Fail("unknown product");
@@ -520,9 +501,7 @@ namespace GameServer {
 			if (u.stamina_curr >= u.stamina_max) {
 				JsonData full = Result(2);
 				full["errmsg"] = "life already full";
-				Reply rf = Ok(full, true);
-				rf.LogText = "ok: life already full";
-				return rf;
+				return Ok(full, true, "ok: life already full");
 			}
 			int type = Int("recover_type");
 			if (type == 1) {
@@ -545,9 +524,7 @@ namespace GameServer {
 			} else {
 				return Reply.Fail("unknown recover type");
 			}
-			Reply r = Ok(Result(1), true);
-			r.LogText = "ok: life " + u.stamina_curr + "/" + u.stamina_max;
-			return r;
+			return Ok(Result(1), true, "ok: life " + u.stamina_curr + "/" + u.stamina_max);
 		}
 
 		// ---------------------------------------------------------------- team and players
@@ -584,9 +561,7 @@ namespace GameServer {
 					list.Add(row);
 				}
 			}
-			Reply r = Ok(list);
-			r.LogText = "ok: " + list.Count + " players";
-			return r;
+			return Ok(list, false, "ok: " + list.Count + " players");
 		}
 
 		Reply GetPlayer() {
@@ -635,9 +610,7 @@ namespace GameServer {
 			JsonData o = Json.Obj();
 			o["players"] = players;
 			o["cnt_all"] = all.Count;
-			Reply r = Ok(o);
-			r.LogText = "ok: " + players.Count + " of " + all.Count + " players";
-			return r;
+			return Ok(o, false, "ok: " + players.Count + " of " + all.Count + " players");
 		}
 
 		Reply BuyPlayer() {
@@ -650,23 +623,15 @@ namespace GameServer {
 			if (u.FindMember(pid) != null) {
 				return Reply.Fail("already on the team");
 			}
-			int type = Int("purchase_type", 1);
-			if (type == 1) {
-				int price = Json.Int(p["price_megaphone"]);
-				if (u.megaphone < price) {
-					return Reply.Fail("too few megaphones");
-				}
-				u.megaphone -= price;
-			} else {
-				// Trophies are never earned here.
-				return Reply.Fail("too few trophies");
+			int price = Json.Int(p["price_megaphone"]);
+			if (u.megaphone < price) {
+				return Reply.Fail("too few megaphones");
 			}
+			u.megaphone -= price;
 			u.members.Add(NewMember(pid));
 			JsonData o = Result(1);
 			o["player"] = PlayerRow(pid, u);
-			Reply r = Ok(o, true);
-			r.LogText = "ok: player " + pid + ", megaphone " + u.megaphone;
-			return r;
+			return Ok(o, true, "ok: player " + pid + ", megaphone " + u.megaphone);
 		}
 
 		Reply ChangeMainOrderNumber() {
@@ -756,9 +721,7 @@ namespace GameServer {
 			if (list.Count == 0) {
 				return Reply.False("no quest of type " + type);
 			}
-			Reply r = Ok(list);
-			r.LogText = "ok: " + list.Count + " quests";
-			return r;
+			return Ok(list, false, "ok: " + list.Count + " quests");
 		}
 
 		Reply GetStage() {
@@ -778,9 +741,7 @@ namespace GameServer {
 			foreach (JsonData s in found) {
 				list.Add(StageRow(s));
 			}
-			Reply r = Ok(list);
-			r.LogText = "ok: " + list.Count + " stages";
-			return r;
+			return Ok(list, false, "ok: " + list.Count + " stages");
 		}
 
 		Reply GetNpcPitcher() {
@@ -805,9 +766,7 @@ namespace GameServer {
 				return Reply.Fail("no item left");
 			}
 			u.items[itemId] = u.ItemCount(itemId) - 1;
-			Reply r = Ok(Result(1), true);
-			r.LogText = "ok: " + u.items[itemId] + " left";
-			return r;
+			return Ok(Result(1), true, "ok: " + u.items[itemId] + " left");
 		}
 
 		/// <summary>Lowers a member's condition and records it in the reply's cond map.</summary>
@@ -848,9 +807,7 @@ namespace GameServer {
 			JsonData o = Json.Obj();
 			o["Result"] = 1;
 			o["cond"] = cond;
-			Reply r = Ok(o, true);
-			r.LogText = "ok: stage " + stageId + " cleared, exp " + string.Join(" ", gains.ToArray());
-			return r;
+			return Ok(o, true, "ok: stage " + stageId + " cleared, exp " + string.Join(" ", gains.ToArray()));
 		}
 
 		Reply UpGameOver() {
@@ -874,9 +831,7 @@ namespace GameServer {
 			}
 			JsonData o = Result(1);
 			o["cond"] = cond;
-			Reply r = Ok(o, true);
-			r.LogText = "ok: " + cond.ToJson();
-			return r;
+			return Ok(o, true, "ok: " + cond.ToJson());
 		}
 
 		// ---------------------------------------------------------------- items and presents
@@ -903,9 +858,7 @@ namespace GameServer {
 					list.Add(row);
 				}
 			}
-			Reply r = Ok(list);
-			r.LogText = "ok: " + list.Count + " items";
-			return r;
+			return Ok(list, false, "ok: " + list.Count + " items");
 		}
 
 		Reply GetUserPresent() {
@@ -923,9 +876,7 @@ namespace GameServer {
 			if (list.Count == 0) {
 				return Reply.False("no presents");
 			}
-			Reply r = Ok(list);
-			r.LogText = "ok: " + list.Count + " presents";
-			return r;
+			return Ok(list, false, "ok: " + list.Count + " presents");
 		}
 
 		Reply ReceiveUserPresent() {
@@ -962,9 +913,7 @@ namespace GameServer {
 			}
 			present.status = 2;
 			present.modified = Format(Now());
-			Reply r = Ok(Result(1), true);
-			r.LogText = "ok: " + got;
-			return r;
+			return Ok(Result(1), true, "ok: " + got);
 		}
 
 		Reply UseNote() {
@@ -984,9 +933,7 @@ namespace GameServer {
 			JsonData o = Result(1);
 			o["exp"] = m.exp;
 			o["amount"] = u.items[itemId];
-			Reply r = Ok(o, true);
-			r.LogText = "ok: exp " + m.exp + ", " + u.items[itemId] + " left";
-			return r;
+			return Ok(o, true, "ok: exp " + m.exp + ", " + u.items[itemId] + " left");
 		}
 
 		Reply RecoveryCondition() {
@@ -1022,9 +969,7 @@ namespace GameServer {
 			o["pre_amount"] = pre;
 			o["post_amount"] = post;
 			o["item_id"] = itemId;
-			Reply r = Ok(o, true);
-			r.LogText = "ok: player " + m.player_id + " cond " + m.cond;
-			return r;
+			return Ok(o, true, "ok: player " + m.player_id + " cond " + m.cond);
 		}
 
 		// ---------------------------------------------------------------- skills and training
@@ -1095,9 +1040,7 @@ namespace GameServer {
 			if (list.Count == 0) {
 				return Reply.False("no skills");
 			}
-			Reply r = Ok(list);
-			r.LogText = "ok: " + list.Count + " skills";
-			return r;
+			return Ok(list, false, "ok: " + list.Count + " skills");
 		}
 
 		/// <summary>The level after the current one, as the client works it out (-1 = none).</summary>
@@ -1161,9 +1104,7 @@ namespace GameServer {
 			o["skill_level"] = s.skill_level;
 			o["skill_level_initial"] = s.skill_level_initial;
 			o["skill_level_max"] = s.skill_level_max;
-			Reply r = Ok(o, true);
-			r.LogText = "ok: player " + m.player_id + " skill " + skillId + " level " + next;
-			return r;
+			return Ok(o, true, "ok: player " + m.player_id + " skill " + skillId + " level " + next);
 		}
 
 		/// <summary>Exp to raise an ability from curr to last, band by band as the client sums it.</summary>
@@ -1210,9 +1151,7 @@ namespace GameServer {
 			o["pre_ability"] = pre;
 			o["ability"] = after;
 			o["max"] = max;
-			Reply r = Ok(o, true);
-			r.LogText = "ok: player " + m.player_id + (target == 1 ? " technique " : " power ") + pre + "->" + after;
-			return r;
+			return Ok(o, true, "ok: player " + m.player_id + (target == 1 ? " technique " : " power ") + pre + "->" + after);
 		}
 
 		Reply GetMasterData() {
@@ -1228,9 +1167,7 @@ namespace GameServer {
 		/// <summary>No art is kept: every image is a blank 1x1 PNG (missing art is a blank placeholder).</summary>
 		Reply GetImg() {
 			string path = Str("img");
-			Reply r = new Reply { Bytes = BlankPng, ContentType = "image/png" };
-			r.LogText = "ok: blank image for " + (path.Length > 0 ? path : "(no path)");
-			return r;
+			return new Reply { Bytes = BlankPng, ContentType = "image/png", LogText = "ok: blank image for " + (path.Length > 0 ? path : "(no path)") };
 		}
 
 		// A valid 1x1 white, fully transparent RGBA PNG (signature, IHDR, IDAT, IEND with their CRCs).

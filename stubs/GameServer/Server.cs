@@ -294,10 +294,6 @@ namespace GameServer {
 		public bool Unknown;
 		public string LogText = "ok";
 
-		public static Reply Json(LitJson.JsonData data, bool changed) {
-			return new Reply { Text = data.ToJson(), Changed = changed };
-		}
-
 		/// <summary>The literal body `false`, which several client sites accept as "nothing".</summary>
 		public static Reply False(string why) {
 			return new Reply { Text = "false", LogText = "false: " + why };

@@ -14,12 +14,7 @@ namespace GameServer {
 		public List<User> users = new List<User>();
 
 		public User FindUser(int userId) {
-			foreach (User u in users) {
-				if (u.user_id == userId) {
-					return u;
-				}
-			}
-			return null;
+			return users.Find(u => u.user_id == userId);
 		}
 
 		public static State Load(string path) {
@@ -82,21 +77,11 @@ namespace GameServer {
 		public List<UserPresent> presents = new List<UserPresent>();
 
 		public Member FindMember(int playerId) {
-			foreach (Member m in members) {
-				if (m.player_id == playerId) {
-					return m;
-				}
-			}
-			return null;
+			return members.Find(m => m.player_id == playerId);
 		}
 
 		public Order FindOrder(int orderNumber) {
-			foreach (Order o in orders) {
-				if (o.order_number == orderNumber) {
-					return o;
-				}
-			}
-			return null;
+			return orders.Find(o => o.order_number == orderNumber);
 		}
 
 		public int ItemCount(int itemId) {
@@ -120,12 +105,7 @@ namespace GameServer {
 		public List<MemberSkill> skills = new List<MemberSkill>();
 
 		public MemberSkill FindSkill(int skillId) {
-			foreach (MemberSkill s in skills) {
-				if (s.skill_id == skillId) {
-					return s;
-				}
-			}
-			return null;
+			return skills.Find(s => s.skill_id == skillId);
 		}
 	}
 
@@ -158,14 +138,19 @@ namespace GameServer {
 			return Root[name];
 		}
 
-		public JsonData Find(string list, string key, int id) {
+		/// <summary>The first row of a list that matches, or null.</summary>
+		JsonData Row(string list, Func<JsonData, bool> match) {
 			JsonData rows = Root[list];
 			for (int i = 0; i < rows.Count; i++) {
-				if (Json.Int(rows[i][key]) == id) {
+				if (match(rows[i])) {
 					return rows[i];
 				}
 			}
 			return null;
+		}
+
+		public JsonData Find(string list, string key, int id) {
+			return Row(list, r => Json.Int(r[key]) == id);
 		}
 
 		public JsonData Player(int id) { return Find("players", "player_id", id); }
@@ -176,13 +161,7 @@ namespace GameServer {
 		public JsonData Present(int id) { return Find("presents", "present_id", id); }
 
 		public JsonData Skill(int skillId, int level) {
-			JsonData rows = Root["skills"];
-			for (int i = 0; i < rows.Count; i++) {
-				if (Json.Int(rows[i]["skill_id"]) == skillId && Json.Int(rows[i]["skill_level"]) == level) {
-					return rows[i];
-				}
-			}
-			return null;
+			return Row("skills", r => Json.Int(r["skill_id"]) == skillId && Json.Int(r["skill_level"]) == level);
 		}
 	}
 
@@ -202,8 +181,9 @@ namespace GameServer {
 			return int.TryParse(v.ToString().Trim(), out n) ? n : 0;
 		}
 
+		/// <summary>A copy of a row, or null for none.</summary>
 		public static JsonData Copy(JsonData v) {
-			return JsonMapper.ToObject(v.ToJson());
+			return v == null ? null : JsonMapper.ToObject(v.ToJson());
 		}
 
 		public static JsonData Obj() {
