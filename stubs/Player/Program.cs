@@ -23,7 +23,7 @@ namespace StandInPlayer {
 			}
 		}
 
-		/// <summary>Runs one typed command, as DESIGN.md lists them.</summary>
+		/// <summary>Runs one typed command, as the README lists them.</summary>
 		public static void Command(string line) {
 			string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 			string rest = line.Substring(words[0].Length).Trim();
@@ -67,13 +67,13 @@ namespace StandInPlayer {
 			if (!StandIn.Tap(scripts[index], method, arg)) throw new ArgumentException("no method " + target);
 		}
 
-		/// <summary>The loaded scenes and every active Text and InputField with its path and text.</summary>
+		/// <summary>The loaded scenes and every drawn Text and InputField (active and enabled) with its path and text.</summary>
 		public static void Show() {
 			Console.WriteLine("scenes: " + string.Join(", ", StandIn.loadedScenes.ToArray()));
 			foreach (var group in StandIn.Live<MonoBehaviour>().GroupBy(p => p.Value.GetType()).Where(g => g.Count() > 1 && g.Key.Assembly == StandIn.ScriptAssembly))
 				Console.WriteLine("scripts " + group.Key.Name + ": " + string.Join(", ", group.Select((p, i) => "#" + i + " " + p.Key).ToArray()));
-			foreach (var p in StandIn.Live<Text>()) Console.WriteLine("text " + p.Key + ": " + p.Value.text);
-			foreach (var p in StandIn.Live<InputField>()) Console.WriteLine("input " + p.Key + ": " + p.Value.text);
+			foreach (var p in StandIn.Live<Text>().Where(p => p.Value.enabled)) Console.WriteLine("text " + p.Key + ": " + p.Value.text);
+			foreach (var p in StandIn.Live<InputField>().Where(p => p.Value.enabled)) Console.WriteLine("input " + p.Key + ": " + p.Value.text);
 		}
 	}
 }

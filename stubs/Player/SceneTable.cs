@@ -1,11 +1,14 @@
 // Stand-in for the Unity scenes and prefabs, which are not in the project: for each scene, the
 // project scripts it carries on objects with the names and tags the code finds them by. Anything
 // else a script looks up is a blank placeholder made by the engine stand-in.
+using System.Linq;
 using UnityEngine;
 
 namespace StandInPlayer {
 	public static class SceneTable {
 		static SceneObject O(string path, string tag, params System.Type[] scripts) { return new SceneObject(path, tag, scripts); }
+		/// <summary>A menu scene: its objects, then ButtonCs and the life and megaphone counters that GameInfo fills.</summary>
+		static SceneObject[] Menu(params SceneObject[] objs) { return objs.Concat(new[] { O("ButtonController", "ButtonController", typeof(ButtonCs)), O("LifeUI", null), O("MegaphoneUI", null) }).ToArray(); }
 
 		public static void Register() {
 			StandIn.ScriptAssembly = typeof(GameInfo).Assembly;
@@ -21,16 +24,16 @@ namespace StandInPlayer {
 			StandIn.AddScene("Tutorial3");
 			StandIn.AddScene("Initial", O("Initial", null, typeof(Initial)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
 			foreach (string menu in new[] { "Home", "Team", "Mail", "News", "Stage" })
-				StandIn.AddScene(menu, O("ButtonController", "ButtonController", typeof(ButtonCs)));
-			StandIn.AddScene("Quest", O("QuestAcquirer", "QuestManager", typeof(QuestAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
+				StandIn.AddScene(menu, Menu());
+			StandIn.AddScene("Quest", Menu(O("QuestAcquirer", "QuestManager", typeof(QuestAcquirer))));
 			StandIn.AddPrefab("Prefabs/QuestButton", typeof(QuestButton));
 			// Stages: the panels StageDataNavigation looks through by name, and line-up panels one screen apart for the swipe.
 			string mask = "canvas/stageDetailPanel/PartySelectPanel/MaskPanel";
-			StandIn.AddScene("Stages", O("stageContents", null), O("stageDetailPanelPrefab", null), O("canvas/PurchasePanel", null), new SceneObject(mask, null) { position = new Vector3(320, 568, 0) },
+			StandIn.AddScene("Stages", Menu(O("stageContents", null), O("stageDetailPanelPrefab", null), O("canvas/PurchasePanel", null), new SceneObject(mask, null) { position = new Vector3(320, 568, 0) },
 				O(mask + "/PanelOrder1", null), new SceneObject(mask + "/PanelOrder2", null) { position = new Vector3(640, 0, 0) },
 				O("canvas/PitcherDetailPanel/ControllPanel", null), O("canvas/PitcherDetailPanel/PowerPanel", null), O("canvas/PitcherDetailPanel/SpeedPanel", null),
 				O("canvas/PitcherDetailPanel/BreakingBallPanel/indexcourse_r", null), O("canvas/PitcherDetailPanel/BreakingBallPanel/indexcourse_d", null),
-				O("StageDataNavigation", "StageManager", typeof(StageDataNavigation)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
+				O("StageDataNavigation", "StageManager", typeof(StageDataNavigation))));
 			for (int n = 1; n <= 10; n++) {
 				StandIn.AddPrefab("Prefabs/Stages/Stage" + n + "Button_on", typeof(StageButton));
 				StandIn.AddPrefab("Prefabs/Stages/Stage" + n + "Button_off", typeof(StageButton));
@@ -57,29 +60,28 @@ namespace StandInPlayer {
 			StandIn.AddScene("StageClear", O("StageClear", null, typeof(StageClear)));
 			var editTeam = new System.Collections.Generic.List<SceneObject> { O("TeamEdit", "CanvasContent", typeof(TeamEdit)),
 				new SceneObject("CanvasConditionRecovery/ConditionRecoveryPanel", null) { inactive = true },
-				O("TeamEditAcquirer", null, typeof(TeamEditAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)) };
+				O("TeamEditAcquirer", null, typeof(TeamEditAcquirer)) };
 			for (int n = 1; n <= 5; n++) {
 				editTeam.Add(O("BtnOrder" + n, null, typeof(OrderTab)));
 				for (int m = 1; m <= 4; m++)
 					editTeam.AddRange(new[] { O("PanelOrder" + n + "/PanelPlayer" + m + "/Player", null, typeof(TeamEditPlayer)), O("PanelOrder" + n + "/PanelPlayer" + m + "/Condition/Button", null, typeof(PlayerCardButton)) });
 			}
-			StandIn.AddScene("EditTeam", editTeam.ToArray());
+			StandIn.AddScene("EditTeam", Menu(editTeam.ToArray()));
 			StandIn.AddField("TeamEditAcquirer.canvas", "CanvasConditionRecovery");
-			StandIn.AddScene("TeamMember", O("CanvasMemberCardsUI", null), O("TeamMemberAcquirer", "TeamMemberAcquirer", typeof(TeamMemberAcquirer), typeof(TrainingManager), typeof(PurchasePlayerManager)),
-				O("ButtonController", "ButtonController", typeof(ButtonCs)));
+			StandIn.AddScene("TeamMember", Menu(O("CanvasMemberCardsUI", null), O("TeamMemberAcquirer", "TeamMemberAcquirer", typeof(TeamMemberAcquirer), typeof(TrainingManager), typeof(PurchasePlayerManager))));
 			StandIn.AddField("TeamMemberAcquirer.canvas", "CanvasMemberCardsUI");
 			StandIn.AddPrefab("Prefabs/PlayerCardButton", typeof(PlayerCardButton));
 			StandIn.AddPrefab("Prefabs/PlayerSkillButton", typeof(PlayerSkillButton));
 			StandIn.AddPrefab("Prefabs/TrainingMurtonNotePanel", typeof(MurtonNotePanel));
 			StandIn.AddPrefab("Prefabs/TrainingSkillPanel", typeof(TrainingSkillPanel));
-			StandIn.AddScene("Shop", O("canvas/AdPanel", null), O("ShopAcquirer", null, typeof(ShopAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
-			StandIn.AddScene("Present", O("CanvasPresent", null, typeof(PresentAcquirer)), O("ButtonController", "ButtonController", typeof(ButtonCs)));
+			StandIn.AddScene("Shop", Menu(O("canvas/AdPanel", null), O("ShopAcquirer", null, typeof(ShopAcquirer))));
+			StandIn.AddScene("Present", Menu(O("CanvasPresent", null, typeof(PresentAcquirer))));
 			StandIn.AddPrefab("Prefabs/PresentPanel", typeof(PresentPanel));
 			StandIn.AddScene("PopupMenuList", O("CanvasPopupMenuUI", null, typeof(Menu)));
 			foreach (System.Type page in new[] { typeof(Info), typeof(Notation), typeof(Rule), typeof(Transaction), typeof(Policy), typeof(EventView), typeof(Serial) })
 				StandIn.AddScene(page.Name, O(page.Name, null, page));
 			foreach (System.Type page in new[] { typeof(Help), typeof(Inquiry) })
-				StandIn.AddScene(page.Name, O(page.Name, null, page), O("ButtonController", "ButtonController", typeof(ButtonCs)));
+				StandIn.AddScene(page.Name, Menu(O(page.Name, null, page)));
 			StandIn.AddScene("Option", O("Option", null, typeof(Option)), O("Option/CanvasOptionUI/UserIdPanel", null), O("Option/CanvasOptionUI/SoundPanel/BGM", null),
 				O("Option/CanvasOptionUI/SoundPanel/SE", null), O("Option/CanvasOptionUI/ChangeInfoPanel", null), O("Option/CanvasOptionUI/MenuPanel", null),
 				O("Option/CanvasOptionUI/PopupChangeInfoPanel", null));

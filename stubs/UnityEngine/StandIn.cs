@@ -23,8 +23,9 @@ namespace UnityEngine {
 
 	public static class StandIn {
 		public static float deltaTime = 1f / 60f;
-		public static float time;
 		public static int frame;
+		/// <summary>Game time, from the frame count so that it stays exact over long runs.</summary>
+		public static float time { get { return frame * deltaTime; } }
 		public static Action<string> Output = Console.WriteLine;
 		public static Assembly ScriptAssembly;
 		public static readonly List<string> loadedScenes = new List<string>();
@@ -67,7 +68,7 @@ namespace UnityEngine {
 			foreach (GameObject go in objects.ToList()) go.Dispose();
 			objects.Clear(); destroyedPaths.Clear(); scheduled.Clear(); endOfFrame.Clear(); behaviours.Clear(); coroutines.Clear();
 			pendingLoads.Clear(); loadedScenes.Clear(); prefabs.Clear();
-			time = 0; frame = 0; building = false;
+			frame = 0; building = false;
 			Application.level = string.Empty;
 			Input.Clear();
 			Random.Seed(Random.seed);
@@ -223,7 +224,6 @@ namespace UnityEngine {
 		/// <summary>One frame: input, physics, Start, Update, coroutines, timers, destroys, then the level loads asked for.</summary>
 		public static void Frame() {
 			frame++;
-			time += deltaTime;
 			Input.NextFrame();
 			foreach (Rigidbody rb in objects.ToList().SelectMany(g => g.components.OfType<Rigidbody>()).ToList()) rb.Step(deltaTime);
 			List<MonoBehaviour> live = behaviours.Where(b => !b.IsGone && b.enabled && b.gameObject.activeInHierarchy).ToList();
