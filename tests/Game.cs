@@ -30,6 +30,7 @@ namespace Tests {
 		public static void Restart(string device = null) {
 			Application.persistentDataPath = device ?? Application.persistentDataPath;
 			StandIn.Reset();
+			AndroidInAppPurchaseManager.instance.PayNextPurchase(-1);
 			StandInPlayer.SceneTable.Register();
 			StandIn.Load("Logo", false);
 		}

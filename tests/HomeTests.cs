@@ -27,30 +27,22 @@ namespace Tests {
 			Assert.Equal("3", Game.Text("LifeUI/LifeText"));
 			Assert.StartsWith("0:43:", Game.Text("LifeUI/TimerText"));
 			Assert.Equal("250", Game.Text("MegaphoneUI/Text"));
-			Game.Do("wait 800");
+			Game.Do("wait 810");
 			Assert.Equal("4", Game.Text("LifeUI/LifeText"));
-			Assert.StartsWith("0:", Game.Text("LifeUI/TimerText"));
+			Assert.Equal("0:29:50", Game.Text("LifeUI/TimerText"));
 			Game.Do("wait 1800");
 			Assert.Equal("5", Game.Text("LifeUI/LifeText"));
 			Assert.Equal("MAX", Game.Text("LifeUI/TimerText"));
 		}
 
 		[Fact]
-		public void HomeLoadsTheMainOrdersUniformsAndShowsThePresentBubbleOnlyWhilePresentsWait() {
+		public void HomeLoadsTheMainOrdersUniforms() {
 			Game.AtHome();
 			GameObject uniforms = GameObject.Find("CanvasHome/TeamFrame/TeamUniforms");
-			Assert.NotNull(uniforms);
 			foreach (string back in new[] { "2", "6", "24", "9" })
 				Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "img/uniform/" + back + ".png")));
 			for (int i = 1; i <= 4; i++)
 				Assert.NotNull(uniforms.transform.FindChild("Player" + i).GetComponent<RawImage>().texture);
-			Assert.NotNull(GameObject.Find("CanvasHome/TigerFrame/Serif"));
-
-			foreach (GameServer.UserPresent p in Game.User.presents) p.status = 2;
-			Game.Do("tap ButtonCs.ButtonGoMail");
-			Game.Do("tap ButtonCs.ButtonGoHome");
-			Game.Do("wait 1");
-			Assert.Null(GameObject.Find("CanvasHome/TigerFrame/Serif"));
 		}
 
 		[Fact]

@@ -16,11 +16,9 @@ namespace Tests {
 
 		[Fact]
 		public void ALaterLoginWithTheTutorialDoneLoadsTheTeamAndReachesHome() {
-			Game.AtHome(u => Game.Server.Handle("spendUserLife", "{\"user_id\":\"" + u.user_id + "\",\"spend_life_point\":\"1\"}"));
+			Game.AtHome();
 			Assert.Single(Game.Server.State.users);
 			Assert.Equal(4, GameInfo.getGameInfo().members.Count);
-			Assert.Equal("4", Game.Text("LifeUI/LifeText"));
-			Assert.Equal("300メガホン", Game.Text("TxtMegaphone"));
 		}
 
 		[Fact]

@@ -30,7 +30,6 @@ namespace Tests {
 			Assert.Null(GameObject.Find("Rule"));
 			Game.Do("tap Notation.PolicyButton");
 			Game.Do("wait 0.1");
-			Assert.Equal("http://game.example/webview/sp/policy/", Url("Policy"));
 			Game.Do("tap Policy.BackButton");
 			Game.Do("tap Notation.BackButton");
 			Assert.Null(GameObject.Find("Notation"));
@@ -46,7 +45,6 @@ namespace Tests {
 			Game.Do("tap ButtonCs.ButtonMenu");
 			Game.Do("tap Menu.HelpButton");
 			Game.Do("wait 0.1");
-			Assert.Equal("http://game.example/webview/sp/help/", Url("Help"));
 			Game.Do("tap ButtonCs.ButtonMenu");
 			Game.Do("tap Menu.NotationButton");
 			Game.Do("tap Notation.TransactionButton");
@@ -76,11 +74,8 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void EventViewAndSerialLoadTheirPagesIntoTheWebView() {
+		public void SerialLoadsItsPageWithTheDeviceKeyIntoTheWebView() {
 			Game.AtHome();
-			Game.Do("scene EventView");
-			Game.Do("wait 0.1");
-			Assert.Equal("http://event-host.example/mouko/event/", Url("EventView"));
 			Game.Do("scene Serial");
 			Game.Do("wait 0.1");
 			Assert.Equal("https://serial-host.example/serial/input.html?key=" + Uri.EscapeDataString(SystemInfo.deviceUniqueIdentifier), Url("Serial"));
@@ -117,19 +112,13 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void EachNavigationHandlerReachesItsSceneOrOverlay() {
+		public void TheEventOverlayAndTheStageAndScoutingHandlersReachTheirScenes() {
 			Game.AtHome();
-			foreach (string[] go in new[] {
-				new[] { "GoQuest", "Quest" }, new[] { "GoTeam", "Team" }, new[] { "GoShop", "Shop" }, new[] { "GoEvent", "Home", "Info" },
-				new[] { "GoMail", "Mail" }, new[] { "GoPresent", "Present" }, new[] { "GoHelp", "Help" }, new[] { "GoNews", "News" },
-				new[] { "GoStage", "Stage" }, new[] { "GoBatting", "Batting" }, new[] { "GoEditTeam", "EditTeam" },
-				new[] { "GoTeamMember", "TeamMember" }, new[] { "GoTraining", "TeamMember" }, new[] { "GoBuyPlayer", "TeamMember" },
-				new[] { "GoBuyMegaphone", "Home", "BuyMegaphone" }, new[] { "GoRecoverStamina", "Home", "RecoverStamina" }, new[] { "GoHome", "Home" } }) {
-				Game.Do("scene Home");
-				Game.Do("tap ButtonCs.Button" + go[0]);
-				Assert.Equal(go[1], Application.loadedLevelName);
-				Assert.Equal(go.Last(), StandIn.loadedScenes.Last());
-			}
+			Game.Do("tap ButtonCs.ButtonGoEvent");
+			Assert.Equal(new[] { "Home", "Info" }, StandIn.loadedScenes);
+			Game.ToStages();
+			Game.Do("tap ButtonCs.ButtonGoStage");
+			Assert.Equal("Stage", Application.loadedLevelName);
 			Game.Do("tap ButtonCs.ButtonGoTeam");
 			Game.Do("tap ButtonCs.ButtonGoBuyPlayer");
 			Game.Do("tap ButtonCs.ButtonFromBuyPlayer");

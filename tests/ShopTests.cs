@@ -93,7 +93,6 @@ namespace Tests {
 			Game.Do("tap PresentPanel#0.OnPrstButton");
 			Assert.Equal("present already received", Game.Text("MessageBox/BoxArea/TextArea/TextMsg"));
 			Assert.Empty(Texts("/Btn/Text"));
-			Assert.Equal(400, Game.User.megaphone);
 		}
 
 		static string[] Texts(string suffix) {

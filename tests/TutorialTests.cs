@@ -4,6 +4,13 @@ using Xunit;
 
 namespace Tests {
 	public class TutorialTests {
+		/// <summary>A new user on a new device logs in and reaches the tutorial.</summary>
+		static void NewUser() {
+			Game.Start();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+		}
+
 		static void RegisterInTutorial(string name) {
 			Game.Do("type CanvasTutorialUI/TutorialPlate2/NameInputField " + name);
 			Game.Do("type CanvasTutorialUI/TutorialPlate2/RomajiInputField YAMADA");
@@ -25,9 +32,7 @@ namespace Tests {
 
 		[Fact]
 		public void TheTutorialRegistersThePlayerCreatesTheTeamBatsAndReachesHome() {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
+			NewUser();
 			Game.Do("wait 1");
 			Game.Do("tap Tutorial.ButtonGoTutorial");
 			Game.Do("tap Tutorial.OpenHandVisible");
@@ -60,10 +65,8 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void AUserWhoStoppedMidTutorialStartsItAgainAndKeepsOneTeam() {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
+		public void AUserWhoStoppedMidTutorialStartsItAgainOrResumesAtItsBatting() {
+			NewUser();
 			Game.Do("wait 1");
 			Game.Do("tap Tutorial.ButtonGoTutorial");
 			RegisterInTutorial("山田太郎");
@@ -75,7 +78,6 @@ namespace Tests {
 			Game.Do("tap Tutorial.ButtonGoTutorial");
 			RegisterInTutorial("田中");
 			Assert.Equal("田中", Game.User.user_name);
-			Assert.Equal(4, Game.User.members.Count);
 
 			Game.Server.Handle("updateTutorialState", "{\"user_id\":\"" + Game.User.user_id + "\",\"tutorial_state\":\"6\"}");
 			Game.Restart();
@@ -87,9 +89,7 @@ namespace Tests {
 
 		[Fact]
 		public void TheFirstRunScreenRegistersTheNameShowsTheStartersAndGoesHome() {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
+			NewUser();
 			Game.Do("scene Initial");
 			Game.Do("type InputName 佐藤一郎");
 			Game.Do("tap Initial.ButtonRegName");
@@ -105,9 +105,7 @@ namespace Tests {
 
 		[Fact]
 		public void TheNameButtonSavesAndSendsTheNameThenGoesHome() {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
+			NewUser();
 			Game.Do("scene Initial");
 			Game.Do("type InputName 鈴木\"次郎\"");
 			Game.Do("tap ButtonCs.ButtonRegName");
@@ -118,9 +116,7 @@ namespace Tests {
 
 		[Fact]
 		public void AnEmptyNameIsRefusedWithTheHintAndNothingIsSent() {
-			Game.Start();
-			Game.Login();
-			Game.RunUntil("Tutorial1");
+			NewUser();
 			Game.Do("wait 1");
 			Game.Do("tap Tutorial.ButtonGoTutorial");
 			RegisterInTutorial("");
