@@ -12,8 +12,8 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager> {
 	public static int volumeBGM = (int)FlgVal.ON;
 	public static int volumeSE = (int)FlgVal.ON;
 
-	public AudioSource AttachBGMSource { get; private set; }
-	public AudioSource AttachSESource { get; private set; }
+	public AudioSource AttachBGMSource;
+	public AudioSource AttachSESource;
 
 	new void Awake () {
 		if (CheckInstance()) {
