@@ -14,6 +14,7 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager> {
 
 	public AudioSource AttachBGMSource;
 	public AudioSource AttachSESource;
+	private bool isFadeOut;	// FadeOutBGM でフェードアウト中
 
 	new void Awake () {
 		if (CheckInstance()) {
@@ -24,13 +25,14 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager> {
 	}
 
 	/// <summary>
-	/// BGM を fadeTime 秒でフェードインして再生。同じ曲が流れていればそのまま。
+	/// BGM を fadeTime 秒でフェードインして再生。同じ曲が流れていればそのまま (フェードアウト中なら再生し直す)。
 	/// </summary>
 	public void PlayBGM (string name, float fadeTime) {
-		if (AttachBGMSource.isPlaying && AttachBGMSource.clip.name == name) {
+		if (AttachBGMSource.isPlaying && AttachBGMSource.clip.name == name && !isFadeOut) {
 			return;
 		}
 		StopAllCoroutines();
+		isFadeOut = false;
 		AttachBGMSource.clip = Resources.Load<AudioClip>("Sounds/" + name);
 		AttachBGMSource.volume = 0;
 		AttachBGMSource.Play();
@@ -49,6 +51,7 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager> {
 	/// </summary>
 	public void FadeOutBGM (float fadeTime) {
 		StopAllCoroutines();
+		isFadeOut = true;
 		StartCoroutine(FadeBGM(0, fadeTime));
 	}
 

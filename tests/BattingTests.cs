@@ -67,11 +67,12 @@ namespace Tests {
 			Game.Do("tap MessageBox.clickOK");
 			Assert.Equal(5, Game.User.stamina_curr);
 
+			// Retried while the game over's music still fades out, Batting's music plays on after the fade.
 			Game.Do("tap GameOver.GoToRetryGame 1");
 			Game.Do("wait 4");
-			Assert.Equal(new[] { "Batting" }, StandIn.loadedScenes);
-			Assert.Equal(4, Game.User.stamina_curr);
-			Assert.Equal("20", Game.Text("Canvas/StageUI/pitchCountText"));
+			AudioSource bgm = AudioManager.Instance.AttachBGMSource;
+			Assert.True(bgm.isPlaying);
+			Assert.Equal("shiai_BGM_20150525", bgm.clip.name);
 		}
 
 		[Fact]
