@@ -640,11 +640,6 @@ public class BattingController : MonoBehaviour
 				default:
 					break;
 			}
-			// 本盗で本塁に達したランナーは得点して塁から外す
-			if (0 < isRunner[3]) {
-				isRunner[3] = 0;
-				ownTeamScore++;
-			}
 
 			//3StrikeOutは、打者君の結果保存用
 			if (strikeCount >= 3)
@@ -719,6 +714,11 @@ public class BattingController : MonoBehaviour
 						isResult = Ball.E_BallResult.NONE;
 					}
 				}
+			}
+			// 本盗で本塁に達したランナーは得点して塁から外す
+			if (0 < isRunner[3]) {
+				isRunner[3] = 0;
+				ownTeamScore++;
 			}
 			if (addBase == 0) {
 				continuousBaseCount = 0;

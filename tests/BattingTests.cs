@@ -5,8 +5,8 @@ using Xunit;
 namespace Tests {
 	public class BattingTests {
 		/// <summary>A user past the tutorial goes Home → Quest → quest 1 → Stages → stage 1 → start, and Batting plays ball.</summary>
-		static BattingController StartStageOne() {
-			Game.AtHome();
+		static BattingController StartStageOne(System.Action<GameServer.User> arrange = null) {
+			Game.AtHome(arrange);
 			Game.ToStages();
 			Game.Do("tap StageButton.OnStageBtn");
 			Game.Do("wait 1");
@@ -77,17 +77,16 @@ namespace Tests {
 
 		[Fact]
 		public void ARunnerForcedHomeStealingHomeOrOnAWildPitchScoresOnceAndLeavesTheBase() {
-			BattingController game = StartStageOne();
+			// Stage 1 without its pitch limit, so that ball four walks.
+			BattingController game = StartStageOne(u => Game.Server.Master.Stage(1)["ball_limit"] = 0);
 			StolenBase.StolenRate[,] steal = GameInfo.getGameInfo().stolenBase.stolenRate;
-			// A pitch set up before it ends, then ended as Ball.ToNextPitch ends it: result reported, next pitch asked for.
+			// A pitch set up before it ends, then ended by the ball with that result.
 			System.Action<System.Action, Ball.E_BallResult> pitch = (setUp, result) => {
 				Game.Do("tap BattingController.pressStartGame");
 				Game.Do("wait 0.05");
 				setUp();
-				game.isResult = result;
-				game.isPitching = false;
-				game.isPitchingStart = true;
-				Object.Destroy(game.ballObj.gameObject);
+				game.ballObj.isResult = result;
+				StandIn.Tap(game.ballObj, "ToNextPitching", null);
 				Game.Do("wait 0.1");
 			};
 
@@ -96,8 +95,13 @@ namespace Tests {
 			Assert.Equal(new[] { 1, 2, 3, 0 }, game.isRunner);
 			Assert.Equal(1, game.ownTeamScore);
 
-			// A steal of home (certain in this table) scores.
-			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 0; steal[0, 4].happenRate[3] = 100; steal[0, 4].successRate[3] = 100; }, Ball.E_BallResult.STRIKE);
+			// A steal of home (certain in this table) on ball four is undone by the walk: no run, the runner back on third, the next batter on first.
+			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 3; steal[0, 4].happenRate[3] = 100; steal[0, 4].successRate[3] = 100; }, Ball.E_BallResult.BALL);
+			Assert.Equal(new[] { 2, 0, 3, 0 }, game.isRunner);
+			Assert.Equal(1, game.ownTeamScore);
+
+			// On a strike it scores.
+			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 0; }, Ball.E_BallResult.STRIKE);
 			Assert.Equal(new[] { 0, 0, 0, 0 }, game.isRunner);
 			Assert.Equal(2, game.ownTeamScore);
 
