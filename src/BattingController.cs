@@ -518,7 +518,7 @@ public class BattingController : MonoBehaviour
 						stealLogo.GetComponent<Animator>().SetTrigger("stealLogo");
 						stealSucces = false;
 					}
-					ballCount++;
+					ballCount += countUpNum;
 					ballCountt++;
 					break;
 				case	Ball.E_BallResult.HIT1:

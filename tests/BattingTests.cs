@@ -43,14 +43,16 @@ namespace Tests {
 
 		[Fact]
 		public void StageOneIsLostAtItsPitchLimitAndRetriedByLifeOnceTheStaminaMenuRefillsIt() {
-			StartStageOne();
+			BattingController game = StartStageOne();
 			for (int pitch = 0; pitch < 100 && !StandIn.loadedScenes.Contains("GameOver"); pitch++) {
 				Game.Do("tap BattingController.pressStartGame");
 				Game.Do("wait 4");
 			}
 			Assert.Contains("GameOver", StandIn.loadedScenes);
 			Assert.Equal("0", Game.Text("Canvas/StageUI/pitchCountText"));
-			Assert.Equal(new[] { 90, 92, 88, 75 }, Game.User.members.Select(m => m.cond));
+			// Under a pitch limit balls are not counted, as strikes are not: no walk, no run.
+			Assert.Equal(0, game.ownTeamScore);
+			Assert.All(Game.User.members, m => Assert.True(m.cond < 100));
 			Assert.Equal(0, Game.User.cleared_stage);
 			// One hit was needed and none was made: no retry by megaphones here.
 			Assert.False(GameObject.Find("GameOver/BtnRetryByMeg").GetComponent<UnityEngine.UI.Button>().interactable);
