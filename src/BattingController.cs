@@ -1602,7 +1602,7 @@ public class BattingController : MonoBehaviour
 				break;
 			case	9:
 				nextStepBattingTutorial = stepBattingTutorial;
-				Application.LoadLevel("Home");
+				Application.LoadLevel("HOME");
 				break;
 			default:
 				text = string.Empty;

@@ -33,7 +33,7 @@ namespace UnityEngine {
 		internal static readonly HashSet<string> destroyedPaths = new HashSet<string>();
 		internal static readonly HashSet<string> knownNames = new HashSet<string>(), knownTags = new HashSet<string>();
 		internal static bool building;
-		private static readonly Dictionary<string, SceneObject[]> scenes = new Dictionary<string, SceneObject[]>();
+		private static readonly Dictionary<string, SceneObject[]> scenes = new Dictionary<string, SceneObject[]>(StringComparer.OrdinalIgnoreCase);	// scene names are case-insensitive, as in Unity
 		private static readonly Dictionary<string, Type[]> prefabScripts = new Dictionary<string, Type[]>();
 		private static readonly Dictionary<string, Action<GameObject>> prefabSetups = new Dictionary<string, Action<GameObject>>();
 		private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
@@ -183,6 +183,7 @@ namespace UnityEngine {
 		public static void Load(string scene, bool additive) {
 			SceneObject[] objs;
 			if (!scenes.TryGetValue(scene, out objs)) { Print("error", "Scene '" + scene + "' couldn't be loaded"); return; }
+			scene = scenes.Keys.First(k => scenes.Comparer.Equals(k, scene));	// the name as the table spells it, as Unity reports it
 			if (!additive) {
 				foreach (GameObject go in GameObject.Live().Where(g => !g.transform.root.gameObject.keep)) go.Dispose();
 				destroyedPaths.Clear();
