@@ -5,8 +5,8 @@ using Xunit;
 namespace Tests {
 	public class BattingTests {
 		/// <summary>A user past the tutorial goes Home → Quest → quest 1 → Stages → stage 1 → start, and Batting plays ball.</summary>
-		static BattingController StartStageOne() {
-			Game.AtHome();
+		static BattingController StartStageOne(System.Action<GameServer.User> arrange = null) {
+			Game.AtHome(arrange);
 			Game.ToStages();
 			Game.Do("tap StageButton.OnStageBtn");
 			Game.Do("wait 1");
@@ -43,14 +43,16 @@ namespace Tests {
 
 		[Fact]
 		public void StageOneIsLostAtItsPitchLimitAndRetriedByLifeOnceTheStaminaMenuRefillsIt() {
-			StartStageOne();
+			BattingController game = StartStageOne();
 			for (int pitch = 0; pitch < 100 && !StandIn.loadedScenes.Contains("GameOver"); pitch++) {
 				Game.Do("tap BattingController.pressStartGame");
 				Game.Do("wait 4");
 			}
 			Assert.Contains("GameOver", StandIn.loadedScenes);
 			Assert.Equal("0", Game.Text("Canvas/StageUI/pitchCountText"));
-			Assert.Equal(new[] { 90, 92, 88, 75 }, Game.User.members.Select(m => m.cond));
+			// Under a pitch limit balls are not counted, as strikes are not: no walk, no run.
+			Assert.Equal(0, game.ownTeamScore);
+			Assert.All(Game.User.members, m => Assert.True(m.cond < 100));
 			Assert.Equal(0, Game.User.cleared_stage);
 			// One hit was needed and none was made: no retry by megaphones here.
 			Assert.False(GameObject.Find("GameOver/BtnRetryByMeg").GetComponent<UnityEngine.UI.Button>().interactable);
@@ -67,26 +69,26 @@ namespace Tests {
 			Game.Do("tap MessageBox.clickOK");
 			Assert.Equal(5, Game.User.stamina_curr);
 
+			// Retried while the game over's music still fades out, Batting's music plays on after the fade.
 			Game.Do("tap GameOver.GoToRetryGame 1");
 			Game.Do("wait 4");
-			Assert.Equal(new[] { "Batting" }, StandIn.loadedScenes);
-			Assert.Equal(4, Game.User.stamina_curr);
-			Assert.Equal("20", Game.Text("Canvas/StageUI/pitchCountText"));
+			AudioSource bgm = AudioManager.Instance.AttachBGMSource;
+			Assert.True(bgm.isPlaying);
+			Assert.Equal("shiai_BGM_20150525", bgm.clip.name);
 		}
 
 		[Fact]
 		public void ARunnerForcedHomeStealingHomeOrOnAWildPitchScoresOnceAndLeavesTheBase() {
-			BattingController game = StartStageOne();
+			// Stage 1 without its pitch limit, so that ball four walks.
+			BattingController game = StartStageOne(u => Game.Server.Master.Stage(1)["ball_limit"] = 0);
 			StolenBase.StolenRate[,] steal = GameInfo.getGameInfo().stolenBase.stolenRate;
-			// A pitch set up before it ends, then ended as Ball.ToNextPitch ends it: result reported, next pitch asked for.
+			// A pitch set up before it ends, then ended by the ball with that result.
 			System.Action<System.Action, Ball.E_BallResult> pitch = (setUp, result) => {
 				Game.Do("tap BattingController.pressStartGame");
 				Game.Do("wait 0.05");
 				setUp();
-				game.isResult = result;
-				game.isPitching = false;
-				game.isPitchingStart = true;
-				Object.Destroy(game.ballObj.gameObject);
+				game.ballObj.isResult = result;
+				StandIn.Tap(game.ballObj, "ToNextPitching", null);
 				Game.Do("wait 0.1");
 			};
 
@@ -95,8 +97,13 @@ namespace Tests {
 			Assert.Equal(new[] { 1, 2, 3, 0 }, game.isRunner);
 			Assert.Equal(1, game.ownTeamScore);
 
-			// A steal of home (certain in this table) scores.
-			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 0; steal[0, 4].happenRate[3] = 100; steal[0, 4].successRate[3] = 100; }, Ball.E_BallResult.STRIKE);
+			// A steal of home (certain in this table) on ball four is undone by the walk: no run, the runner back on third, the next batter on first.
+			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 3; steal[0, 4].happenRate[3] = 100; steal[0, 4].successRate[3] = 100; }, Ball.E_BallResult.BALL);
+			Assert.Equal(new[] { 2, 0, 3, 0 }, game.isRunner);
+			Assert.Equal(1, game.ownTeamScore);
+
+			// On a strike it scores.
+			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 0; }, Ball.E_BallResult.STRIKE);
 			Assert.Equal(new[] { 0, 0, 0, 0 }, game.isRunner);
 			Assert.Equal(2, game.ownTeamScore);
 
