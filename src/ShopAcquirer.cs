@@ -9,6 +9,7 @@ public class ShopAcquirer : MonoBehaviour {
 
 	private const int ERASE_AD_MEGAPHONE_COST = 500;	// 広告非表示に必要なメガホンの数
 	private const string NEED_ITEM_NAME = "メガホン";		// 必要アイテム名
+	private const int CHG_MP_TYPE_AD = 13;				// 広告消去の履歴記録
 
 	public Canvas   canvas;                     // メガホンメニュー用キャンバス
 
@@ -45,6 +46,24 @@ public class ShopAcquirer : MonoBehaviour {
 //*****************************************************
 	private IEnumerator EraseAdProcess() {
 
+		if(giObj.localData.megaphone < ERASE_AD_MEGAPHONE_COST) {
+			msgBox.displayMsgBox(NEED_ITEM_NAME + "が足りません", null);
+			yield break;
+		}
+
+		// メガホン消費をサーバに記録
+		RequestClass rcObj = RequestClass.getRequestClass();
+		string urlPath = "tigers/if.php?action=changeMegaphone";
+		string paramJson ="{\"user_id\":\""+ giObj.localData.userId +"\", \"change_type\":\""+ CHG_MP_TYPE_AD +"\", \"change_type_id\":\"1\", \"change_type_value\":\"1\", \"amount\":\" -"+ERASE_AD_MEGAPHONE_COST+"\"}";
+		rcObj.clearResult();
+		yield return StartCoroutine(rcObj.serverRequest(urlPath, paramJson, string.Empty, string.Empty, true, false));
+		JsonData resData = JsonMapper.ToObject(rcObj.getResult());
+		if((int)resData["result"] == 0) {
+			msgBox.displayMsgBox((string)resData["errmsg"], null);
+			yield break;
+		}
+		yield return StartCoroutine(EraseAdOverwrite());
+
 		CheckLocalNoAdFlg();			// 広告非表示フラグをチェック
 
 		yield return new WaitForSeconds(0f);
@@ -55,6 +74,9 @@ public class ShopAcquirer : MonoBehaviour {
 //*****************************************************
 	private IEnumerator EraseAdOverwrite() {
 
+		giObj.localData.noAd = GameInfo.NEND_AD_OFF;
+		StorageClass.writeLocalData<LocalData>(GameInfo.LOCAL_DATA_FILE, giObj.localData);
+		yield return StartCoroutine(giObj.getCurrentMegaphone());
 		yield return new WaitForSeconds(0f);
 	}
 

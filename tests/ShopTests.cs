@@ -16,8 +16,8 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void ShopOpensAndClosesTheAdPanelAndAsksBeforeErasingAds() {
-			Game.AtHome();
+		public void ShopOpensAndClosesTheAdPanelAndErasesAdsFor500MegaphonesOnce() {
+			Game.AtHome(u => u.megaphone = 800);
 			Game.Do("tap ButtonCs.ButtonGoShop");
 			Game.RunUntil("Shop");
 			GameObject adPanel = GameObject.Find("canvas").transform.FindChild("AdPanel").gameObject;
@@ -27,8 +27,19 @@ namespace Tests {
 			Assert.False(adPanel.activeSelf);
 			Game.Do("tap ShopAcquirer.OnClickAdErase");
 			Assert.Equal("500メガホンで広告を消去しますか？", Game.Text("MessageBox/BoxArea/TextArea/TextMsg"));
+			GameObject button = GameObject.Find("canvas/ShopMenu/BtnAdVisible");
 			Game.Do("tap MessageBox.clickOK");
-			Assert.True(GameObject.Find("canvas/ShopMenu/BtnAdVisible").activeSelf);
+			Game.Do("wait 1");
+			Assert.Equal(300, Game.User.megaphone);
+			Assert.False(button.activeSelf);
+			Assert.Equal(GameInfo.NEND_AD_OFF, StorageClass.readLocalData<LocalData>(GameInfo.LOCAL_DATA_FILE).noAd);
+
+			StringWriter log = new StringWriter();
+			Game.Server.Log = log;
+			Game.Do("tap ShopAcquirer.OnClickAdErase");
+			Game.Do("tap MessageBox.clickOK");
+			Assert.Equal("メガホンが足りません", Game.Text("MessageBox/BoxArea/TextArea/TextMsg"));
+			Assert.DoesNotContain("changeMegaphone", log.ToString());
 		}
 
 		[Fact]
