@@ -825,8 +825,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 				
 				// 発動条件
 				string condition;
-				// A condition id of 0 or less is shown as "なし". The default-tab branch below looks
-				// the id up directly.
+				// A condition id of 0 or less is shown as "なし".
 				if(0 < Skill.skillCondition){
 					condition = giObj.skill.skillConditions[Skill.skillCondition];
 				}else{
@@ -896,7 +895,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 				skillDP.FindChild("SkillLevel").GetComponent<Text>().text = "Lv." + skillLv;
 				
 				// 発動条件
-				skillDP.FindChild("SkillCondition").GetComponent<Text>().text = giObj.skill.skillConditions[Skill.skillCondition];
+				skillDP.FindChild("SkillCondition").GetComponent<Text>().text = (0 < Skill.skillCondition) ? giObj.skill.skillConditions[Skill.skillCondition] : "なし";
 				int ranningVal = Skill.getEffectValue(11);
 				int stealVal = Skill.getEffectValue(12);
 				int excellentVal = Skill.getEffectValue(3);

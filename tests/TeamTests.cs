@@ -100,6 +100,10 @@ namespace Tests {
 			Game.Do("wait 2");
 			Assert.Equal("長打力順", Game.Text("CanvasMemberCardsUI/BtnSort/Index"));
 			Assert.Equal(6, cards[0].btnCardPlayerId);
+			TapCard(5, "OnPlcdButton");
+			Game.Do("tap PlayerSkillButton.OnPlskButton");
+			Assert.Equal("なし", Game.Text("CanvasMemberCardsUI/SkillDetailPanel/SkillCondition"));
+			Game.Do("tap TeamMemberAcquirer.ClosePlayerDetailPanel");
 
 			TapCard(1, "OnPlcdButton");
 			string detail = "CanvasMemberCardsUI/PlayerDetail/";
