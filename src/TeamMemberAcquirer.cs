@@ -359,6 +359,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 			// プレハブを使う
 			if(iPlayer < cntPlayerObj) {
 				goPlayer = conT.GetChild(iPlayer).gameObject;
+				goPlayer.SetActive(true);
 				iPlayer++;
 			}
 			else {
@@ -391,6 +392,11 @@ public class TeamMemberAcquirer : MonoBehaviour {
 			// Images are loaded one card at a time, so each card waits for the previous image
 			// request to finish.
 			yield return StartCoroutine(getRawImageData(rcObj, plImg, plr.playerImg));
+		}
+
+		// 余ったオブジェクトを非表示
+		for(int i = iPlayer; i < cntPlayerObj; i++) {
+			conT.GetChild(i).gameObject.SetActive(false);
 		}
 	}
 

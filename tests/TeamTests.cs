@@ -195,6 +195,7 @@ namespace Tests {
 			Assert.Equal(150, u.megaphone);
 			Assert.True(GameInfo.getGameInfo().members[5].isMember);
 			Assert.Equal("3", Game.Text("CanvasMemberCardsUI/PlayersCountView/CountResult"));
+			Assert.Equal(new[] { 6, 7, 8 }, StandIn.Scripts("PlayerCardButton").Cast<PlayerCardButton>().Select(c => c.btnCardPlayerId).OrderBy(id => id));
 
 			Game.Do("tap MessageBox.clickOK");
 			TapCard(6, "OnPlcdButton");
