@@ -480,11 +480,9 @@ public class Tutorial : MonoBehaviour
 			sepLine = this.errMsg == string.Empty ? string.Empty : "\n";
 			this.errMsg += this.userPosition == 0 ? sepLine + "ポジションを選択してください" : string.Empty;
 			sepLine = this.errMsg == string.Empty ? string.Empty : "\n";
-			// The message test uses >= while the check above uses >, so a value exactly at the
-			// maximum shows no message here.
-			this.errMsg += this.userHeight < Tutorial.UserMinHeigh || this.userHeight >= Tutorial.UserMaxHeigh ? sepLine + "身長は" + Tutorial.UserMinHeigh + "～" + Tutorial.UserMaxHeigh + "の間で入力して\nください" : string.Empty;
+			this.errMsg += this.userHeight < Tutorial.UserMinHeigh || this.userHeight > Tutorial.UserMaxHeigh ? sepLine + "身長は" + Tutorial.UserMinHeigh + "～" + Tutorial.UserMaxHeigh + "の間で入力して\nください" : string.Empty;
 			sepLine = this.errMsg == string.Empty ? string.Empty : "\n";
-			this.errMsg += this.userWeight < Tutorial.UserMinWeight || this.userWeight >= Tutorial.UserMaxWeight ? sepLine + "体重は" + Tutorial.UserMinWeight + "～" + Tutorial.UserMaxWeight + "の間で入力して\nください" : string.Empty;		
+			this.errMsg += this.userWeight < Tutorial.UserMinWeight || this.userWeight > Tutorial.UserMaxWeight ? sepLine + "体重は" + Tutorial.UserMinWeight + "～" + Tutorial.UserMaxWeight + "の間で入力して\nください" : string.Empty;		
 			return false;
 		}
 		return true;

@@ -123,6 +123,8 @@ namespace Tests {
 			Game.RunUntil("Tutorial1");
 			Game.Do("wait 1");
 			Game.Do("tap Tutorial.ButtonGoTutorial");
+			Game.Do("type CanvasTutorialUI/TutorialPlate2/HeightInputField 255");
+			Game.Do("type CanvasTutorialUI/TutorialPlate2/WeightInputField 255");
 			RegisterInTutorial("");
 			Assert.Equal("名前を入力してください", Game.Text("CanvasTutorialUI/AlertInputPanel/HandWindow/TextArea/Text"));
 
