@@ -60,7 +60,7 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void AnUnpaidPurchaseShowsTheStoresFailureAndAddsNothing() {
+		public void AnUnpaidPurchaseShowsTheStoresFailureAddsNothingAndBackLeavesTheShop() {
 			MegaphoneProducts();
 			List<string> output = new List<string>();
 			StandIn.Output = output.Add;
@@ -70,6 +70,10 @@ namespace Tests {
 			Assert.Contains(output, l => l.StartsWith("[dialog] Product Purchase Failed"));
 			Assert.DoesNotContain(output, l => l.Contains("buyMegaphone"));
 			Assert.Equal(300, Game.User.megaphone);
+			Game.Do("tap MegaphoneAcquirer.BackButton");
+			Game.Do("wait 1");
+			Assert.Null(GameObject.Find("canvas/pnlMegaphoneMenu"));
+			Assert.NotNull(GameObject.Find("canvas"));
 		}
 
 		[Fact]

@@ -58,6 +58,7 @@ namespace UnityEngine {
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active = true, keep, prefab, placeholder;
+		internal string scene;	// the scene whose load made this root object
 		private Transform trans;
 
 		public GameObject() : this("New Game Object") {}

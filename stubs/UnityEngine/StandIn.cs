@@ -102,16 +102,17 @@ namespace UnityEngine {
 			return prefabs[key] = go;
 		}
 
-		/// <summary>Null inspector fields of engine types get the scene's declared object of the field's name, else blank placeholders, as a scene or prefab would fill them.</summary>
+		/// <summary>Null inspector fields of engine types get the declared object of the field's name, from the script's own scene first, else blank placeholders, as a scene or prefab would fill them.</summary>
 		internal static void FillFields(Component c) {
 			if (!(c is MonoBehaviour) || c.GetType().Assembly == typeof(StandIn).Assembly) return;
+			string scene = c.transform.root.gameObject.scene;
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
 					string path;
 					GameObject declared = fieldObjects.TryGetValue(t.Name + "." + f.Name, out path) ? GameObject.Live().FirstOrDefault(g => g.transform.Path == path)
-						: building && !c.gameObject.prefab ? objects.FirstOrDefault(g => g.name == f.Name && !g.placeholder && !g.transform.root.gameObject.keep) : null;
+						: building && !c.gameObject.prefab ? objects.Where(g => g.name == f.Name && !g.placeholder && !g.transform.root.gameObject.keep).OrderBy(g => g.transform.root.gameObject.scene != scene).FirstOrDefault() : null;
 					if (ft == typeof(GameObject)) f.SetValue(c, declared ?? Prefab(t.Name + "." + f.Name, f.Name));
 					else if (typeof(Component).IsAssignableFrom(ft) && (declared != null || ft.Assembly != ScriptAssembly)) f.SetValue(c, (declared ?? Placeholder(f.Name, null)).GetComponent(ft));
 					else if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Activator.CreateInstance(ft, true));
@@ -206,6 +207,7 @@ namespace UnityEngine {
 					parent = go.transform;
 					if (!made.Contains(go)) made.Add(go);
 				}
+				go.transform.root.gameObject.scene = scene;
 				if (o.tag != null) go.tag = o.tag;
 				if (o.position != Vector3.zero) go.transform.localPosition = o.position;
 				if (o.inactive) go.active = false;
