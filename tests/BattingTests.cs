@@ -33,7 +33,7 @@ namespace Tests {
 			Assert.Contains("１塁打", Game.Text("uiStatusText"));
 			Assert.Equal("+ 11.Ex", Game.Text("StageClear/PlayerImage1/Text"));
 			Assert.Equal(1, Game.User.cleared_stage);
-			Assert.Equal(new[] { 11, 10, 10, 10 }, Game.User.members.Select(m => m.exp));
+			Assert.Equal(new[] { 11, 10, 10, 10, 0 }, Game.User.members.Select(m => m.exp));
 
 			Game.Do("tap StageClear.GoToHome");
 			Game.RunUntil("Stages");
@@ -50,7 +50,7 @@ namespace Tests {
 			}
 			Assert.Contains("GameOver", StandIn.loadedScenes);
 			Assert.Equal("0", Game.Text("Canvas/StageUI/pitchCountText"));
-			Assert.Equal(new[] { 90, 92, 88, 75 }, Game.User.members.Select(m => m.cond));
+			Assert.Equal(new[] { 90, 92, 88, 75, 100 }, Game.User.members.Select(m => m.cond));
 			Assert.Equal(0, Game.User.cleared_stage);
 			// One hit was needed and none was made: no retry by megaphones here.
 			Assert.False(GameObject.Find("GameOver/BtnRetryByMeg").GetComponent<UnityEngine.UI.Button>().interactable);

@@ -18,7 +18,7 @@ namespace Tests {
 		public void ALaterLoginWithTheTutorialDoneLoadsTheTeamAndReachesHome() {
 			Game.AtHome(u => Game.Server.Handle("spendUserLife", "{\"user_id\":\"" + u.user_id + "\",\"spend_life_point\":\"1\"}"));
 			Assert.Single(Game.Server.State.users);
-			Assert.Equal(4, GameInfo.getGameInfo().members.Count);
+			Assert.Equal(5, GameInfo.getGameInfo().members.Count);
 			Assert.Equal("4", Game.Text("LifeUI/LifeText"));
 			Assert.Equal("300メガホン", Game.Text("TxtMegaphone"));
 		}

@@ -92,6 +92,7 @@ namespace Tests {
 			Game.Do("tap ButtonCs.ButtonMenu");
 			Game.Do("tap Menu.OptionButton");
 			Game.Do("wait 0.1");
+			Assert.Equal("999", Game.Text("Option/CanvasOptionUI/ChangeInfoPanel/BACKNUMBER/Value"));
 			Game.Do("tap Option.OnChangeSound 2");
 			Game.Do("tap Option.SetSoundCategory 2");
 			Game.Do("tap Option.OnChangeSound 2");

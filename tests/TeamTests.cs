@@ -92,9 +92,9 @@ namespace Tests {
 			Game.Do("tap ButtonCs.ButtonGoTeamMember");
 			Game.Do("wait 3");
 			var cards = StandIn.Scripts("PlayerCardButton").Cast<PlayerCardButton>().ToList();
-			Assert.Equal(8, cards.Count);
+			Assert.Equal(9, cards.Count);
 			Assert.Equal("8", Game.Text("CanvasMemberCardsUI/PlayersCountView/CountResult"));
-			Assert.All(cards, c => Assert.Equal(c.btnCardPlayerId > 4, c.transform.FindChild("notHave").gameObject.activeSelf));
+			Assert.All(cards, c => Assert.Equal(c.btnCardPlayerId > 4 && c.btnCardPlayerId < 10000, c.transform.FindChild("notHave").gameObject.activeSelf));
 
 			Game.Do("tap TeamMemberAcquirer.OnChangeSortOrder 3");
 			Game.Do("wait 2");
@@ -125,7 +125,7 @@ namespace Tests {
 			GameServer.User u = Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoTraining");
 			Game.Do("wait 3");
-			Assert.Equal(4, StandIn.Scripts("PlayerCardButton").Count);
+			Assert.Equal(5, StandIn.Scripts("PlayerCardButton").Count);
 			TapCard(1, "OnPlcdButton");
 			string training = "CanvasMemberCardsUI/PlayerDetail/TrainingPnl/";
 

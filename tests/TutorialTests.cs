@@ -43,7 +43,7 @@ namespace Tests {
 			Random.Seed(1);
 			Game.Do("wait 1");
 			GameServer.User user = Game.User;
-			Assert.Equal(new object[] { "山田太郎", 1, 2, 1, 4 }, new object[] { user.user_name, user.dominant_arm, user.dominant_bat, user.position, user.members.Count });
+			Assert.Equal(new object[] { "山田太郎", 1, 2, 1, 5 }, new object[] { user.user_name, user.dominant_arm, user.dominant_bat, user.position, user.members.Count });
 
 			// The two practice swings, a tap for the full swing and a swipe for the meet swing, then the tutorial's end.
 			Game.Do("tap BattingController.pressStartGame");
@@ -56,7 +56,7 @@ namespace Tests {
 			Game.Do("tap BattingController.pressStartGame");
 			Game.RunUntil("Home");
 			Assert.Equal(0, Game.User.tutorial_state);
-			Assert.Equal(4, GameInfo.getGameInfo().members.Count);
+			Assert.Equal(5, GameInfo.getGameInfo().members.Count);
 		}
 
 		[Fact]
@@ -75,7 +75,7 @@ namespace Tests {
 			Game.Do("tap Tutorial.ButtonGoTutorial");
 			RegisterInTutorial("田中");
 			Assert.Equal("田中", Game.User.user_name);
-			Assert.Equal(4, Game.User.members.Count);
+			Assert.Equal(5, Game.User.members.Count);
 
 			Game.Server.Handle("updateTutorialState", "{\"user_id\":\"" + Game.User.user_id + "\",\"tutorial_state\":\"6\"}");
 			Game.Restart();
@@ -98,7 +98,7 @@ namespace Tests {
 			Assert.NotNull(GameObject.Find("Player4").GetComponent<UnityEngine.UI.RawImage>().texture);
 			Assert.Equal(-Screen.width, GameObject.Find("PanelMember").transform.position.x);
 			Assert.Equal("佐藤一郎", Game.User.user_name);
-			Assert.Equal(4, Game.User.members.Count);
+			Assert.Equal(5, Game.User.members.Count);
 			Game.Do("tap Initial.ButtonGoHome");
 			Game.RunUntil("Home");
 		}

@@ -176,14 +176,14 @@ namespace GameServer {
 
 		// ---------------------------------------------------------------- row builders
 
-		/// <summary>A Player row; an owned player also carries technique, power, cond and exp.</summary>
+		/// <summary>A Player row (the user's own player's from its member); an owned player also carries technique, power, cond and exp.</summary>
 		JsonData PlayerRow(int playerId, User user) {
-			JsonData m = master.Player(playerId);
+			Member member = user != null ? user.FindMember(playerId) : null;
+			JsonData m = member != null && member.row != null ? JsonMapper.ToObject(member.row) : master.Player(playerId);
 			if (m == null) {
 				return null;
 			}
 			JsonData row = Json.Copy(m);
-			Member member = user != null ? user.FindMember(playerId) : null;
 			if (member != null) {
 				row["technique"] = member.technique;
 				row["power"] = member.power;
@@ -362,6 +362,25 @@ namespace GameServer {
 			u.dominant_arm = Int("dominant_arm");
 			u.dominant_bat = Int("dominant_bat");
 			u.position = Int("position");
+			// The user's own player (an id above 10000), made once from what was sent; the rest of its row from the master data.
+			int own = 10000 + u.user_id;
+			if (u.FindMember(own) == null) {
+				JsonData p = Json.Copy(master.List("new_user")["own_player"]);
+				p["player_id"] = own;
+				p["player_name"] = Str("user_name");
+				p["registered_name"] = Str("registered_name");
+				p["back_number"] = Str("back_number") + "番";
+				foreach (string key in new[] { "height", "weight", "position", "dominant_arm", "dominant_bat" }) {
+					p[key] = Int(key, Json.Int(p[key]));
+				}
+				u.members.Add(new Member {
+					player_id = own,
+					technique = Json.Int(p["technique_init"]),
+					power = Json.Int(p["power_init"]),
+					cond = Json.Int(master.List("new_user")["member_cond"]),
+					row = p.ToJson(),
+				});
+			}
 			order.status = 1;
 			u.main_order_number = 1;
 			return Ok(OrderRow(order), true);

@@ -117,6 +117,8 @@ namespace GameServer {
 		public int technique;
 		public int power;
 		public int cond;
+		// The Player row (JSON) of the user's own player; null for a player of the master data.
+		public string row;
 		public List<MemberSkill> skills = new List<MemberSkill>();
 
 		public MemberSkill FindSkill(int skillId) {
