@@ -359,6 +359,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 			// プレハブを使う
 			if(iPlayer < cntPlayerObj) {
 				goPlayer = conT.GetChild(iPlayer).gameObject;
+				goPlayer.SetActive(true);
 				iPlayer++;
 			}
 			else {
@@ -391,6 +392,11 @@ public class TeamMemberAcquirer : MonoBehaviour {
 			// Images are loaded one card at a time, so each card waits for the previous image
 			// request to finish.
 			yield return StartCoroutine(getRawImageData(rcObj, plImg, plr.playerImg));
+		}
+
+		// 余ったオブジェクトを非表示
+		for(int i = iPlayer; i < cntPlayerObj; i++) {
+			conT.GetChild(i).gameObject.SetActive(false);
 		}
 	}
 
@@ -825,8 +831,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 				
 				// 発動条件
 				string condition;
-				// A condition id of 0 or less is shown as "なし". The default-tab branch below looks
-				// the id up directly.
+				// A condition id of 0 or less is shown as "なし".
 				if(0 < Skill.skillCondition){
 					condition = giObj.skill.skillConditions[Skill.skillCondition];
 				}else{
@@ -896,7 +901,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 				skillDP.FindChild("SkillLevel").GetComponent<Text>().text = "Lv." + skillLv;
 				
 				// 発動条件
-				skillDP.FindChild("SkillCondition").GetComponent<Text>().text = giObj.skill.skillConditions[Skill.skillCondition];
+				skillDP.FindChild("SkillCondition").GetComponent<Text>().text = (0 < Skill.skillCondition) ? giObj.skill.skillConditions[Skill.skillCondition] : "なし";
 				int ranningVal = Skill.getEffectValue(11);
 				int stealVal = Skill.getEffectValue(12);
 				int excellentVal = Skill.getEffectValue(3);

@@ -33,7 +33,7 @@ namespace Tests {
 			Assert.Contains("１塁打", Game.Text("uiStatusText"));
 			Assert.Equal("+ 11.Ex", Game.Text("StageClear/PlayerImage1/Text"));
 			Assert.Equal(1, Game.User.cleared_stage);
-			Assert.Equal(new[] { 11, 10, 10, 10 }, Game.User.members.Select(m => m.exp));
+			Assert.Equal(new[] { 11, 10, 10, 10, 0 }, Game.User.members.Select(m => m.exp));
 
 			Game.Do("tap StageClear.GoToHome");
 			Game.RunUntil("Stages");
@@ -52,7 +52,7 @@ namespace Tests {
 			Assert.Equal("0", Game.Text("Canvas/StageUI/pitchCountText"));
 			// Under a pitch limit balls are not counted, as strikes are not: no walk, no run.
 			Assert.Equal(0, game.ownTeamScore);
-			Assert.All(Game.User.members, m => Assert.True(m.cond < 100));
+			Assert.Equal(4, Game.User.members.Count(m => m.cond < 100));
 			Assert.Equal(0, Game.User.cleared_stage);
 			// One hit was needed and none was made: no retry by megaphones here.
 			Assert.False(GameObject.Find("GameOver/BtnRetryByMeg").GetComponent<UnityEngine.UI.Button>().interactable);

@@ -18,7 +18,7 @@ namespace Tests {
 		public void ALaterLoginWithTheTutorialDoneLoadsTheTeamAndReachesHome() {
 			Game.AtHome();
 			Assert.Single(Game.Server.State.users);
-			Assert.Equal(4, GameInfo.getGameInfo().members.Count);
+			Assert.Equal(5, GameInfo.getGameInfo().members.Count);
 		}
 
 		[Fact]

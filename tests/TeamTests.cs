@@ -92,14 +92,18 @@ namespace Tests {
 			Game.Do("tap ButtonCs.ButtonGoTeamMember");
 			Game.Do("wait 3");
 			var cards = StandIn.Scripts("PlayerCardButton").Cast<PlayerCardButton>().ToList();
-			Assert.Equal(8, cards.Count);
-			Assert.Equal("8", Game.Text("CanvasMemberCardsUI/PlayersCountView/CountResult"));
-			Assert.All(cards, c => Assert.Equal(c.btnCardPlayerId > 4, c.transform.FindChild("notHave").gameObject.activeSelf));
+			Assert.Equal(9, cards.Count);
+			Assert.Equal("9", Game.Text("CanvasMemberCardsUI/PlayersCountView/CountResult"));
+			Assert.All(cards, c => Assert.Equal(c.btnCardPlayerId > 4 && c.btnCardPlayerId < 10000, c.transform.FindChild("notHave").gameObject.activeSelf));
 
 			Game.Do("tap TeamMemberAcquirer.OnChangeSortOrder 3");
 			Game.Do("wait 2");
 			Assert.Equal("長打力順", Game.Text("CanvasMemberCardsUI/BtnSort/Index"));
 			Assert.Equal(6, cards[0].btnCardPlayerId);
+			TapCard(5, "OnPlcdButton");
+			Game.Do("tap PlayerSkillButton.OnPlskButton");
+			Assert.Equal("なし", Game.Text("CanvasMemberCardsUI/SkillDetailPanel/SkillCondition"));
+			Game.Do("tap TeamMemberAcquirer.ClosePlayerDetailPanel");
 
 			TapCard(1, "OnPlcdButton");
 			string detail = "CanvasMemberCardsUI/PlayerDetail/";
@@ -121,7 +125,7 @@ namespace Tests {
 			GameServer.User u = Game.AtHome();
 			Game.Do("tap ButtonCs.ButtonGoTraining");
 			Game.Do("wait 3");
-			Assert.Equal(4, StandIn.Scripts("PlayerCardButton").Count);
+			Assert.Equal(5, StandIn.Scripts("PlayerCardButton").Count);
 			TapCard(1, "OnPlcdButton");
 			string training = "CanvasMemberCardsUI/PlayerDetail/TrainingPnl/";
 
@@ -191,6 +195,7 @@ namespace Tests {
 			Assert.Equal(150, u.megaphone);
 			Assert.True(GameInfo.getGameInfo().members[5].isMember);
 			Assert.Equal("3", Game.Text("CanvasMemberCardsUI/PlayersCountView/CountResult"));
+			Assert.Equal(new[] { 6, 7, 8 }, StandIn.Scripts("PlayerCardButton").Cast<PlayerCardButton>().Select(c => c.btnCardPlayerId).OrderBy(id => id));
 
 			Game.Do("tap MessageBox.clickOK");
 			TapCard(6, "OnPlcdButton");

@@ -48,7 +48,7 @@ namespace Tests {
 			Random.Seed(1);
 			Game.Do("wait 1");
 			GameServer.User user = Game.User;
-			Assert.Equal(new object[] { "山田太郎", 1, 2, 1, 4 }, new object[] { user.user_name, user.dominant_arm, user.dominant_bat, user.position, user.members.Count });
+			Assert.Equal(new object[] { "山田太郎", 1, 2, 1, 5 }, new object[] { user.user_name, user.dominant_arm, user.dominant_bat, user.position, user.members.Count });
 
 			// The two practice swings, a tap for the full swing and a swipe for the meet swing, then the tutorial's end.
 			Game.Do("tap BattingController.pressStartGame");
@@ -61,7 +61,7 @@ namespace Tests {
 			Game.Do("tap BattingController.pressStartGame");
 			Game.RunUntil("Home");
 			Assert.Equal(0, Game.User.tutorial_state);
-			Assert.Equal(4, GameInfo.getGameInfo().members.Count);
+			Assert.Equal(5, GameInfo.getGameInfo().members.Count);
 		}
 
 		[Fact]
@@ -98,7 +98,7 @@ namespace Tests {
 			Assert.NotNull(GameObject.Find("Player4").GetComponent<UnityEngine.UI.RawImage>().texture);
 			Assert.Equal(-Screen.width, GameObject.Find("PanelMember").transform.position.x);
 			Assert.Equal("佐藤一郎", Game.User.user_name);
-			Assert.Equal(4, Game.User.members.Count);
+			Assert.Equal(5, Game.User.members.Count);
 			Game.Do("tap Initial.ButtonGoHome");
 			Game.RunUntil("Home");
 		}
@@ -119,6 +119,8 @@ namespace Tests {
 			NewUser();
 			Game.Do("wait 1");
 			Game.Do("tap Tutorial.ButtonGoTutorial");
+			Game.Do("type CanvasTutorialUI/TutorialPlate2/HeightInputField 255");
+			Game.Do("type CanvasTutorialUI/TutorialPlate2/WeightInputField 255");
 			RegisterInTutorial("");
 			Assert.Equal("名前を入力してください", Game.Text("CanvasTutorialUI/AlertInputPanel/HandWindow/TextArea/Text"));
 

@@ -175,11 +175,11 @@ namespace GameServer {
 
 		// ---------------------------------------------------------------- row builders
 
-		/// <summary>A Player row; an owned player also carries technique, power, cond and exp.</summary>
+		/// <summary>A Player row (the user's own player's from its member); an owned player also carries technique, power, cond and exp.</summary>
 		JsonData PlayerRow(int playerId, User user) {
-			JsonData row = Json.Copy(master.Player(playerId));
-			Member member = row != null && user != null ? user.FindMember(playerId) : null;
-			if (member != null) {
+			Member member = user != null ? user.FindMember(playerId) : null;
+			JsonData row = member != null && member.row != null ? JsonMapper.ToObject(member.row) : Json.Copy(master.Player(playerId));
+			if (row != null && member != null) {
 				row["technique"] = member.technique;
 				row["power"] = member.power;
 				row["cond"] = member.cond;
@@ -353,6 +353,25 @@ namespace GameServer {
 			u.dominant_arm = Int("dominant_arm");
 			u.dominant_bat = Int("dominant_bat");
 			u.position = Int("position");
+			// The user's own player (an id above 10000), made once from what was sent; the rest of its row from the master data.
+			int own = 10000 + u.user_id;
+			if (u.FindMember(own) == null) {
+				JsonData p = Json.Copy(master.List("new_user")["own_player"]);
+				p["player_id"] = own;
+				p["player_name"] = Str("user_name");
+				p["registered_name"] = Str("registered_name");
+				p["back_number"] = Str("back_number") + "番";
+				foreach (string key in new[] { "height", "weight", "position", "dominant_arm", "dominant_bat" }) {
+					p[key] = Int(key, Json.Int(p[key]));
+				}
+				u.members.Add(new Member {
+					player_id = own,
+					technique = Json.Int(p["technique_init"]),
+					power = Json.Int(p["power_init"]),
+					cond = Json.Int(master.List("new_user")["member_cond"]),
+					row = p.ToJson(),
+				});
+			}
 			order.status = 1;
 			u.main_order_number = 1;
 			return Ok(OrderRow(order), true);
@@ -578,11 +597,17 @@ namespace GameServer {
 			return PlayerList(ids, u);
 		}
 
-		List<int> AllPlayerIds() {
+		/// <summary>The master data's players, then the user's own player.</summary>
+		List<int> AllPlayerIds(User u) {
 			List<int> ids = new List<int>();
 			JsonData players = master.List("players");
 			for (int i = 0; i < players.Count; i++) {
 				ids.Add(Json.Int(players[i]["player_id"]));
+			}
+			foreach (Member m in u.members) {
+				if (m.row != null) {
+					ids.Add(m.player_id);
+				}
 			}
 			return ids;
 		}
@@ -590,7 +615,7 @@ namespace GameServer {
 		Reply GetBuyablePlayers() {
 			User u = RequestUser();
 			List<int> ids = new List<int>();
-			foreach (int id in AllPlayerIds()) {
+			foreach (int id in AllPlayerIds(u)) {
 				if (u.FindMember(id) == null) {
 					ids.Add(id);
 				}
@@ -600,7 +625,7 @@ namespace GameServer {
 
 		Reply GetAllPlayers() {
 			User u = RequestUser();
-			List<int> all = AllPlayerIds();
+			List<int> all = AllPlayerIds(u);
 			int first = Math.Max(0, Int("limit_num_first"));
 			int amount = Int("limit_num_amount");
 			JsonData players = Json.Arr();
@@ -800,7 +825,7 @@ namespace GameServer {
 				m.exp += gain;
 				gains.Add(pid + "+" + gain);
 				// A win tires a player half as much as a loss.
-				int consumption = Json.Int(master.Player(pid)["condition_consumption"]);
+				int consumption = Json.Int(PlayerRow(pid, u)["condition_consumption"]);
 				LowerCondition(m, (consumption + 1) / 2, cond);
 			}
 			u.cleared_stage = Math.Max(u.cleared_stage, stageId);
@@ -826,7 +851,7 @@ namespace GameServer {
 			foreach (int pid in IntList("down_players")) {
 				Member m = u.FindMember(pid);
 				if (m != null && !cond.Keys.Contains(pid.ToString())) {
-					LowerCondition(m, Json.Int(master.Player(pid)["condition_consumption"]), cond);
+					LowerCondition(m, Json.Int(PlayerRow(pid, u)["condition_consumption"]), cond);
 				}
 			}
 			JsonData o = Result(1);
@@ -1128,7 +1153,7 @@ namespace GameServer {
 			if (target != 1 && target != 2) {
 				return Reply.Fail("unknown ability");
 			}
-			JsonData p = master.Player(m.player_id);
+			JsonData p = PlayerRow(m.player_id, u);
 			int max = Json.Int(p[target == 1 ? "technique_max" : "power_max"]);
 			int pre = target == 1 ? m.technique : m.power;
 			int up = Math.Max(1, Int("up_value", 1));

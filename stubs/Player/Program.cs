@@ -69,7 +69,7 @@ namespace StandInPlayer {
 
 		/// <summary>The loaded scenes and every drawn Text and InputField (active and enabled) with its path and text.</summary>
 		public static void Show() {
-			Console.WriteLine("scenes: " + string.Join(", ", StandIn.loadedScenes.ToArray()));
+			Console.WriteLine("scenes: " + string.Join(", ", StandIn.ScenesShown().ToArray()));
 			foreach (var group in StandIn.Live<MonoBehaviour>().GroupBy(p => p.Value.GetType()).Where(g => g.Count() > 1 && g.Key.Assembly == StandIn.ScriptAssembly))
 				Console.WriteLine("scripts " + group.Key.Name + ": " + string.Join(", ", group.Select((p, i) => "#" + i + " " + p.Key).ToArray()));
 			foreach (var p in StandIn.Live<Text>().Where(p => p.Value.enabled)) Console.WriteLine("text " + p.Key + ": " + p.Value.text);
