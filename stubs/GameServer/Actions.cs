@@ -311,8 +311,9 @@ namespace GameServer {
 			return Ok(Result(1), true);
 		}
 
-		Member NewMember(int playerId) {
-			JsonData p = master.Player(playerId);
+		/// <summary>A new member of that player, from its Player row (the master data's unless given).</summary>
+		Member NewMember(int playerId, JsonData p = null) {
+			p = p ?? master.Player(playerId);
 			Member m = new Member();
 			m.player_id = playerId;
 			m.technique = Json.Int(p["technique_init"]);
@@ -364,13 +365,9 @@ namespace GameServer {
 				foreach (string key in new[] { "height", "weight", "position", "dominant_arm", "dominant_bat" }) {
 					p[key] = Int(key, Json.Int(p[key]));
 				}
-				u.members.Add(new Member {
-					player_id = own,
-					technique = Json.Int(p["technique_init"]),
-					power = Json.Int(p["power_init"]),
-					cond = Json.Int(master.List("new_user")["member_cond"]),
-					row = p.ToJson(),
-				});
+				Member m = NewMember(own, p);
+				m.row = p.ToJson();
+				u.members.Add(m);
 			}
 			order.status = 1;
 			u.main_order_number = 1;
