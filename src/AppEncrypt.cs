@@ -136,10 +136,11 @@ public class AppEncrypt {
         CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
 
         //ストリームからの読み込み行い復号化された文字列を取得
-        cryptoStream.Read(decrypted, 0, decrypted.Length);
+        int length = 0, read;
+        while ((read = cryptoStream.Read(decrypted, length, decrypted.Length - length)) > 0) length += read;
 
         //復号化した文字列が入ったバイト列を本来の値に戻し返却。
-        string dString = Encoding.UTF8.GetString(decrypted);
-        return dString.TrimEnd('\0');
+        string dString = Encoding.UTF8.GetString(decrypted, 0, length);
+        return dString;
     }
 }

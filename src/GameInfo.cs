@@ -259,12 +259,12 @@ public class GameInfo : MonoBehaviour
 	/// </summary>
 	void OnLevelWasLoaded() {
 		Debug.Log("OnLevelWasLoaded");
-		// No ad is shown on these scenes; on every other scene an ad is shown unless the no-ad
-		// purchase is recorded.
+		// No ad is shown on these scenes (Stages only after a game over); on every other scene an
+		// ad is shown unless the no-ad purchase is recorded.
 		if(Application.loadedLevelName == "Logo" || Application.loadedLevelName == "Tutorial1" ||
 		   Application.loadedLevelName == "Batting" || Application.loadedLevelName == "GameOver" ||
 		   Application.loadedLevelName == "Shop" ||Application.loadedLevelName == "Quest" ||
-		   Application.loadedLevelName == "Stages" ||
+		   (Application.loadedLevelName == "Stages" && (this.quest == null || !this.quest.backFromGameOver)) ||
 		   Application.loadedLevelName == "Title")//ロゴ、部活デビュー、試合中、ゲームオーバー
 		{
 		}
@@ -629,6 +629,11 @@ public class GameInfo : MonoBehaviour
 		yield return StartCoroutine(rcObj.serverRequest(urlGetPath, paramGetJson, string.Empty, string.Empty, true, false));
 		string getLifeJson = rcObj.getResult();
 		JsonData getData = JsonMapper.ToObject(getLifeJson);
+		// 全快から消費した場合は、回復の起点を今にする
+		if(maxLife <= currLife) {
+			elapsedSec = 0;
+			lifeCheckSec = Time.realtimeSinceStartup;
+		}
 		maxLife = (int)getData["stamina_max"];
 		currLife = (int)getData["stamina_curr"];
 		dtChangeLife = (string)getData["dt_stamina"];

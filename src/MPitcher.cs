@@ -69,7 +69,7 @@ public class MPitcher {
 		this.pitcherId = (int)picherJson["pitcher_id"];
 		this.playerId = (int)picherJson["player_id"];
 		//サーバから返ってくるnullを空文字に
-		this.playerName = (string)picherJson["player_name"]!=null?(string)picherJson["player_name"]:string.Empty;
+		this.playerName = picherJson["player_name"]!=null?(string)picherJson["player_name"]:string.Empty;
 		this.speedInit = (int)picherJson["speed_init"];
 		this.powerInit = (int)picherJson["power_init"];
 		this.controlInit = (int)picherJson["control_init"];

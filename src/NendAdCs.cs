@@ -71,10 +71,8 @@ public class NendAdCs : MonoBehaviour {
 	/// <param name="time">秒</param>
 	public IEnumerator OnShowNendAdWaitTime(float time = 1.0f)
 	{
-		// The ad is shown before the wait, so the delay only holds the coroutine and does not
-		// delay the ad.
-		OnShowNendAd();
 		yield return new WaitForSeconds(time);
+		OnShowNendAd();
 	}
 
 }

@@ -38,8 +38,8 @@ public class PlayerSkills {
         public int      negative;           // マイナス値のスキル
 
         public int getNextLevel() {
-            // これよりひとつ上のレベルを返す
-            if (skillLevelMax <= skillLevel) {
+            // これよりひとつ上のレベルを返す（マイナス値のスキルはレベルが下がる方へ）
+            if (negative == 1 ? skillLevel <= skillLevelMax : skillLevelMax <= skillLevel) {
                 return CANT_LEVELUP;
             }
             int nextLevel = skillLevel;

@@ -62,7 +62,7 @@ public class Present
 		presentAmount		= (int)presentJson["present_amount"];
 		// The date range may be absent or null in the row; both then become an empty string, never
 		// null.
-		dtBegin				= null != presentJson["dt_begin"] ? (string)presentJson["dt_begin"]	: string.Empty;
-		dtEnd				= null != presentJson["dt_end"] ? (string)presentJson["dt_end"]	: string.Empty;
+		dtBegin				= presentJson.Keys.Contains("dt_begin") && null != presentJson["dt_begin"] ? (string)presentJson["dt_begin"]	: string.Empty;
+		dtEnd				= presentJson.Keys.Contains("dt_end") && null != presentJson["dt_end"] ? (string)presentJson["dt_end"]	: string.Empty;
 	}
 }

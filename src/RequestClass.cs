@@ -246,6 +246,11 @@ public class RequestClass : MonoBehaviour {
 			
 			//画像取得 URLに発信
 			yield return StartCoroutine(this.serverRequest (urlPath, paramJson, string.Empty, string.Empty, true, true));
+			// 取得に失敗した画像は保存しない
+			if(!string.IsNullOrEmpty(this.www.error)) {
+				this.imgData = null;
+				yield break;
+			}
 			
 			FileInfo fi = new FileInfo (localPath);
 			if(!Directory.Exists (fi.DirectoryName)) {

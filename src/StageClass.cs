@@ -45,12 +45,11 @@ public class StageMaster
 		// each stage row.
 		npcPitcher.setVal(mastersJson);
 
-		// With no missions stageMissionsMaster stays null, and the getters below then throw on
-		// Length.
+		// With no missions stageMissionsMaster is empty, and the getters below find none.
 		int cntNum					= mastersJson ["missions"].Count;
+		stageMissionsMaster			= new StageMissionsMaster[cntNum];
 		if(0 < cntNum)
 		{
-			stageMissionsMaster		= new StageMissionsMaster[cntNum];
 			for(int ii=0; ii<cntNum; ii++)
 			{
                 JsonData	data							    = mastersJson ["missions"] [ii];

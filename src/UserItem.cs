@@ -81,8 +81,8 @@ public class UserItem
 		this.effectType = (int)userItemJson["effect_type"];
 		this.effectValue = (int)userItemJson["effect_value"];
 		// A missing or null date becomes an empty string.
-		this.dtBegin = userItemJson["dt_begin"] != null ? (string)userItemJson["dt_begin"] : string.Empty;
-		this.dtEnd = userItemJson["dt_end"] != null ? (string)userItemJson["dt_end"] : string.Empty;
+		this.dtBegin = userItemJson.Keys.Contains("dt_begin") && userItemJson["dt_begin"] != null ? (string)userItemJson["dt_begin"] : string.Empty;
+		this.dtEnd = userItemJson.Keys.Contains("dt_end") && userItemJson["dt_end"] != null ? (string)userItemJson["dt_end"] : string.Empty;
 		this.price = (int)userItemJson["price"];
 		this.status = (int)userItemJson["status"];
 	}

@@ -43,6 +43,14 @@ namespace Tests {
 				Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "img/uniform/" + back + ".png")));
 			for (int i = 1; i <= 4; i++)
 				Assert.NotNull(uniforms.transform.FindChild("Player" + i).GetComponent<RawImage>().texture);
+
+			// A download that fails is not kept, so the next visit asks the server again.
+			string uniform2 = Path.Combine(Application.persistentDataPath, "img/uniform/2.png");
+			File.Delete(uniform2);
+			Game.Server.Stop();
+			Game.Do("scene Home");
+			Game.Do("wait 1");
+			Assert.False(File.Exists(uniform2));
 		}
 
 		[Fact]

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using System.Net;
 using UnityEngine;
@@ -19,6 +20,12 @@ namespace Tests {
 			Game.AtHome();
 			Assert.Single(Game.Server.State.users);
 			Assert.Equal(5, GameInfo.getGameInfo().members.Count);
+		}
+
+		[Fact]
+		public void AnItemRowWithoutItsOptionalDatesStillLoadsAndReachesHome() {
+			Game.AtHome(u => ((IDictionary)Game.Server.Master.Item(1)).Remove("dt_end"));
+			Assert.Equal(string.Empty, GameInfo.getGameInfo().userItems[1].dtEnd);
 		}
 
 		[Fact]

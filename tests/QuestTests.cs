@@ -57,6 +57,16 @@ namespace Tests {
 		}
 
 		[Fact]
+		public void AStageWithNoMissionsOpensWithEmptyMissionTexts() {
+			Game.AtHome(u => Game.Server.Master.Stage(1)["missions"].Clear());
+			Game.ToStages();
+			Game.Do("tap StageButton.OnStageBtn");
+			Game.Do("wait 1");
+			Assert.Equal("クエスト1 : 第1試合", Game.Text("canvas/stageDetailPanel/Name"));
+			Assert.Equal("", Game.Text("canvas/stageDetailPanel/BonusMission"));
+		}
+
+		[Fact]
 		public void StartingAGameSpendsALifeAndTheChosenStrategyBoardAndLoadsBatting() {
 			Stages();
 			Game.Do("tap StageButton.OnStageBtn");

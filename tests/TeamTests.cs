@@ -164,6 +164,25 @@ namespace Tests {
 		}
 
 		[Fact]
+		public void ANegativeSkillIsOfferedAtTheNextLevelDownTowardItsLimit() {
+			Game.AtHome(u => {
+				foreach (int level in new[] { 2, 3 }) {
+					LitJson.JsonData row = GameServer.Json.Copy(Game.Server.Master.Skill(1, 1));
+					row["skill_id"] = 5;
+					row["skill_level"] = level;
+					row["skill_negative"] = 1;
+					Game.Server.Master.List("skills").Add(row);
+				}
+				u.FindMember(1).skills.Add(new GameServer.MemberSkill { skill_id = 5, skill_level = 3, skill_level_initial = 3, skill_level_max = 1 });
+			});
+			Game.Do("tap ButtonCs.ButtonGoTraining");
+			Game.Do("wait 3");
+			TapCard(1, "OnPlcdButton");
+			Game.Do("tap TeamMemberAcquirer.OpenSkillTrainingPanel");
+			Assert.Contains(StandIn.Scripts("TrainingSkillPanel"), s => ((TrainingSkillPanel)s).btnTrainingSkillId == 5 && s.transform.FindChild("SkillLevelInitial").GetComponent<UnityEngine.UI.Text>().text == "Lv.2");
+		}
+
+		[Fact]
 		public void AbilityUpIsRefusedWithTooLittleExpAndAtTheMaximum() {
 			GameServer.User u = Game.AtHome(user => user.FindMember(1).power = 80);
 			Game.Do("tap ButtonCs.ButtonGoTraining");
