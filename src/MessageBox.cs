@@ -43,7 +43,7 @@ public class MessageBox : MonoBehaviour {
 			DontDestroyOnLoad (this);
 			msgBox = this;
 		} else {
-			DestroyImmediate (this);
+			DestroyImmediate (this.gameObject);
 		}
 	}
 	

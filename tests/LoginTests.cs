@@ -27,6 +27,7 @@ namespace Tests {
 			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
 			Game.Login();
 			Game.RunUntil("Logo");
+			Assert.Null(GameObject.Find("MessageBox"));
 		}
 	}
 }
