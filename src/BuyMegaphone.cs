@@ -26,7 +26,7 @@ public class BuyMegaphone : MonoBehaviour {
 //*****************************************************
 // Use this for initialization
 //*****************************************************
-	void Start() { }
+	void Start() { msgBox = MessageBox.getMsgBox(); }
 
 //*****************************************************
 // Update is called once per frame
