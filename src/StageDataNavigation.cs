@@ -325,8 +325,8 @@ public class StageDataNavigation : MonoBehaviour {
 		//1チーム人数が4人より少ない場合に、不足している分のパネルグレー化処理
 		if ( playerNum < 4 ) {
 			for(int j = 1 ; j <= giObj.localData.orderMax ; ++j) {
-				for(int i = playerNum+1 ; i <= maxPlayerNum ; ++i) {
-					pnlMember.FindChild("PanelOrder"+j+"/PanelPlayer"+i+"/Player"+i).GetComponent<RawImage>().color = giObj.btnGrayColor;
+				for(int i = 1 ; i <= maxPlayerNum ; ++i) {
+					pnlMember.FindChild("PanelOrder"+j+"/PanelPlayer"+i+"/Player"+i).GetComponent<RawImage>().color = i <= playerNum ? giObj.btnOnColor : giObj.btnGrayColor;
 				}
 			}
 		//1チーム人数が4人の場合のメンバーボタン処理

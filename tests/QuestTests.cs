@@ -85,15 +85,26 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void AFourPlayerStageAfterAThreePlayerOneShowsEveryPlayerAgainAndBackLeavesForQuest() {
-			Stages();
-			Game.Do("tap StageButton#1.OnStageBtn");
+		public void StagesOfTwoThenThreeThenFourPlayersShowTheirPlayersAgainAndBackLeavesForQuest() {
+			Game.AtHome(u => {
+				string user = "{\"user_id\":\"" + u.user_id + "\",\"quest_id\":1,\"stage_id\":";
+				Game.Server.Handle("upStageClear", user + "1}");
+				Game.Server.Handle("upStageClear", user + "2}");
+				Game.Server.Master.Find("stages", "stage_id", 1)["player_number"] = 2;
+			});
+			Game.ToStages();
+			Game.Do("tap StageButton#0.OnStageBtn");
 			Game.Do("wait 1");
+			RawImage player3 = GameObject.Find(Members + "PanelPlayer3/Player3").GetComponent<RawImage>();
 			RawImage player4 = GameObject.Find(Members + "PanelPlayer4/Player4").GetComponent<RawImage>();
-			Assert.Equal(0.5f, player4.color.r);
+			Assert.Equal(0.5f, player3.color.r);
 			Game.Do("tap StageDataNavigation.OnPreviousBtn");
 			Assert.Null(GameObject.Find("canvas/stageDetailPanel"));
-			Game.Do("tap StageButton#0.OnStageBtn");
+			Game.Do("tap StageButton#1.OnStageBtn");
+			Game.Do("wait 1");
+			Assert.Equal(new[] { 1f, 0.5f }, new[] { player3.color.r, player4.color.r });
+			Game.Do("tap StageDataNavigation.OnPreviousBtn");
+			Game.Do("tap StageButton#2.OnStageBtn");
 			Game.Do("wait 1");
 			Assert.Equal(1f, player4.color.r);
 			Game.Do("tap StageDataNavigation.OnPreviousBtn");
