@@ -67,6 +67,9 @@ public class TeamEdit : MonoBehaviour {
 	
 	// Use this for initialization
 	IEnumerator Start () {
+		if(null == this.giObj) {
+			yield break;
+		}
 
 		// オーダーを用意する
 		yield return StartCoroutine(this.giObj.getAllOrderMember());
@@ -197,10 +200,11 @@ public class TeamEdit : MonoBehaviour {
 			}
 		}
 		
-		// Mouse input is handled as well as touch, so the same swipe works in the editor.
-		if( Input.GetMouseButtonDown( 0 )) {
+		// Mouse input is handled when there is no touch, so the same swipe works in the editor and a
+		// touch, which also raises mouse events, is judged once.
+		if( 0 == Input.touchCount && Input.GetMouseButtonDown( 0 )) {
 			this.beginFlick(Input.mousePosition);
-		} else if( Input.GetMouseButtonUp( 0 )) {
+		} else if( 0 == Input.touchCount && Input.GetMouseButtonUp( 0 )) {
 			this.judgeFlick(Input.mousePosition);
 		}
 		

@@ -39,7 +39,7 @@ namespace Tests {
 			Game.Do("touch 100 500 300 500 500 500");
 			Assert.Equal(1, edit.getCurrentOrder());
 			Game.Do("wait 1");
-			Game.Do("touch 500 500 300 500 100 500");
+			Game.Do("touch 600 500 400 500 200 500");
 			Game.Do("wait 1");
 			Assert.Equal(2, edit.getCurrentOrder());
 			Game.Do("tap ButtonCs.ButtonGoHome");
