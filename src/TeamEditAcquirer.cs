@@ -26,10 +26,11 @@ public class TeamEditAcquirer : MonoBehaviour {
 	}
 
 	public void OpenConditionRecoveryPanel() {
-		// Activates every child of the canvas, not only the recovery panel.
 		foreach (Transform child in this.canvas.transform) {
 			GameObject goPanel = child.gameObject;
-			goPanel.SetActive(true);
+			if(goPanel.name == "ConditionRecoveryPanel") {
+				goPanel.SetActive(true);
+			}
 		}
 	}
 
@@ -75,7 +76,7 @@ public class TeamEditAcquirer : MonoBehaviour {
 		int myMegaphone = giObj.localData.megaphone;
 
 		// 100メガホン消費して調子回復を行う
-		if (100 < myMegaphone) {
+		if (100 <= myMegaphone) {
 			string msg = "メガホンを" + 100 + "消費して調子を回復させますか？";
 			msgBox.displayMsgBoxWithCancel(msg, this.callbackRecoveryConditionByMegaphone);
 		} else {
