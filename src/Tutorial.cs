@@ -86,9 +86,9 @@ public class Tutorial : MonoBehaviour
 				this.ReadLocalUserData ();
 				ChangeNameOfSerif ();
 			}
-			// State 4 reached plate 6, which needs the member images, so they are fetched again
-			// after a restart.
-			if (this.giObj.localData.tutorialState == 4) {
+			// States 3 and 4 lead to plate 6, which needs the member images, so they are fetched
+			// again after a restart.
+			if (this.giObj.localData.tutorialState == 3 || this.giObj.localData.tutorialState == 4) {
 				StartCoroutine(GetDefaultMembers ());
 			}
 			if (this.giObj.localData.tutorialState >= 1) {
@@ -237,7 +237,7 @@ public class Tutorial : MonoBehaviour
 
 	/// <summary>
 	/// Registers the name on the server, then sets state 3 and moves the plates. A "false" reply
-	/// throws inside the coroutine, so none of the steps after it run.
+	/// is shown in the message box and the OK button is enabled again, so the player can retry.
 	/// </summary>
 	IEnumerator _registUserName ()
 	{
@@ -249,7 +249,9 @@ public class Tutorial : MonoBehaviour
 		yield return StartCoroutine (rcObj.serverRequest (urlPath, paramSetJson, string.Empty, string.Empty, true, false));
 		string getJson = rcObj.getResult ();
 		if ("false" == getJson) {
-			throw new System.Exception ("ユーザー登録に失敗しました。");
+			this.tutorialPlate2.transform.FindChild ("OkButton").GetComponent<Button> ().interactable = true;
+			MessageBox.getMsgBox ().displayMsgBox ("ユーザー登録に失敗しました。", null);
+			yield break;
 		}
 		//正理にネーム登録を記録しておく
 		this.giObj.localData.userName = this.userPlayerName;

@@ -79,6 +79,15 @@ namespace Tests {
 			RegisterInTutorial("田中");
 			Assert.Equal("田中", Game.User.user_name);
 
+			// Stopped after the name was registered (state 3): plate 5 passes once the members are fetched again.
+			Game.Server.Handle("updateTutorialState", "{\"user_id\":\"" + Game.User.user_id + "\",\"tutorial_state\":\"3\"}");
+			Game.Restart();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			Game.Do("wait 2");
+			for (int i = 0; i < 3; i++) Game.Do("tap Tutorial.ButtonGoTutorial");
+			Assert.Equal(4, GameInfo.getGameInfo().localData.tutorialState);
+
 			Game.Server.Handle("updateTutorialState", "{\"user_id\":\"" + Game.User.user_id + "\",\"tutorial_state\":\"6\"}");
 			Game.Restart();
 			Game.Login();
