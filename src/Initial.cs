@@ -13,8 +13,8 @@ public class Initial : MonoBehaviour {
 	private const string PANEL_MEMBER = "PanelMember";
 
 	/// <summary>
-	/// Panel slide time in seconds; button taps are ignored while elapsedTime is non-zero during
-	/// the slide.
+	/// Panel slide time in seconds; button taps are ignored while elapsedTime is non-zero, from the
+	/// member creation through the slide.
 	/// </summary>
 	private const float TERM_SWITCH = 0.5f;
 
@@ -108,6 +108,7 @@ public class Initial : MonoBehaviour {
 	 * 画面を移動
 	 */
 	private IEnumerator nextView(string nextPanel){
+		elapsedTime = Time.deltaTime;
 
 		//選手の作成
 		if(Initial.PANEL_MEMBER == nextPanel){

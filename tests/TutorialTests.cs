@@ -101,8 +101,12 @@ namespace Tests {
 			NewUser();
 			Game.Do("scene Initial");
 			Game.Do("type InputName 佐藤一郎");
+			StringWriter log = new StringWriter();
+			Game.Server.Log = log;
+			Game.Do("tap Initial.ButtonRegName");
 			Game.Do("tap Initial.ButtonRegName");
 			Game.Do("wait 2");
+			Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("createInitialMember"));
 			Assert.Equal(new[] { "ヤマカワ", "ナカムラ", "オオニシ", "ハヤシ" }, new[] { Game.Text("PlayerName1"), Game.Text("PlayerName2"), Game.Text("PlayerName3"), Game.Text("PlayerName4") });
 			Assert.NotNull(GameObject.Find("Player4").GetComponent<UnityEngine.UI.RawImage>().texture);
 			Assert.Equal(-Screen.width, GameObject.Find("PanelMember").transform.position.x);
