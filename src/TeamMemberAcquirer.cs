@@ -360,6 +360,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 			if(iPlayer < cntPlayerObj) {
 				goPlayer = conT.GetChild(iPlayer).gameObject;
 				goPlayer.SetActive(true);
+				goPlayer.transform.FindChild("notHave").gameObject.SetActive(true);
 				iPlayer++;
 			}
 			else {

@@ -100,6 +100,7 @@ namespace Tests {
 			Game.Do("wait 2");
 			Assert.Equal("長打力順", Game.Text("CanvasMemberCardsUI/BtnSort/Index"));
 			Assert.Equal(6, cards[0].btnCardPlayerId);
+			Assert.All(cards, c => Assert.Equal(c.btnCardPlayerId > 4 && c.btnCardPlayerId < 10000, c.transform.FindChild("notHave").gameObject.activeSelf));
 			TapCard(5, "OnPlcdButton");
 			Game.Do("tap PlayerSkillButton.OnPlskButton");
 			Assert.Equal("なし", Game.Text("CanvasMemberCardsUI/SkillDetailPanel/SkillCondition"));
