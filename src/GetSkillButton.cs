@@ -114,7 +114,7 @@ public class GetSkillButton : MonoBehaviour
         {
             JsonData resData = JsonMapper.ToObject(resJson);
 
-            // A result of 0 is a server error; it gets logged and the panel refresh is skipped.
+            // A result of 0 is a server error; it is shown and the panel refresh is skipped.
             if ((int)resData["result"] == 0)
             {
                 string getErrmsg = (string)resData["errmsg"];
@@ -154,6 +154,7 @@ public class GetSkillButton : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e.Message);
+            MessageBox.getMsgBox().displayMsgBox(e.Message);
             yield break;
         }
 

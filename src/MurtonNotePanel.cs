@@ -105,6 +105,7 @@ public class MurtonNotePanel : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e.Message);
+            MessageBox.getMsgBox().displayMsgBox(e.Message);
         }
     }
 

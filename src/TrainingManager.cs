@@ -142,17 +142,11 @@ public class TrainingManager : MonoBehaviour
 
 			// リストが空ならメッセージ表示
 			GameObject goMNMsg = murtonNotePanelObj.transform.FindChild("Message").gameObject;
-			// The empty message uses the count of all user items, not only the notes, so it hides
-			// whenever any item is owned.
-			goMNMsg.SetActive (giObj.userItems.Count == 0);
+			goMNMsg.SetActive (!giObj.userItems.Values.Any (item => item.effectType == 2));
 
 			// リストが３つ未満ならスクロールバーを非表示
-			if (giObj.userItems.Count < 3) {
-				// Once hidden, the scrollbar is never shown again by this method, even if the list
-				// later grows.
-				GameObject goMNMsgSc = murtonNotePanelObj.transform.FindChild("MurtonNoteWindow/MNBase/Scrollbar").gameObject;
-				goMNMsgSc.SetActive (false);
-			}
+			GameObject goMNMsgSc = murtonNotePanelObj.transform.FindChild("MurtonNoteWindow/MNBase/Scrollbar").gameObject;
+			goMNMsgSc.SetActive (3 <= giObj.userItems.Count);
 
 				// 所持アイテムの数だけ処理をループする
 				foreach ( var pair in giObj.userItems ) {
@@ -167,6 +161,7 @@ public class TrainingManager : MonoBehaviour
 					GameObject prefabPnl = null;
 					if (iRecord < cntRecordObj) {
 						prefabPnl = conT.GetChild(iRecord).gameObject;
+						prefabPnl.SetActive(true);
 					} else {
 						prefabPnl = Instantiate(prefab, conT.position, conT.rotation) as GameObject;
 						prefabPnl.transform.SetParent(conT, false);
@@ -192,8 +187,8 @@ public class TrainingManager : MonoBehaviour
 
 				// 余ったオブジェクトを非表示
 				for(int i = iRecord; i < cntRecordObj; i++ ) {
-					 // Rows left from an earlier, longer list are hidden; reused rows are never
-					 // set active again here.
+					 // Rows left from an earlier, longer list are hidden; reused rows are shown
+					 // again above.
 					 conT.GetChild(i).gameObject.SetActive( false );
 				}
 
@@ -215,6 +210,7 @@ public class TrainingManager : MonoBehaviour
 					GameObject prefabPnl = null;
 					if (iRecord < cntRecordObj) {
 						prefabPnl = conT.GetChild(iRecord).gameObject;
+						prefabPnl.SetActive(true);
 					} else {
 						prefabPnl = Instantiate(prefab, conT.position, conT.rotation) as GameObject;
 						prefabPnl.transform.SetParent(conT, false);
@@ -316,11 +312,11 @@ public class TrainingManager : MonoBehaviour
 			GameObject goBtnSkill = goTrgPanel.transform.FindChild("BtnSkill").gameObject;
 			GetSkillButton btnGetSkill = goBtnSkill.GetComponent<GetSkillButton>();
 
-			// Cost type 1 is checked against experience; every other type, including 0, is checked
-			// against megaphones.
+			// Cost type 1 is checked against experience and type 2 against megaphones; a type 0
+			// button stays hidden, as setPrefabData left it.
 			if        ( btnGetSkill.GetSkillCostType() == 1 ) {
 				goBtnSkill.SetActive( btnGetSkill.GetSkillCost() <= exp );
-			} else {
+			} else if ( btnGetSkill.GetSkillCostType() == 2 ) {
 				goBtnSkill.SetActive( btnGetSkill.GetSkillCost() <= megaphone );
 			}
 		}
@@ -559,9 +555,9 @@ public class TrainingManager : MonoBehaviour
 			msgBox.displayMsgBox( msg, null );
 
 		} catch (Exception e) {
-			// A parse error or server refusal is only logged, and the screen keeps its previous
-			// values.
+			// A parse error or server refusal is shown, and the screen keeps its previous values.
 			Debug.Log(e.Message);
+			MessageBox.getMsgBox().displayMsgBox(e.Message, null);
 		}
 	}
 

@@ -162,6 +162,15 @@ namespace Tests {
 			Game.Do("wait 1");
 			Assert.Equal(1, u.FindMember(1).FindSkill(3).skill_level);
 			Assert.Equal(200, u.megaphone);
+
+			// The own player has no skill to learn; player 1's rows show again after his.
+			Game.Do("tap MessageBox.clickOK");
+			Game.Do("tap TeamMemberAcquirer.ClosePlayerDetailPanel");
+			TapCard(10000 + u.user_id, "OnPlcdButton");
+			Assert.Empty(StandIn.Scripts("TrainingSkillPanel"));
+			Game.Do("tap TeamMemberAcquirer.ClosePlayerDetailPanel");
+			TapCard(1, "OnPlcdButton");
+			Assert.Equal(2, StandIn.Scripts("TrainingSkillPanel").Count);
 		}
 
 		[Fact]
