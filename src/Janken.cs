@@ -238,19 +238,18 @@ public class Janken : MonoBehaviour {
     public void JankenGoo()
     {
         myHand = GOO;
-        // Moves from the waiting state 1 to judging state 2; a tap in any other mode moves the
-        // state machine out of order.
-        modeJanken++;
+        // Moves from the waiting state 1 to judging state 2; a tap in any other mode is ignored.
+        if (modeJanken == 1) modeJanken++;
     }
     public void JankenCyoki()
     {
         myHand = CYOKI;
-        modeJanken++;
+        if (modeJanken == 1) modeJanken++;
     }
     public void JankenPar()
     {
         myHand = PAR;
-        modeJanken++;
+        if (modeJanken == 1) modeJanken++;
     }
 
     //NoteTextを変更----------
