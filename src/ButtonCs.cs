@@ -277,8 +277,8 @@ public class ButtonCs : MonoBehaviour {
 
 		GameObject go = GameObject.Find("ButtonLogin");
 		if(go) {
-			// The login button is hidden rather than destroyed because this component may live on
-			// it and must keep running the coroutine.
+			// The login button is looked up by name: this component sits on the scene's
+			// ButtonController, so hiding the button leaves the coroutine below running.
 			Destroy(goObjS);
 
 			// ロード表示
