@@ -39,7 +39,7 @@ namespace Tests {
 			Game.Do("touch 100 500 300 500 500 500");
 			Assert.Equal(1, edit.getCurrentOrder());
 			Game.Do("wait 1");
-			Game.Do("touch 500 500 300 500 100 500");
+			Game.Do("touch 600 500 400 500 200 500");
 			Game.Do("wait 1");
 			Assert.Equal(2, edit.getCurrentOrder());
 			Game.Do("tap ButtonCs.ButtonGoHome");
@@ -100,6 +100,7 @@ namespace Tests {
 			Game.Do("wait 2");
 			Assert.Equal("長打力順", Game.Text("CanvasMemberCardsUI/BtnSort/Index"));
 			Assert.Equal(6, cards[0].btnCardPlayerId);
+			Assert.All(cards, c => Assert.Equal(c.btnCardPlayerId > 4 && c.btnCardPlayerId < 10000, c.transform.FindChild("notHave").gameObject.activeSelf));
 			TapCard(5, "OnPlcdButton");
 			Game.Do("tap PlayerSkillButton.OnPlskButton");
 			Assert.Equal("なし", Game.Text("CanvasMemberCardsUI/SkillDetailPanel/SkillCondition"));
@@ -161,6 +162,15 @@ namespace Tests {
 			Game.Do("wait 1");
 			Assert.Equal(1, u.FindMember(1).FindSkill(3).skill_level);
 			Assert.Equal(200, u.megaphone);
+
+			// The own player has no skill to learn; player 1's rows show again after his.
+			Game.Do("tap MessageBox.clickOK");
+			Game.Do("tap TeamMemberAcquirer.ClosePlayerDetailPanel");
+			TapCard(10000 + u.user_id, "OnPlcdButton");
+			Assert.Empty(StandIn.Scripts("TrainingSkillPanel"));
+			Game.Do("tap TeamMemberAcquirer.ClosePlayerDetailPanel");
+			TapCard(1, "OnPlcdButton");
+			Assert.Equal(2, StandIn.Scripts("TrainingSkillPanel").Count);
 		}
 
 		[Fact]

@@ -79,6 +79,15 @@ namespace Tests {
 			RegisterInTutorial("田中");
 			Assert.Equal("田中", Game.User.user_name);
 
+			// Stopped after the name was registered (state 3): plate 5 passes once the members are fetched again.
+			Game.Server.Handle("updateTutorialState", "{\"user_id\":\"" + Game.User.user_id + "\",\"tutorial_state\":\"3\"}");
+			Game.Restart();
+			Game.Login();
+			Game.RunUntil("Tutorial1");
+			Game.Do("wait 2");
+			for (int i = 0; i < 3; i++) Game.Do("tap Tutorial.ButtonGoTutorial");
+			Assert.Equal(4, GameInfo.getGameInfo().localData.tutorialState);
+
 			Game.Server.Handle("updateTutorialState", "{\"user_id\":\"" + Game.User.user_id + "\",\"tutorial_state\":\"6\"}");
 			Game.Restart();
 			Game.Login();
@@ -92,8 +101,12 @@ namespace Tests {
 			NewUser();
 			Game.Do("scene Initial");
 			Game.Do("type InputName 佐藤一郎");
+			StringWriter log = new StringWriter();
+			Game.Server.Log = log;
+			Game.Do("tap Initial.ButtonRegName");
 			Game.Do("tap Initial.ButtonRegName");
 			Game.Do("wait 2");
+			Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("createInitialMember"));
 			Assert.Equal(new[] { "ヤマカワ", "ナカムラ", "オオニシ", "ハヤシ" }, new[] { Game.Text("PlayerName1"), Game.Text("PlayerName2"), Game.Text("PlayerName3"), Game.Text("PlayerName4") });
 			Assert.NotNull(GameObject.Find("Player4").GetComponent<UnityEngine.UI.RawImage>().texture);
 			Assert.Equal(-Screen.width, GameObject.Find("PanelMember").transform.position.x);
