@@ -607,8 +607,8 @@ public class Ball : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Decides strike or ball when the ball reaches the catcher. The logo is drawn before the
-	/// bounce check, so a bounced untaken pitch shows a strike logo but is reported as a ball.
+	/// Decides strike or ball when the ball reaches the catcher; an untaken pitch that bounced
+	/// before the zone is a ball.
 	/// </summary>
 	public void onCatcher() {
 		
@@ -616,10 +616,10 @@ public class Ball : MonoBehaviour {
 		
 		if (isStrike || isSwing) {
 			isResult = E_BallResult.STRIKE;
-			ResultLogo();			
 			if(isSwing == false && isBound == true && pitchBoundPos.z > strikeZonePos1.z) {
 				isResult = E_BallResult.BALL;					
 			}
+			ResultLogo();			
 		} else {
 			isResult = E_BallResult.BALL;
 			ResultLogo();
@@ -1188,9 +1188,9 @@ public class Ball : MonoBehaviour {
 			Debug.Log("MEET");
 			isMeet = false;
 			
-			// Normalized gap between the just-meet radius and the meet radius, divided by an extra
-			// 100, so the bands above compare a very small value.
-			meetAxialGap = (ballTapLen-scenesController.batterInfo.justMeetRange) / ((meetRange-scenesController.batterInfo.justMeetRange)*100);
+			// Normalized gap between the just-meet radius (0) and the meet radius (1), compared with
+			// the bands below.
+			meetAxialGap = (ballTapLen-scenesController.batterInfo.justMeetRange) / (meetRange-scenesController.batterInfo.justMeetRange);
 			
 			if (meetAxialGap <= 0.12452107f && 1 <= scenesController.batterInfo.meetForceRank) {
 				isMeet = true;

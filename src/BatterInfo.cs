@@ -459,9 +459,6 @@ public class BatterInfo : MonoBehaviour
 	// ミート能力獲得
 	public int getMeetForce(Vector3 ballPos)
 	{
-		// ミートランク計算
-		meetForceRank = getAbilityRank (meetForceSave);
-
 		// 得意コースなら
 		int zone = getBallPointZone (ballPos);
 		if (zone == isSpecialtyZone)
@@ -470,6 +467,9 @@ public class BatterInfo : MonoBehaviour
 		// 苦手コースなら
 		if (zone == isWeakZone)
 			meetForceSave -= 5;
+
+		// ミートランク計算
+		meetForceRank = getAbilityRank (meetForceSave);
 
 		// ジャスト当たりの範囲
 		justMeetRangeZ = scenesController.meetRangeBaseZ;
@@ -548,12 +548,12 @@ public class BatterInfo : MonoBehaviour
 	{
 		int resultX = 0;
 		float sliceSpeedX = scenesController.strikeZoneObj.scale.x / 3.0f;
-		for (int i=1; i<3; i++) {
+		for (int i=1; i<=3; i++) {
 			float tZoneXP = scenesController.strikeZoneObj.pos2.x + (i-1) * sliceSpeedX;
 			float tZoneXM = scenesController.strikeZoneObj.pos2.x + i * sliceSpeedX;
-			// Matches only when the ball lies between the two cut lines, with the start line at or
-			// above the ball and the end line at or below it.
-			if(tZoneXP >= ballPos.x && tZoneXM <= ballPos.x){
+			// Matches when the ball lies between the two cut lines, counted up from the zone's
+			// low corner pos2: the start line at or below the ball and the end line at or above it.
+			if(tZoneXP <= ballPos.x && tZoneXM >= ballPos.x){
 				resultX = i;
 				break;
 			}
@@ -561,10 +561,10 @@ public class BatterInfo : MonoBehaviour
 
 		int resultY = 0;
 		float sliceSpeedY = scenesController.strikeZoneObj.scale.y / 3.0f;
-		for (int i=1; i<3; i++) {
+		for (int i=1; i<=3; i++) {
 			float tZoneYP = scenesController.strikeZoneObj.pos2.y + (i-1) * sliceSpeedY;
 			float tZoneYM = scenesController.strikeZoneObj.pos2.y + i * sliceSpeedY;
-			if(tZoneYP >= ballPos.y && tZoneYM <= ballPos.y){
+			if(tZoneYP <= ballPos.y && tZoneYM >= ballPos.y){
 				resultY = (i-1) * 3;
 				break;
 			}

@@ -116,5 +116,18 @@ namespace Tests {
 			pitch(() => {}, Ball.E_BallResult.HOMERUN);
 			Assert.Equal(4, game.ownTeamScore);
 		}
+
+		[Fact]
+		public void AnAverageBatterMissesATapFarOutInTheMeetRingAndTheZoneIsCutInThirds() {
+			BattingController game = StartStageOne();
+			// The ball is judged near (414, 519) on screen: a tap some 180 points right of it is far out in the meet ring.
+			Game.Do("tap BattingController.pressStartGame");
+			Game.Do("wait 1.9");
+			Game.Do("touch 580 460");
+			Game.Do("wait 6");
+			Assert.Contains("ストライク", Game.Text("uiStatusText"));
+			// The zone is cut in thirds: a high ball on the low-x side is zone 7, the top row's first.
+			Assert.Equal(7, game.batterInfo.getBallPointZone(new Vector3(-0.2f, 0.9f, -8.814f)));
+		}
 	}
 }
