@@ -878,6 +878,8 @@ public class BattingController : MonoBehaviour
 					batterPerformance [inBatterIndex, PERFORM_AT_BAT]++;
 					batterCount++;
 					isOut = false;
+				} else if (isOut && isGameRun) {
+					countClear ();                               // カウントクリア
 				}
 			}
 			// ステータス表示
@@ -1432,9 +1434,8 @@ public class BattingController : MonoBehaviour
 			}
 			//ランナーのIndex番号に合わせて、0:なし　1以上IDの状態。
 			int pidStartIndex = playerNumber-1;
-			// This loop runs up to playerNumber, and isRunner has four slots. A playerNumber above
-			// four would index past the array.
-			for(int i=0;i<playerNumber;i++){
+			// One pass a base, first to third; runners are taken from the end of the order.
+			for(int i=0;i<3;i++){
 				if(0 < useRunner[i]  && 0 <= pidStartIndex){ //「塁:存在」　かつ　ランナーフラグが０でないなら
 					isRunner[i] = teamOrder.playerIds[pidStartIndex];
 					pidStartIndex --;

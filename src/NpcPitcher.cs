@@ -141,8 +141,6 @@ public class NpcPitcher
 	{
 		string	cName			= string.Empty;
 		
-		// Code 6 (change-up) has no case and returns an empty string, even though
-		// courseChangeUpName is loaded.
 		switch(isStuff)
 		{
 			case 0:
@@ -162,6 +160,9 @@ public class NpcPitcher
 				break;
 			case 5:
 				cName			= courseLName;
+				break;
+			case 6:
+				cName			= courseChangeUpName;
 				break;
 		}
 		return cName;

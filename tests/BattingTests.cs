@@ -18,6 +18,16 @@ namespace Tests {
 			return (BattingController)StandIn.Scripts("BattingController")[0];
 		}
 
+		/// <summary>A pitch set up before it ends, then ended by the ball with that result.</summary>
+		static void Pitch(BattingController game, System.Action setUp, Ball.E_BallResult result) {
+			Game.Do("tap BattingController.pressStartGame");
+			Game.Do("wait 0.05");
+			setUp();
+			game.ballObj.isResult = result;
+			StandIn.Tap(game.ballObj, "ToNextPitching", null);
+			Game.Do("wait 0.1");
+		}
+
 		[Fact]
 		public void AHitClearsStageOneTheServerAddsTheExpAndTheNextStageOpens() {
 			StartStageOne();
@@ -82,15 +92,7 @@ namespace Tests {
 			// Stage 1 without its pitch limit, so that ball four walks.
 			BattingController game = StartStageOne(u => Game.Server.Master.Stage(1)["ball_limit"] = 0);
 			StolenBase.StolenRate[,] steal = GameInfo.getGameInfo().stolenBase.stolenRate;
-			// A pitch set up before it ends, then ended by the ball with that result.
-			System.Action<System.Action, Ball.E_BallResult> pitch = (setUp, result) => {
-				Game.Do("tap BattingController.pressStartGame");
-				Game.Do("wait 0.05");
-				setUp();
-				game.ballObj.isResult = result;
-				StandIn.Tap(game.ballObj, "ToNextPitching", null);
-				Game.Do("wait 0.1");
-			};
+			System.Action<System.Action, Ball.E_BallResult> pitch = (setUp, result) => Pitch(game, setUp, result);
 
 			// Ball four with the bases loaded forces the runner on third home.
 			pitch(() => { game.isRunner = new[] { 2, 3, 4, 0 }; game.ballCount = 3; }, Ball.E_BallResult.BALL);
@@ -115,6 +117,27 @@ namespace Tests {
 			// A home run then brings in the batter alone.
 			pitch(() => {}, Ball.E_BallResult.HOMERUN);
 			Assert.Equal(4, game.ownTeamScore);
+		}
+
+		[Fact]
+		public void AOneBatterStageStartsWithItsRunnerOnSecondAndAStrikeoutStartsANewCount() {
+			BattingController game = StartStageOne(u => {
+				LitJson.JsonData stage = Game.Server.Master.Stage(1);
+				stage["ball_limit"] = 0;
+				stage["player_number"] = 1;
+				stage["init_runner"] = 2;
+				Game.Server.Master.NpcPitcher(1)["select_straight"] = 0;
+			});
+			Assert.Equal(new[] { 0, 1, 0, 0 }, game.isRunner);
+
+			// The pitcher throws change-ups only, and the speed text names them.
+			game.isRunner = new int[4];
+			for (int i = 0; i < 3; i++) Pitch(game, () => {}, Ball.E_BallResult.STRIKE);
+			Assert.StartsWith("チェンジアップ ", Game.Text("ballSpeedText"));
+			Assert.Equal(1, game.outCount);
+			Pitch(game, () => {}, Ball.E_BallResult.BALL);
+			Assert.Equal(1, game.outCount);
+			Assert.Equal(1, game.ballCount);
 		}
 
 		[Fact]
