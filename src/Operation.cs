@@ -116,10 +116,9 @@ public class Operation
                     // measurement plane, e.g. camera z -10 and plane -5.963 gives 4.037.
                     clickPos.z = Mathf.Abs(cameraPos.z - MeasurementPoint);
 
-                    // Stationary is handled like Began, so onTouch runs every frame while the
-                    // finger rests and keeps resetting onTime; a resting touch therefore does not
-                    // reach LONG_PRESS through this path.
-                    if (Input.GetTouch(i).phase == TouchPhase.Began || Input.GetTouch(i).phase == TouchPhase.Stationary)
+                    // Only Began presses; a resting finger (Stationary) keeps its press and onTime
+                    // runs on to LONG_PRESS.
+                    if (Input.GetTouch(i).phase == TouchPhase.Began)
                     {
                         isTouch = true;
                         onTouchFlg[i] = true;
@@ -131,9 +130,9 @@ public class Operation
                         moveTouch(clickPos, i);
                     }
                     //リリース
+                    // onTouchFlg stays set, so the slot is cleared once the touch is gone.
                     else if(Input.GetTouch(i).phase == TouchPhase.Ended || Input.GetTouch(i).phase == TouchPhase.Canceled)
                     {
-                        onTouchFlg[i] = false;
                         offTouch(clickPos, i);
                     }
                     
@@ -368,6 +367,10 @@ public class Operation
         onSPos[index] = Vector3.zero;
         moveSPos[index] = Vector3.zero;
         offSPos[index] = Vector3.zero;
+
+        onObj[index] = null;
+        moveObj[index] = null;
+        offObj[index] = null;
 
         onObjName[index] = string.Empty;
         moveObjName[index] = string.Empty;
