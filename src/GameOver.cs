@@ -190,8 +190,8 @@ public class GameOver : MonoBehaviour {
 	 */
 	private IEnumerator RetryByMegaphone(){
 
-		// Uses <=, so exactly 100 megaphones is not enough; at least 101 is needed to retry.
-		if(this.giObj.localData.megaphone <= RETRY_COST_MEGAPHONE){
+		// Fewer megaphones than the cost are not enough.
+		if(this.giObj.localData.megaphone < RETRY_COST_MEGAPHONE){
 			this.loadFlg = false;
 			this.msgBox.displayMsgBox("メガホンが足りません", null);
 		}else if(this.giObj.quest.selectStageId != 0){
