@@ -198,13 +198,11 @@ public class TeamEdit : MonoBehaviour {
 			} else if( Input.GetTouch(0).phase == TouchPhase.Ended ) {
 				this.judgeFlick( Input.GetTouch(0).position );
 			}
-		}
-		
 		// Mouse input is handled when there is no touch, so the same swipe works in the editor and a
 		// touch, which also raises mouse events, is judged once.
-		if( 0 == Input.touchCount && Input.GetMouseButtonDown( 0 )) {
+		} else if( Input.GetMouseButtonDown( 0 )) {
 			this.beginFlick(Input.mousePosition);
-		} else if( 0 == Input.touchCount && Input.GetMouseButtonUp( 0 )) {
+		} else if( Input.GetMouseButtonUp( 0 )) {
 			this.judgeFlick(Input.mousePosition);
 		}
 		

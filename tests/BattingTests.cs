@@ -92,30 +92,29 @@ namespace Tests {
 			// Stage 1 without its pitch limit, so that ball four walks.
 			BattingController game = StartStageOne(u => Game.Server.Master.Stage(1)["ball_limit"] = 0);
 			StolenBase.StolenRate[,] steal = GameInfo.getGameInfo().stolenBase.stolenRate;
-			System.Action<System.Action, Ball.E_BallResult> pitch = (setUp, result) => Pitch(game, setUp, result);
 
 			// Ball four with the bases loaded forces the runner on third home.
-			pitch(() => { game.isRunner = new[] { 2, 3, 4, 0 }; game.ballCount = 3; }, Ball.E_BallResult.BALL);
+			Pitch(game, () => { game.isRunner = new[] { 2, 3, 4, 0 }; game.ballCount = 3; }, Ball.E_BallResult.BALL);
 			Assert.Equal(new[] { 1, 2, 3, 0 }, game.isRunner);
 			Assert.Equal(1, game.ownTeamScore);
 
 			// A steal of home (certain in this table) on ball four is undone by the walk: no run, the runner back on third, the next batter on first.
-			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 3; steal[0, 4].happenRate[3] = 100; steal[0, 4].successRate[3] = 100; }, Ball.E_BallResult.BALL);
+			Pitch(game, () => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 3; steal[0, 4].happenRate[3] = 100; steal[0, 4].successRate[3] = 100; }, Ball.E_BallResult.BALL);
 			Assert.Equal(new[] { 2, 0, 3, 0 }, game.isRunner);
 			Assert.Equal(1, game.ownTeamScore);
 
 			// On a strike it scores.
-			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 0; }, Ball.E_BallResult.STRIKE);
+			Pitch(game, () => { game.isRunner = new[] { 0, 0, 3, 0 }; game.ballCount = 0; }, Ball.E_BallResult.STRIKE);
 			Assert.Equal(new[] { 0, 0, 0, 0 }, game.isRunner);
 			Assert.Equal(2, game.ownTeamScore);
 
 			// A wild pitch sends the runner on third home: seed 35 rolls 1 and 8, under the chances of 2 and 80.
-			pitch(() => { game.isRunner = new[] { 0, 0, 3, 0 }; steal[0, 4].happenRate[3] = 0; game.isWildPitch = true; Random.Seed(35); }, Ball.E_BallResult.BALL);
+			Pitch(game, () => { game.isRunner = new[] { 0, 0, 3, 0 }; steal[0, 4].happenRate[3] = 0; game.isWildPitch = true; Random.Seed(35); }, Ball.E_BallResult.BALL);
 			Assert.Equal(new[] { 0, 0, 0, 0 }, game.isRunner);
 			Assert.Equal(3, game.ownTeamScore);
 
 			// A home run then brings in the batter alone.
-			pitch(() => {}, Ball.E_BallResult.HOMERUN);
+			Pitch(game, () => {}, Ball.E_BallResult.HOMERUN);
 			Assert.Equal(4, game.ownTeamScore);
 		}
 
