@@ -227,16 +227,16 @@ public class Ball : MonoBehaviour {
 							scenesController.tapTextMove(tapSPos);
 						}
 					}
-					// A non-zero move position turns the swing into a flick (onOpe 4), which
-					// selects the asymmetric meet ranges in hitJudgment.
+					// A non-zero move position turns the swing into a flick (Operation.FLICK),
+					// which selects the asymmetric meet ranges in hitJudgment.
 					if (Operation.movePos[0] != Vector3.zero) {
-						onOpe = 4;
+						onOpe = Operation.FLICK;
 						movePos = Operation.movePos[0];
 						moveSPos = Operation.moveSPos[0];
 					}
 				}
 				
-				bool hitChk = hitJudgment();
+				hitJudgment();
 				if (isJustMeet || isMeet) {
 					onHit();
 				} else {
@@ -334,10 +334,10 @@ public class Ball : MonoBehaviour {
 			} else if (isSwing == false) {
 				Operation.Check();
 				onOpe = Operation.onOperation[0];
-				// Operation codes 1, 2 and 4 start a swing; 4 is the flick path. If the tap
-				// position is zero but a move position exists, the move is taken as the flick
-				// start.
-				if (onOpe == 1 || onOpe == 2 || onOpe == 4) {
+				// Operation codes OPERATION, TAP and FLICK start a swing; FLICK is the flick path.
+				// If the tap position is zero but a move position exists, the move is taken as the
+				// flick start.
+				if (onOpe == Operation.OPERATION || onOpe == Operation.TAP || onOpe == Operation.FLICK) {
 					isSwing = true;
 					scenesController.batterInfo.batterAnim.SetTrigger("batSwing");
 					swingTimeVal = 0;
@@ -345,7 +345,7 @@ public class Ball : MonoBehaviour {
 					tapPos = Operation.onPos[0];
 					tapSPos = Operation.onSPos[0];
 					if ((tapPos == Vector3.zero && Operation.movePos[0] != Vector3.zero)) {
-						onOpe = 4;
+						onOpe = Operation.FLICK;
 						tapPos = Operation.movePos[0];
 						tapSPos = Operation.moveSPos[0];
 					}
@@ -374,7 +374,6 @@ public class Ball : MonoBehaviour {
 				flyRate = 1.0f;
 			}
 			
-			float targetDistanceX = battedBallTPP.x - battedBallSPos.x;
 			float targetDistanceY = battedBallTPP.z - battedBallSPos.z;
 			
 			rigidbody.useGravity = true;
@@ -679,7 +678,7 @@ public class Ball : MonoBehaviour {
 		
 		float rankRange = 0.0f;
 		
-		int slugging = scenesController.batterInfo.getSlugging(onOpe==4, ballPos);
+		int slugging = scenesController.batterInfo.getSlugging(onOpe==Operation.FLICK, ballPos);
 		
 		// meetAxialGap bands are eighths of the meet ring; a larger gap lowers the base success
 		// chance (targetPointPosAxis) and the power multiplier rankRange. Zero or less gives 100 %
@@ -810,7 +809,7 @@ public class Ball : MonoBehaviour {
 		
 		//ステータス値の適用
 		if (isResult == E_BallResult.NONE) {
-			if (onOpe == 4) {
+			if (onOpe == Operation.FLICK) {
 				flickMoveX = Mathf.Abs(tapSPos.x - moveSPos.x);
 				flickMoveY = Mathf.Abs(tapSPos.y - moveSPos.y);
 				
@@ -871,7 +870,6 @@ public class Ball : MonoBehaviour {
 		float centerDistanceToFence = 0;
 		//飛翔限界距離
 		float distance = 0.0f;
-		float distance2 = 0.0f;
 		float distance3 = 0.0f;
 		float absFlyingAngle = Mathf.Abs(flyAngle);
 		
@@ -1020,8 +1018,7 @@ public class Ball : MonoBehaviour {
 			targetPosZ = Mathf.Cos(flyAnglePhi);
 			vDir = new Vector3(targetPosX, 0.0f, targetPosZ);
 			
-			float distance5 = 500.0f ;
-			if(Physics.Raycast(pos,vDir,out hit, distance5)) {
+			if(Physics.Raycast(pos,vDir,out hit, 500.0f)) {
 				Debug.Log(hit.transform.gameObject.name);
 				if (hit.transform.gameObject.tag == "Fence") {	
 					battedBallTPP = new Vector3(hit.point.x, distance,hit.point.z);
@@ -1085,7 +1082,7 @@ public class Ball : MonoBehaviour {
 	/// </summary>
 	public bool hitJudgment() {
 		scenesController.batterInfo.skillInvocation();
-		int meetForce = scenesController.batterInfo.getMeetForce(ballPos);
+		scenesController.batterInfo.getMeetForce(ballPos);
 		
 		if (Debug.isDebugBuild) {
 			dispDeterminationRange();
@@ -1132,7 +1129,7 @@ public class Ball : MonoBehaviour {
 		float meetRangeYTemp = 0.0f;
 		
 		// Flicks use a separate meet radius for each side and direction; taps use one circle.
-		if (onOpe == 4) {
+		if (onOpe == Operation.FLICK) {
 			if (ballSPos.x >= tapSPos.x) {
 				meetRangeXTemp = Mathf.Sin(angleA) * scenesController.batterInfo.meetRangeRX1;
 				isHitLF = 1;
@@ -1269,10 +1266,10 @@ public class Ball : MonoBehaviour {
 			xx = Mathf.Sin(i) * scenesController.batterInfo.justMeetRange;
 			yy = Mathf.Cos(i) * scenesController.batterInfo.justMeetRange;
 			
-			GameObject pointer1 = (GameObject)Instantiate(pointerPrefab) as GameObject;
+			GameObject pointer1 = (GameObject)Instantiate(pointerPrefab);
 			pointer1.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(xx + tapSPos.x, yy + tapSPos.y, 3.186f));
 			//ミート
-			if (onOpe == 4) {
+			if (onOpe == Operation.FLICK) {
 				// In flick mode the x radius switches halfway round and the y radius in the top
 				// versus bottom half, matching hitJudgment's side split.
 				if (i <= pieSize / 2.0f) {
@@ -1290,7 +1287,7 @@ public class Ball : MonoBehaviour {
 				yy = Mathf.Cos(i) * scenesController.batterInfo.meetRangeTap;
 			}
 			
-			GameObject pointer2 = (GameObject)Instantiate(pointerPrefab) as GameObject;
+			GameObject pointer2 = (GameObject)Instantiate(pointerPrefab);
 			pointer2.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(xx + tapSPos.x, yy + tapSPos.y, 3.186f));
 			
 		}

@@ -441,11 +441,11 @@ public class BatterInfo : MonoBehaviour
                     {
                         switch (effects[j].effectTarget)
                         {
-                            case 1:     // ミート能力値
+                            case SkillMaster.EFFECT_TARGET_TECHNIQUE:     // ミート能力値
                                 meetForceSave += effects[j].effectValue;
                                 break;
 
-                            case 2:     // パワー能力値
+                            case SkillMaster.EFFECT_TARGET_POWER:     // パワー能力値
                                 sluggingSave += effects[j].effectValue;
                                 break;
                         }
@@ -505,7 +505,7 @@ public class BatterInfo : MonoBehaviour
 		//ミートが不作用のとき
 		if (!isFlick) {
 			// 20%加算
-			sluggingSave += (int)((float)sluggingBase * 0.2f);
+			sluggingSave += (int)(sluggingBase * 0.2f);
 		}
 
 		// 得意コースなら

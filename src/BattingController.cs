@@ -50,7 +50,7 @@ public class BattingController : MonoBehaviour
 	public int continuousBaseCount = 0;             // 連続ベースカウント
 	private int strikeTotalCount;                        // ストライク総カウント数
 	public int ballSpeed;                           // 球速
-	private int ballCountt;                              // ボール総カウント数
+	private int ballTotalCount;                              // ボール総カウント数
 	public Ball.E_BallResult isResult = Ball.E_BallResult.NONE;			// 結果
 	public int isBattingDirection;                       //	1: 左打　2: 中打　3: 右打
 	public bool isWildPitch = false;                        // デッドボール及びワイルドピッチの判定
@@ -87,10 +87,10 @@ public class BattingController : MonoBehaviour
 	private int inPitcherId;
 
 	private int[] inBatterId;							// 打順に並んでる選手Id
-	private int playerNumber = 4;						// 参加人数
-	private int[] inPersonalExp = new int[4];			// 個人別獲得経験値
+	private int playerNumber = GameInfo.MAX_ORDER_MEMBER;						// 参加人数
+	private int[] inPersonalExp = new int[GameInfo.MAX_ORDER_MEMBER];			// 個人別獲得経験値
 	private Dictionary<int, int> eachClearPersonalExp = new Dictionary<int, int>();
-	public int[,] batterPerformance = new int[4, 10];	// 打者成績
+	public int[,] batterPerformance = new int[GameInfo.MAX_ORDER_MEMBER, 10];	// 打者成績
 
 	public int inBatterIndex = 0;       
 
@@ -206,7 +206,7 @@ public class BattingController : MonoBehaviour
 		}
 
         // チュートリアルを判定
-		if (gameInfo.localData.tutorialState == 6) {
+		if (gameInfo.localData.tutorialState == GameInfo.TUTORIAL_BATTING) {
 			isTutorial = true;
 		}
 	}
@@ -298,7 +298,7 @@ public class BattingController : MonoBehaviour
 	    if (!isTutorial) {
 			count = gameInfo.quest.stageMaster [stageId].stageMissionsMaster.Length;
 			for (int i = 0; i < count; i++) {
-				if (gameInfo.quest.stageMaster [stageId].stageMissionsMaster [i].necessity == 1) {
+				if (gameInfo.quest.stageMaster [stageId].stageMissionsMaster [i].necessity == StageMissionsMaster.NECESSITY_NEED) {
 					checkClear (gameInfo.quest.stageMaster [stageId].stageMissionsMaster [i].missionType);
 				}
 			}
@@ -406,14 +406,12 @@ public class BattingController : MonoBehaviour
 					for (int i = 2; i >= 0; i--)
 					{
 						int runIndex = i + 1;
-						int happenRateOrg = stolenRate.happenRate[runIndex];
-						int happenRate = happenRateOrg;
+						int happenRate = stolenRate.happenRate[runIndex];
 						// A steal is only tried when the target base is empty, the table gives a
 						// nonzero chance, and a runner is on the base being checked.
 						if (isRunner[runIndex] == 0 && 0 < happenRate && 0 < isRunner[i])
 						{
-							int successRateOrg = stolenRate.successRate[runIndex];
-							int successRate = successRateOrg;
+							int successRate = stolenRate.successRate[runIndex];
 							happenRate += forwardSkill[isRunner[i]].stealRate;
 							successRate += forwardSkill[isRunner[i]].stealValue;
 							// Range(0, 99) with integer arguments never returns 99, so a rate of
@@ -519,7 +517,7 @@ public class BattingController : MonoBehaviour
 						stealSucces = false;
 					}
 					ballCount += countUpNum;
-					ballCountt++;
+					ballTotalCount++;
 					break;
 				case	Ball.E_BallResult.HIT1:
 					if(stealSucces){
@@ -791,15 +789,15 @@ public class BattingController : MonoBehaviour
 					// On a walk the batter takes first base, and each occupied base pushes its
 					// runner one base forward. The shift stops at the first empty base. A runner
 					// pushed off third scores.
-					int reteTarget = inBatterId[inBatterIndex];
+					int pushedRunner = inBatterId[inBatterIndex];
 					for(int i=0;i<3;i++){
 						if(isRunner[i] == 0){	//空いている塁発見
-							isRunner[i] = reteTarget;
+							isRunner[i] = pushedRunner;
 							break;
 						}else{
-							int tempRete = isRunner[i];
-							isRunner[i] = reteTarget;
-							reteTarget = tempRete;
+							int displacedRunner = isRunner[i];
+							isRunner[i] = pushedRunner;
+							pushedRunner = displacedRunner;
 							if(i == 2){
 								ownTeamScore ++;
 							}
@@ -824,7 +822,7 @@ public class BattingController : MonoBehaviour
                 if (isGameRun) {
                     bool isAllClear = true;
                     for (int i = 0; i < count; i++) {  // 達成条件がすべて達成しているか判定する
-                        if (gameInfo.quest.stageMaster [stageId].stageMissionsMaster [i].necessity == 1 && !checkClear (gameInfo.quest.stageMaster [stageId].stageMissionsMaster [i].missionType)) {
+                        if (gameInfo.quest.stageMaster [stageId].stageMissionsMaster [i].necessity == StageMissionsMaster.NECESSITY_NEED && !checkClear (gameInfo.quest.stageMaster [stageId].stageMissionsMaster [i].missionType)) {
                             isAllClear = false;
                             break;
                         }
@@ -1260,7 +1258,7 @@ public class BattingController : MonoBehaviour
 		uiStatusText.text += onOpeList[onOpe] + "\n";
 		// 球数表示
 		uiStatusText.text += "\n";
-		uiStatusText.text += strikeTotalCount + " : " + ballCountt + " \n";	// ストライク：ボールカウント総数
+		uiStatusText.text += strikeTotalCount + " : " + ballTotalCount + " \n";	// ストライク：ボールカウント総数
 
 		// 途中終了時文字表示
 		if (!isGameRun) {
@@ -1474,7 +1472,7 @@ public class BattingController : MonoBehaviour
 					}
 					SkillMaster skill = gameInfo.skill.skillMaster[skillId][skillLv];
 					for (int j = 0; j < skill.effect.Length; j++) {
-						if (skill.effect[j].effectTarget == 11) {
+						if (skill.effect[j].effectTarget == SkillMaster.EFFECT_TARGET_BASE_RUN) {
 							//走塁抽選確率
 							fs.runForwardRate = skill.activeRate;
 							fs.runForwardValue = skill.effect[j].effectValue;
@@ -1482,7 +1480,7 @@ public class BattingController : MonoBehaviour
 							// means it takes a base away. If a player has several running skills,
 							// the last one read wins.
 							fs.isRunNegative = (0 < skill.skillNegative) ? false : true;
-						} else if (skill.effect[j].effectTarget == 12) {
+						} else if (skill.effect[j].effectTarget == SkillMaster.EFFECT_TARGET_STEAL_BASE_RUN) {
 							//盗塁抽選確率
 							fs.stealRate = skill.activeRate;
 							fs.stealValue = skill.effect[j].effectValue;
@@ -1620,11 +1618,11 @@ public class BattingController : MonoBehaviour
 
 	private IEnumerator FinishTutorial()
 	{
-		gameInfo.localData.tutorialState = 0;
+		gameInfo.localData.tutorialState = GameInfo.TUTORIAL_COMPLETE;
 		RequestClass rcObj = RequestClass.getRequestClass();
 		string urlPath = "tigers/if.php?action=updateTutorialState";
 		string paramJson = "{\"user_id\":\"" + gameInfo.localData.userId
-			+ "\", \"tutorial_state\":\"" + 0 + "\"}";
+			+ "\", \"tutorial_state\":\"" + GameInfo.TUTORIAL_COMPLETE + "\"}";
 		rcObj.clearResult();
 		yield return StartCoroutine(rcObj.serverRequest(urlPath, paramJson, string.Empty, string.Empty, true, false));
 		string resJson = rcObj.getResult();

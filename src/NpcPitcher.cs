@@ -106,7 +106,7 @@ public class NpcPitcher
 		// be sized exactly.
 		for(int ii=0; ii<symbol.Length; ii++)
 		{
-			if( 0 < (int)mastersJson ["select"+(string)symbol[ii]] ) { iCount++; }
+			if( 0 < (int)mastersJson ["select"+symbol[ii]] ) { iCount++; }
 		}
 		stuff						= new int[iCount];
 		stuffSelect					= new int[iCount];
@@ -117,16 +117,16 @@ public class NpcPitcher
 		// and select_r above zero, stuff is {0,1}.
 		for(int ii=0; ii<symbol.Length; ii++)
 		{
-			if( 0 < (int)mastersJson ["select"+(string)symbol[ii]] ) {
+			if( 0 < (int)mastersJson ["select"+symbol[ii]] ) {
 				stuff[num]				 	= ii;
-				stuffSelect[num] 			= (int)mastersJson ["select"+(string)symbol[ii]];
+				stuffSelect[num] 			= (int)mastersJson ["select"+symbol[ii]];
 				stuffCorrectionBase[num] 	= 0;
 				degreeChangeBase[num] 		= 0;
-				if((string)symbol[ii] != "_straight") {
+				if(symbol[ii] != "_straight") {
 					// The int speed value is stored in a float array.
-					stuffCorrectionBase[num] 	= (int)mastersJson ["speed"+(string)symbol[ii]];
-					if((string)symbol[ii] != "_change_up") {
-						degreeChangeBase[num] 	= (int)mastersJson ["course"+(string)symbol[ii]];
+					stuffCorrectionBase[num] 	= (int)mastersJson ["speed"+symbol[ii]];
+					if(symbol[ii] != "_change_up") {
+						degreeChangeBase[num] 	= (int)mastersJson ["course"+symbol[ii]];
 					}
 				}
 				num ++;

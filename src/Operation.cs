@@ -219,19 +219,19 @@ public class Operation
         if (hits.Length > 0)
         {
             int top = 0;
-            int count = 0;
+            int topIndex = 0;
             for (int i = 0; i < hits.Length; i++)
             {
                 Collider c = hits[i].collider;
                
                 if (top < c.transform.gameObject.layer)
                 {
-                    count = i;
+                    topIndex = i;
                     top = c.transform.gameObject.layer;
                 }
 
             }           
-            onObj[index] = hits[count].transform.gameObject;
+            onObj[index] = hits[topIndex].transform.gameObject;
 
             if (onObj[index] != null)
             {
@@ -265,18 +265,18 @@ public class Operation
         if (hits.Length > 0)
         {
             int top = 0;
-            int count = 0;
+            int topIndex = 0;
             for (int i = 0; i < hits.Length; i++)
             {
                 Collider c = hits[i].collider;
 
                 if (top < c.transform.gameObject.layer)
                 {
-                    count = i;
+                    topIndex = i;
                     top = c.transform.gameObject.layer;
                 }
             }
-            moveObj[index] = hits[count].transform.gameObject;
+            moveObj[index] = hits[topIndex].transform.gameObject;
 
             if (moveObj[index] != null)
             {
@@ -322,18 +322,18 @@ public class Operation
         if (hits.Length > 0)
         {
             int top = 0;
-            int count = 0;
+            int topIndex = 0;
             for (int i = 0; i < hits.Length; i++)
             {
                 Collider c = hits[i].collider;
 
                 if (top < c.transform.gameObject.layer)
                 {
-                    count = i;
+                    topIndex = i;
                     top = c.transform.gameObject.layer;
                 }
             }
-            offObj[index] = hits[count].transform.gameObject;
+            offObj[index] = hits[topIndex].transform.gameObject;
             if (offObj[index] != null)
             {
                 offObjName[index] = offObj[index].name;

@@ -194,15 +194,15 @@ public class PitcherInfo : MonoBehaviour
             stuffCorrection = 0.0f;
             // Wild pitches land on a ring just outside the larger half-extent of the zone, 1.1 to
             // 1.2 units beyond it at a random angle around the zone centre height.
-            float r1 = scenesController.strikeZoneObj.scale.y / 2;
+            float zoneRadius = scenesController.strikeZoneObj.scale.y / 2;
             if (scenesController.strikeZoneObj.scale.x > scenesController.strikeZoneObj.scale.y)
             {
-                r1 = scenesController.strikeZoneObj.scale.x / 2;
+                zoneRadius = scenesController.strikeZoneObj.scale.x / 2;
             }
-            float r2 = UnityEngine.Random.Range(0.0f, 2.0f * Mathf.PI);
-            float r3 = UnityEngine.Random.Range(r1 + 1.1f, r1 + 1.2f);
-            endPosX = Mathf.Sin(r2) * r3;
-            endPosY = Mathf.Cos(r2) * r3 + scenesController.strikeZoneObj.center.y;
+            float angle = UnityEngine.Random.Range(0.0f, 2.0f * Mathf.PI);
+            float radius = UnityEngine.Random.Range(zoneRadius + 1.1f, zoneRadius + 1.2f);
+            endPosX = Mathf.Sin(angle) * radius;
+            endPosY = Mathf.Cos(angle) * radius + scenesController.strikeZoneObj.center.y;
 
             // Wild pitches return early with a fixed straight drop path and skip the breaking-ball
             // curve; the middle point is fixed at z = 3.

@@ -65,7 +65,7 @@ public class StageClear : MonoBehaviour {
 	/// UIにあるimageにplayerの画像をロードする
 	/// </summary>
 	void SetPlayerImg(){
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < BATTING_MEMBER_COUNT; i++) {
 			// Batting slot i maps to a member through the main team order, the same mapping
 			// SetPlayerExp uses.
 			Player player = giObj.members[tOrder.playerIds[i]];
@@ -81,19 +81,19 @@ public class StageClear : MonoBehaviour {
 	//プレイヤーの獲得経験値を表示
 	private void SetPlayerExp(){
 		string PlayerText =string.Empty;
-		string test = string.Empty;
+		string expText = string.Empty;
 		Dictionary<int,int> playerExp = new Dictionary<int,int>();
 		playerExp = batConObj.GetPersonalExp ();
 
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < BATTING_MEMBER_COUNT; i++) {
 			PlayerText = "PlayerImage" + (i + 1) + "/Text";
 
 			// Slots without an entry in the experience map get empty text and no experience;
 			// entries are read by slot key 0..3.
 			if( i < playerExp.Count )
 			{
-				test = "+ " + playerExp[i] + ".Ex";
-		        gameObject.transform.FindChild (PlayerText).GetComponent<UnityEngine.UI.Text>().text = test;
+				expText = "+ " + playerExp[i] + ".Ex";
+		        gameObject.transform.FindChild (PlayerText).GetComponent<UnityEngine.UI.Text>().text = expText;
 				giObj.members[tOrder.playerIds[i]].exp += playerExp[i];
 			}else{
 				gameObject.transform.FindChild (PlayerText).GetComponent<UnityEngine.UI.Text>().text = string.Empty;
@@ -106,7 +106,7 @@ public class StageClear : MonoBehaviour {
 	/// プレイヤー表示する
 	/// </summary>
 	void OnViewPlayerImg(){
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < BATTING_MEMBER_COUNT; i++) {
 			rawImages[i].color = giObj.btnOnColor;
 		}
 	}

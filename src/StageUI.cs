@@ -41,7 +41,7 @@ public class StageUI : MonoBehaviour {
     int strikeCount;
     int ballCount;
     int outCount;
-    int outCount2;
+    int outLampCount;
     int[] isRunner;
 
     /// <summary>
@@ -55,7 +55,7 @@ public class StageUI : MonoBehaviour {
 		if (GameObject.Find ("GameInfo") != null) {
 			gameInfo = GameObject.Find ("GameInfo").GetComponent<GameInfo> ();
 
-			if (gameInfo.localData.tutorialState != 6) {
+			if (gameInfo.localData.tutorialState != GameInfo.TUTORIAL_BATTING) {
 				stageId = gameInfo.quest.selectStageId;
 				questId = gameInfo.quest.selectQuestId;
 
@@ -146,7 +146,7 @@ public class StageUI : MonoBehaviour {
             // The out lamps show outs relative to the stage's limit. With outLimit 5 and outCount
             // 3, the value is 3 - (5 - 3) = 1 lamp. Values outside 0..2 match no case and leave
             // the lamps unchanged.
-            this.outCount2 = 3 - (battingController.outLimit - battingController.outCount);
+            this.outLampCount = 3 - (battingController.outLimit - battingController.outCount);
             this.isRunner = this.battingController.isRunner;
 
             // Counts outside the handled cases fall through with no match, and the previous
@@ -184,7 +184,7 @@ public class StageUI : MonoBehaviour {
                 break;
             }
 
-            switch (this.outCount2)
+            switch (this.outLampCount)
             {
                 case 0: this.out1.GetComponent<Image>().sprite = this.empty;
                         this.out2.GetComponent<Image>().sprite = this.empty;

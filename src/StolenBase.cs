@@ -88,9 +88,7 @@ public class StolenBase {
 
 		// Bits are first=1, second=2, third=4, so the result is 0..7, for example runners on first
 		// and third give 1+4=5, which fits RUNNER_STATE_LIMIT of 8.
-		int runnerState = f + s + t;
-
-		return runnerState;
+		return f + s + t;
 	}
 
 	public bool isStolenBaseValid (int outCount, int runnerState) {
