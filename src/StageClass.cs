@@ -73,7 +73,7 @@ public class StageMaster
 		for(int ii=0; ii<stageMissionsMaster.Length; ii++)
 		{
             StageMissionsMaster missionData = stageMissionsMaster[ii];
-            if (missionData.necessity == 1) {
+            if (missionData.necessity == StageMissionsMaster.NECESSITY_NEED) {
 				if(0 < missionName.Length) {
 					missionName	+= "\n";
 				}
@@ -96,7 +96,7 @@ public class StageMaster
 		for(int ii=0; ii<stageMissionsMaster.Length; ii++)
 		{
             StageMissionsMaster missionData = stageMissionsMaster[ii];
-            if (missionData.necessity == 2) {
+            if (missionData.necessity == StageMissionsMaster.NECESSITY_BONUS) {
                 if(0 < missionName.Length) {
 					missionName	+= "\n";
 				}
@@ -117,7 +117,7 @@ public class StageMaster
 		for(int ii=0; ii<stageMissionsMaster.Length; ii++)
 		{
             StageMissionsMaster missionData = stageMissionsMaster[ii];
-            if(missionData.necessity == 1) {
+            if(missionData.necessity == StageMissionsMaster.NECESSITY_NEED) {
                 return missionData;
 			}
 		}

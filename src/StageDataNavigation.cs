@@ -195,8 +195,7 @@ public class StageDataNavigation : MonoBehaviour {
 		}
 		// A swipe must travel at least a quarter of the screen width sideways; on a 1080-wide
 		// screen that is 270 pixels. A positive distance means a swipe to the right.
-		int distForMin = ((int)Screen.width / 4);
-		distFlickMin = distForMin;
+		distFlickMin = Screen.width / 4;
 		flickEnd = endPos;
 		int orient = (int)(flickEnd.x - flickStart.x);
 		if(distFlickMin <= Mathf.Abs(orient)) {
@@ -320,10 +319,10 @@ public class StageDataNavigation : MonoBehaviour {
 		panel.FindChild("BonusMissionText").GetComponent<Text>().text = stg.getBonusMissionName();
 
 		int playerNum = stg.playerNumber;
-		int maxPlayerNum = 4;
+		int maxPlayerNum = GameInfo.MAX_ORDER_MEMBER;
 		Transform pnlMember = panel.FindChild("PartySelectPanel/MaskPanel").transform;
 		//1チーム人数が4人より少ない場合に、不足している分のパネルグレー化処理
-		if ( playerNum < 4 ) {
+		if ( playerNum < GameInfo.MAX_ORDER_MEMBER ) {
 			for(int j = 1 ; j <= giObj.localData.orderMax ; ++j) {
 				for(int i = 1 ; i <= maxPlayerNum ; ++i) {
 					pnlMember.FindChild("PanelOrder"+j+"/PanelPlayer"+i+"/Player"+i).GetComponent<RawImage>().color = i <= playerNum ? giObj.btnOnColor : giObj.btnGrayColor;
@@ -380,8 +379,8 @@ public class StageDataNavigation : MonoBehaviour {
 		{
 			// Item 4 is the board item; its count is fetched from the server before the label is
 			// filled in.
-			yield return StartCoroutine (giObj.getUserItemAllData (null, 4));
-			strategyboardCount = giObj.getUserItemCount (4);
+			yield return StartCoroutine (giObj.getUserItemAllData (null, UserItem.ITEM_EFFECT_TYPE_GAME_EXP_UP));
+			strategyboardCount = giObj.getUserItemCount (UserItem.ITEM_STRATEGY_BOARD);
 			txtStrategyboardCnt.text = PRE_STRATEGY_BOARD + strategyboardCount + POST_STRATEGY_BOARD;
 		}
 	}
@@ -425,8 +424,8 @@ public class StageDataNavigation : MonoBehaviour {
 			if (child.gameObject.name == "PitcherDetailPanel")
 			{
 				pitcherPanel = child.gameObject;
-				Text countryName = pitcherPanel.transform.FindChild ("Name").GetComponent<Text>();
-				countryName.text = pitcher.playerName;
+				Text nameText = pitcherPanel.transform.FindChild ("Name").GetComponent<Text>();
+				nameText.text = pitcher.playerName;
 
 				Text dominantText = pitcherPanel.transform.FindChild ("DominantPanel/Text").GetComponent<Text>();
 				dominantText.text = getDominantSide(pitcher.dominantArm)+"投げ\u3000" + 
@@ -548,7 +547,7 @@ public class StageDataNavigation : MonoBehaviour {
 		while(orderNum <= giObj.localData.orderMax) {
 			GameObject goOrder = ptyPanel.transform.FindChild("PanelOrder" + orderNum).gameObject;
 			TeamOrder to = giObj.localData.getTeamOrder(orderNum);
-			for(int pidx=0 ; pidx<4  ; pidx++)
+			for(int pidx=0 ; pidx<GameInfo.MAX_ORDER_MEMBER  ; pidx++)
 			{
 				int plPos = pidx+1;
 				GameObject panelPlayer = goOrder.transform.FindChild("PanelPlayer" + plPos).gameObject;
@@ -574,7 +573,7 @@ public class StageDataNavigation : MonoBehaviour {
 					// conditionN; a value in no band leaves the image unchanged.
 					while(iCond < giObj.playerConditions.Length) {
 						if(giObj.playerConditions[iCond].conditionMin <= con && con <= giObj.playerConditions[iCond].conditionMax) {
-							condImg.sprite = (Sprite)Resources.Load<Sprite>("img/Team/condition" + (iCond+1));
+							condImg.sprite = Resources.Load<Sprite>("img/Team/condition" + (iCond+1));
 							break;
 						}
 						++iCond;
@@ -770,7 +769,7 @@ public class StageDataNavigation : MonoBehaviour {
 	/// </summary>
 	private void CallbackUseStrategyBoard(int result) {
 		MessageBox mBox = MessageBox.getMsgBox ();
-		if (result == 1) {
+		if (result == MessageBox.RESULT_OK) {
 			useStrategyBoardFlg = true;
 			mBox.displayMsgBox ("作戦ボードを使用しました！\nステージクリア時の経験値がUPします。", null);
 			strategyboardCount--;
@@ -830,7 +829,7 @@ public class StageDataNavigation : MonoBehaviour {
 			throw new System.Exception("通信処理モジュールが正常に動作していません。");
 		}
 		string urlGetPath = "tigers/if.php?action=useStrategyBoard";
-		string paramGetJson = "{\"user_id\":\"" + giObj.localData.userId + "\", \"stage_id\":\"" + selectedStageId + "\", \"item_id\":\"" + 4 + "\"}";
+		string paramGetJson = "{\"user_id\":\"" + giObj.localData.userId + "\", \"stage_id\":\"" + selectedStageId + "\", \"item_id\":\"" + UserItem.ITEM_STRATEGY_BOARD + "\"}";
 
 		rcObj.clearResult();
 		yield return StartCoroutine (rcObj.serverRequest (urlGetPath, paramGetJson, string.Empty, string.Empty, true, false));
