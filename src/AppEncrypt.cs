@@ -140,7 +140,6 @@ public class AppEncrypt {
         while ((read = cryptoStream.Read(decrypted, length, decrypted.Length - length)) > 0) length += read;
 
         //復号化した文字列が入ったバイト列を本来の値に戻し返却。
-        string dString = Encoding.UTF8.GetString(decrypted, 0, length);
-        return dString;
+        return Encoding.UTF8.GetString(decrypted, 0, length);
     }
 }

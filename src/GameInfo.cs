@@ -511,8 +511,8 @@ public class GameInfo : MonoBehaviour
 		string paramGetJson = "{\"user_id\":\"" + localData.userId + "\"}";
 		rcObj.clearResult();
 		yield return StartCoroutine(rcObj.serverRequest(urlGetPath, paramGetJson, string.Empty, string.Empty, true, false));
-		string getLifeJson = rcObj.getResult();
-		JsonData getData = JsonMapper.ToObject(getLifeJson);
+		string getMegaphoneJson = rcObj.getResult();
+		JsonData getData = JsonMapper.ToObject(getMegaphoneJson);
 		localData.megaphone = (int)getData["megaphone"];
 		displayMegaphone();
 	}
@@ -1080,7 +1080,7 @@ public class GameInfo : MonoBehaviour
 		string idList = string.Empty;
 		// All four slots are sent, including zeros for empty slots, so the server gets the whole
 		// order in position order.
-		for(int idx = 0; idx < 4; idx++)
+		for(int idx = 0; idx < MAX_ORDER_MEMBER; idx++)
 		{
 			if(0 < idList.Length)
 			{
@@ -1271,20 +1271,20 @@ public class GameInfo : MonoBehaviour
 			// Only players already in members have a known back number.
 			if(members.ContainsKey(playerIds[idx]))
 			{
-				string jpgFile = IMG_PLAYER_NUMBER + this.members[playerId].backNumber + IMG_EXTENSION_PNG;
+				string pngFile = IMG_PLAYER_NUMBER + this.members[playerId].backNumber + IMG_EXTENSION_PNG;
 				
 				string urlPath = "tigers/if.php?action=getImg";
-				string paramJson = "{\"img\":\"" + jpgFile + "\"}";
+				string paramJson = "{\"img\":\"" + pngFile + "\"}";
 
-				yield return StartCoroutine(rcObj.getImageBinary(jpgFile, urlPath, paramJson));
+				yield return StartCoroutine(rcObj.getImageBinary(pngFile, urlPath, paramJson));
 			}else
 			{
-				string jpgFile = IMG_PLAYER_NUMBER + "none.png";
+				string pngFile = IMG_PLAYER_NUMBER + "none.png";
 				
 				string urlPath = "tigers/if.php?action=getImg";
-				string paramJson = "{\"img\":\"" + jpgFile + "\"}";
+				string paramJson = "{\"img\":\"" + pngFile + "\"}";
 				
-				yield return StartCoroutine(rcObj.getImageBinary(jpgFile, urlPath, paramJson));
+				yield return StartCoroutine(rcObj.getImageBinary(pngFile, urlPath, paramJson));
 			}
 			//チーム整列画像読み込み部分
 			rawImages[idx].texture = rcObj.getTexture2D(203, 296);
@@ -1602,8 +1602,7 @@ public class GameInfo : MonoBehaviour
 			GameInfo.IMG_SMALL_POSTFIX,
 			imgSplit[1]
 		};
-		string retImg = arrRetImg[0] + arrRetImg[1] + arrRetImg[2];
-		return retImg;
+		return arrRetImg[0] + arrRetImg[1] + arrRetImg[2];
 	}
 	
 }

@@ -18,8 +18,7 @@ public class JsonMapper {
 	}
 
 	public static T ToObject<T>(string json) {
-		T obj = LitJson.JsonMapper.ToObject <T> (json);
-		return obj;
+		return LitJson.JsonMapper.ToObject <T> (json);
 	}
 
 	public static JsonData ToObject(string json) {

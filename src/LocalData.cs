@@ -20,7 +20,7 @@ public class LocalData{
 	
 	//モバイルアプリDBから追加
 	public string profileImg = string.Empty;	//! A profileImg
-	public TeamOrder[] teamOrders = new TeamOrder[5];
+	public TeamOrder[] teamOrders = new TeamOrder[GameInfo.MAX_ORDER_NUMBER];
 
 	public int	tutorialState = 1;				//！チュートリアルの進行状態
 
@@ -61,7 +61,7 @@ public class LocalData{
 		this.mainOrderNumber = 1;
 
 		// Order numbers are 1-based, so array index i holds order i + 1.
-		for(int i=0; i < 5; i++){
+		for(int i=0; i < GameInfo.MAX_ORDER_NUMBER; i++){
 			this.teamOrders[i] = new TeamOrder();
 			this.teamOrders[i].init();
 			//編成番号

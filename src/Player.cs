@@ -315,7 +315,7 @@ public class Player
     public static int CompareByName(Player a, Player b)
     {
         // Uses the culture-sensitive string comparison, so the order follows the current culture.
-        return (int)a.playerName.CompareTo(b.playerName);
+        return a.playerName.CompareTo(b.playerName);
     }
 
     //--------------------------------------------------
@@ -323,7 +323,7 @@ public class Player
     //--------------------------------------------------
     public static int CompareByNameDesc(Player a, Player b)
     {
-        return (int)b.playerName.CompareTo(a.playerName);
+        return b.playerName.CompareTo(a.playerName);
     }
 
     //--------------------------------------------------
@@ -407,7 +407,7 @@ public class Player
     public static int CompareByBackNumber(Player a, Player b)
     {
         // Back numbers compare as strings, so "10" sorts before "9".
-        return (int)a.backNumber.CompareTo(b.backNumber);
+        return a.backNumber.CompareTo(b.backNumber);
     }
 
     //--------------------------------------------------
@@ -415,7 +415,7 @@ public class Player
     //--------------------------------------------------
     public static int CompareByBackNumberDesc(Player a, Player b)
     {
-        return (int)b.backNumber.CompareTo(a.backNumber);
+        return b.backNumber.CompareTo(a.backNumber);
     }
 
     /// <summary>

@@ -58,9 +58,9 @@ public class Skill : MonoBehaviour {
 						Dictionary<int, SkillMaster> dicSkillM = new Dictionary<int, SkillMaster>();
 						skillMaster[skillId] = dicSkillM;
 					}
-					SkillMaster header = new SkillMaster();
-					header.setDBData(skillJson);
-					skillMaster[skillId][skillLevel] = header;
+					SkillMaster skillM = new SkillMaster();
+					skillM.setDBData(skillJson);
+					skillMaster[skillId][skillLevel] = skillM;
 				}
 			}
             // スキル発動条件情報の格納

@@ -34,8 +34,7 @@ public static class StorageClass {
 		if(string.Empty == toJson) {
 			throw new Exception ("Failed to read data.(path=" + path + ")"); 
 		}
-		T obj = JsonMapper.ToObject <T> (toJson);
-		return obj;
+		return JsonMapper.ToObject <T> (toJson);
 	}
 
 	/**
@@ -75,7 +74,6 @@ public static class StorageClass {
 
 	public static string getPlayerPrefs(string key) {
 		string decryptJson = PlayerPrefs.GetString (key);
-		string value = AppEncrypt.decrypt (decryptJson);
-		return value;
+		return AppEncrypt.decrypt (decryptJson);
 	}
 }
