@@ -117,7 +117,6 @@ public class GetSkillButton : MonoBehaviour
             // A result of 0 is a server error; it is shown and the panel refresh is skipped.
             if ((int)resData["result"] == 0)
             {
-                string getErrmsg = (string)resData["errmsg"];
                 throw new Exception((string)resData["errmsg"]);
             }
 
@@ -145,7 +144,7 @@ public class GetSkillButton : MonoBehaviour
 
             string msg = this.costUnit + "を消費して「" + this.skillName
                             + "(Lv." + getSkillLevel + ")」を獲得しました！\n"
-                            + this.costUnit + "は " + (string)resData["post_cost"].ToString() + " になりました。\n";
+                            + this.costUnit + "は " + resData["post_cost"].ToString() + " になりました。\n";
 
             MessageBox msgBox = MessageBox.getMsgBox();
             msgBox.displayMsgBox(msg);

@@ -43,7 +43,7 @@ public class TeamEdit : MonoBehaviour {
 		this.currOffset = (1 - this.currOrder) * Screen.width;
 		
 		//現在編集中のオーダー番号に応じてPanelOrderの位置を設定する。
-		for(int cntOrder=1; cntOrder<=5; cntOrder++) {
+		for(int cntOrder=1; cntOrder<=GameInfo.MAX_ORDER_NUMBER; cntOrder++) {
 			GameObject goPanelOrder = GameObject.Find("PanelOrder" + cntOrder);
 			if(null == goPanelOrder) {
 				continue;
@@ -85,7 +85,7 @@ public class TeamEdit : MonoBehaviour {
 			TeamOrder to = this.giObj.localData.getTeamOrder(orderNum);
 			
 			//オーダー内のメンバーデータを作成
-			for(int pidx=0; pidx < 4; pidx++) {
+			for(int pidx=0; pidx < GameInfo.MAX_ORDER_MEMBER; pidx++) {
 				int cntPlayerPos = pidx + 1;				// オーダー内ポジション番号
 				
 				GameObject goPanelPlayer = goOrder.transform.FindChild("PanelPlayer" + cntPlayerPos).gameObject;

@@ -53,11 +53,11 @@ public class TeamEditAcquirer : MonoBehaviour {
 		MessageBox msgBox = MessageBox.getMsgBox();
 
 		// 調子回復アイテムを現在所持しているかチェックする
-		int myRecoveryItem = giObj.getUserItemCount(2);
+		int myRecoveryItem = giObj.getUserItemCount(UserItem.ITEM_RECOVERY_CONDITION);
 		// Item id 2 is the condition recovery item, in both the count check and the userItems
 		// lookup.
 		if (0 < myRecoveryItem) {
-			UserItem recoveryItem = giObj.userItems[2];
+			UserItem recoveryItem = giObj.userItems[UserItem.ITEM_RECOVERY_CONDITION];
 			string msg = recoveryItem.itemName + "を現在" + myRecoveryItem + "個所有しております。\n" + recoveryItem.itemName + "を使用して調子を回復させますか？";
 			msgBox.displayMsgBoxWithCancel(msg, this.callbackRecoveryConditionByItem);
 		} else {
@@ -88,10 +88,10 @@ public class TeamEditAcquirer : MonoBehaviour {
 	/// 調子回復アイテムを使用して調子回復を行うのコールバック
 	/// </summary>
 	private void callbackRecoveryConditionByItem(int result) {
-		if(1 == result) {
+		if(MessageBox.RESULT_OK == result) {
 			// Item id 2 recovers with the item and 0 with megaphones; the server reply's item_id
 			// picks which local total to update.
-			this.StartCoroutine(this._recoveryCondition(2));
+			this.StartCoroutine(this._recoveryCondition(UserItem.ITEM_RECOVERY_CONDITION));
 		}
 	}
 
@@ -144,9 +144,9 @@ public class TeamEditAcquirer : MonoBehaviour {
 		int preAmount = (int)resData["pre_amount"];
 		int postAmount = (int)resData["post_amount"];
 		string msg = string.Empty;
-		if ((int)resData["item_id"] == 2) {
-			giObj.userItems[2].amount = postAmount;
-			UserItem item = giObj.userItems[2];
+		if ((int)resData["item_id"] == UserItem.ITEM_RECOVERY_CONDITION) {
+			giObj.userItems[UserItem.ITEM_RECOVERY_CONDITION].amount = postAmount;
+			UserItem item = giObj.userItems[UserItem.ITEM_RECOVERY_CONDITION];
 			msg = item.itemName + "を使用して調子を全快させました！";
 		} else if ((int)resData["item_id"] == 0){
 			giObj.localData.megaphone = postAmount;

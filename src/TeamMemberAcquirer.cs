@@ -56,7 +56,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 	private GameObject titlePanelObj;	
 	private GameObject imgBigPlayerObj; // 大きい画像
 	private Text pageTile;
-	private Image PageTitleSpriteRenderer;
+	private Image pageTitleImage;
 	public Sprite TitleMemberSprite;
 	public Sprite TitleMemberListSprite;
 	public Sprite TitleMemberScoutSprite;
@@ -109,7 +109,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 		orderText = playerDetailObj.transform.FindChild("OrderText").gameObject;
 		
 		pageTile = titlePanelObj.transform.FindChild("Title").GetComponent<Text>();
-		PageTitleSpriteRenderer =  titlePanelObj.GetComponent<Image>();
+		pageTitleImage =  titlePanelObj.GetComponent<Image>();
 		
 		// プレイヤー詳細画面を閉じる
 		ClosePlayerDetailPanel();
@@ -166,19 +166,19 @@ public class TeamMemberAcquirer : MonoBehaviour {
 			if(modePlayerList == MODE_TEAM_MEMBERS) {
 				// カードを隠す
 				StartCoroutine(getAllTeamMembers());
-				PageTitleSpriteRenderer.sprite = TitleMemberSprite;
+				pageTitleImage.sprite = TitleMemberSprite;
 				titlePanelObj.SetActive(true);
 			}
 			else if(modePlayerList == MODE_NOT_MEMBERS) {
 				// カードを隠す
 				StartCoroutine(getBuyablePlayers());
-				PageTitleSpriteRenderer.sprite = TitleMemberScoutSprite;
+				pageTitleImage.sprite = TitleMemberScoutSprite;
 				titlePanelObj.SetActive(true);
 			}
 			else {
 				// カードを見れるようにするシステム
 				StartCoroutine(getPlayersDataFirst(contentsObj));
-				PageTitleSpriteRenderer.sprite = TitleMemberListSprite;
+				pageTitleImage.sprite = TitleMemberListSprite;
 				titlePanelObj.SetActive(true);
 			}
 		}
@@ -290,10 +290,10 @@ public class TeamMemberAcquirer : MonoBehaviour {
 		ctTxt.text = giObj.cntAllPlayer.ToString();
 	}
 	
-	private IEnumerator getAllPlayers(RequestClass rcObj, int limitStart, int limitEnd) {
+	private IEnumerator getAllPlayers(RequestClass rcObj, int limitStart, int limitAmount) {
 		if(rcObj) {
 			string urlGetPath = "club/if.php?action=getAllPlayers";
-			string paramGetJson = "{\"user_id\":\"" + giObj.localData.userId + "\", \"limit_num_first\":\"" + limitStart + "\", \"limit_num_amount\":\"" + limitEnd +  "\", \"sort_order\":\"" + sortOrderNum + "\"}";
+			string paramGetJson = "{\"user_id\":\"" + giObj.localData.userId + "\", \"limit_num_first\":\"" + limitStart + "\", \"limit_num_amount\":\"" + limitAmount +  "\", \"sort_order\":\"" + sortOrderNum + "\"}";
 			rcObj.clearResult();
 			yield return StartCoroutine(rcObj.serverRequest(urlGetPath, paramGetJson, string.Empty, string.Empty, true, false));
 			string getJson = rcObj.getResult();
@@ -440,7 +440,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 			// In training mode no card is marked. Otherwise a player found in the first four order
 			// slots gets the overlay.
 			if(isTrainingStat != 1){
-				for(int i=0; i < 4; i++) {
+				for(int i=0; i < GameInfo.MAX_ORDER_MEMBER; i++) {
 					if(plr.playerId == tOrder.playerIds[i]) {
 						notHavePnl.SetActive(true);
 						break;
@@ -485,7 +485,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 		// In training mode the training data for this player is requested before the detail data
 		// is read.
 		if(isTrainingStat == 1){
-			trainingManager.GetMNFirstData(2, playerId);
+			trainingManager.GetMNFirstData(TrainingManager.TRAINING_GET_SKILL, playerId);
 		}
 		RequestClass rcObj = RequestClass.getRequestClass();
 		// A player id of 0 or less, a missing panel or a missing RequestClass skips the data load.
@@ -519,7 +519,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 		}
 		// ソートボタンの非表示
 		btnSortObj.SetActive(false);
-		PageTitleSpriteRenderer.sprite = TitleMemberDetailSprite;
+		pageTitleImage.sprite = TitleMemberDetailSprite;
 		titlePanelObj.SetActive(true);
 		// 詳細表示
 		playerDetailObj.SetActive(true);
@@ -546,7 +546,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 				// Edit mode shows the Yes button for every member. The check against the order
 				// slots sets the same state.
 				TeamOrder tOrder = giObj.localData.getTeamOrder(editOrder);
-				for(int i=0; i < 4; i++) {
+				for(int i=0; i < GameInfo.MAX_ORDER_MEMBER; i++) {
 					if(mP.playerId == tOrder.playerIds[i]) {
 						btnYes.SetActive(true);
 						break;
@@ -839,9 +839,9 @@ public class TeamMemberAcquirer : MonoBehaviour {
 					condition = "なし"; 
 				}
 				skillDP.FindChild("SkillCondition").GetComponent<Text>().text = condition;
-				int ranningVal = Skill.getEffectValue(11);
-				int stealVal = Skill.getEffectValue(12);
-				int excellentVal = Skill.getEffectValue(3);
+				int ranningVal = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_BASE_RUN);
+				int stealVal = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_STEAL_BASE_RUN);
+				int excellentVal = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_CONDITION);
 				GameObject ConditionPanel = skillDP.FindChild("SkillConditionPanel").gameObject;
 				GameObject OneColumnConditionPanel = skillDP.FindChild("SkillOneColumnConditionPanel").gameObject;
 				ConditionPanel.SetActive(false);
@@ -865,12 +865,12 @@ public class TeamMemberAcquirer : MonoBehaviour {
 					OneColumnConditionPanel.SetActive(false);
 					ConditionPanel.SetActive(true);
 					imgVal.gameObject.SetActive(true);
-					int technique = Skill.getEffectValue(1);
+					int technique = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_TECHNIQUE);
 					skillDP.FindChild("SkillConditionPanel/TechniquePanel/Technique").GetComponent<Text>().text = technique.ToString();
 					// Positive values are pink. Zero and negative values are blue and get the down
 					// arrow from ChangeSpriteSkillEffectValue.
 					skillDP.FindChild("SkillConditionPanel/TechniquePanel/Technique").GetComponent<Text>().color = (technique > 0) ? TEXT_COLOR_PINK : TEXT_COLOR_BLUE;
-					int power = Skill.getEffectValue(2);
+					int power = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_POWER);
 					skillDP.FindChild("SkillConditionPanel/PowerPanel/Power").GetComponent<Text>().text = power.ToString();
 					skillDP.FindChild("SkillConditionPanel/PowerPanel/Power").GetComponent<Text>().color = (power > 0) ? TEXT_COLOR_PINK : TEXT_COLOR_BLUE;
 					ChangeSpriteSkillEffectValue(technique, skillDP.FindChild("SkillConditionPanel/TechniquePanel/Image").GetComponent<Image>());
@@ -903,9 +903,9 @@ public class TeamMemberAcquirer : MonoBehaviour {
 				
 				// 発動条件
 				skillDP.FindChild("SkillCondition").GetComponent<Text>().text = (0 < Skill.skillCondition) ? giObj.skill.skillConditions[Skill.skillCondition] : "なし";
-				int ranningVal = Skill.getEffectValue(11);
-				int stealVal = Skill.getEffectValue(12);
-				int excellentVal = Skill.getEffectValue(3);
+				int ranningVal = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_BASE_RUN);
+				int stealVal = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_STEAL_BASE_RUN);
+				int excellentVal = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_CONDITION);
 				GameObject ConditionPanel = skillDP.FindChild("SkillConditionPanel").gameObject;
 				GameObject OneColumnConditionPanel = skillDP.FindChild("SkillOneColumnConditionPanel").gameObject;
 				ConditionPanel.SetActive(false);
@@ -927,10 +927,10 @@ public class TeamMemberAcquirer : MonoBehaviour {
 					OneColumnConditionPanel.SetActive(false);
 					ConditionPanel.SetActive(true);
 					imgVal.gameObject.SetActive(true);
-					int technique = Skill.getEffectValue(1);
+					int technique = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_TECHNIQUE);
 					skillDP.FindChild("SkillConditionPanel/TechniquePanel/Technique").GetComponent<Text>().text = technique.ToString();
 					skillDP.FindChild("SkillConditionPanel/TechniquePanel/Technique").GetComponent<Text>().color = (technique > 0) ? TEXT_COLOR_PINK : TEXT_COLOR_BLUE;
-					int power = Skill.getEffectValue(2);
+					int power = Skill.getEffectValue(SkillMaster.EFFECT_TARGET_POWER);
 					skillDP.FindChild("SkillConditionPanel/PowerPanel/Power").GetComponent<Text>().text = power.ToString();
 					skillDP.FindChild("SkillConditionPanel/PowerPanel/Power").GetComponent<Text>().color = (power > 0) ? TEXT_COLOR_PINK : TEXT_COLOR_BLUE;
 					ChangeSpriteSkillEffectValue(technique, skillDP.FindChild("SkillConditionPanel/TechniquePanel/Image").GetComponent<Image>());
@@ -976,7 +976,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 					int skillLevel = pss.Value.skillLevelMax;
 					
 					// プレイヤー持たせ
-					GameObject goPl = (GameObject)Instantiate(prefab, conT.position, conT.rotation) as GameObject;
+					GameObject goPl = (GameObject)Instantiate(prefab, conT.position, conT.rotation);
 					PlayerSkillButton PSB = goPl.transform.GetComponent<PlayerSkillButton>();
 					PSB.btnPlayerSkillId = skillId;
 					goPl.transform.SetParent(conT, false);
@@ -998,7 +998,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 					if(skillLevel <= 0) {
 						continue;
 					}
-					GameObject goPl = (GameObject)Instantiate(prefab, conT.position, conT.rotation) as GameObject;
+					GameObject goPl = (GameObject)Instantiate(prefab, conT.position, conT.rotation);
 					PlayerSkillButton PSB = goPl.transform.GetComponent<PlayerSkillButton>();
 					PSB.btnPlayerSkillId = skillId;
 					goPl.transform.SetParent(conT, false);
@@ -1041,11 +1041,11 @@ public class TeamMemberAcquirer : MonoBehaviour {
 	/* buttons - タブ切り替え１ */
 	public void OnTabButton1(int tab) {
 		int type = 0;
-		if(tab == 1) {
+		if(tab == PARAM_TAB) {
 			paramTabVal = DEFAULT_TAB_VALUE;
 			type = PARAM_TAB;
 		}
-		else if(tab == 2) {
+		else if(tab == SKILL_TAB) {
 			skillTabVal = DEFAULT_TAB_VALUE;
 			type = SKILL_TAB;
 		}
@@ -1054,11 +1054,11 @@ public class TeamMemberAcquirer : MonoBehaviour {
 	/* buttons - タブ切り替え２ */
 	public void OnTabButton2(int tab) {
 		int type = 0;
-		if(tab == 1) {
+		if(tab == PARAM_TAB) {
 			paramTabVal = MAX_TAB_VALUE;
 			type = PARAM_TAB;
 		}
-		else if(tab == 2) {
+		else if(tab == SKILL_TAB) {
 			skillTabVal = MAX_TAB_VALUE;
 			type = SKILL_TAB;
 		}
@@ -1158,15 +1158,15 @@ public class TeamMemberAcquirer : MonoBehaviour {
 			basePlate.SetActive(true);
 			pageTile = titlePanelObj.transform.FindChild("Title").GetComponent<Text>();
 			if(modePlayerList == MODE_TEAM_MEMBERS) {
-				PageTitleSpriteRenderer.sprite = TitleMemberSprite;
+				pageTitleImage.sprite = TitleMemberSprite;
 				titlePanelObj.SetActive(true);
 			}
 			else if(modePlayerList == MODE_NOT_MEMBERS) {
-				PageTitleSpriteRenderer.sprite = TitleMemberScoutSprite;
+				pageTitleImage.sprite = TitleMemberScoutSprite;
 				titlePanelObj.SetActive(true);
 			}
 			else {
-				PageTitleSpriteRenderer.sprite = TitleMemberListSprite;
+				pageTitleImage.sprite = TitleMemberListSprite;
 				titlePanelObj.SetActive(true);
 			}
 		}
@@ -1291,7 +1291,7 @@ public class TeamMemberAcquirer : MonoBehaviour {
 			GameObject goButton = GameObject.FindGameObjectWithTag("ButtonController").gameObject;
 			// The buyable list returns to the shop only when menuType is 4. Otherwise it falls
 			// through to the team screen.
-			if(modePlayerList == MODE_NOT_MEMBERS && isTrainingStat == 0 && giObj.menuType == 4) {
+			if(modePlayerList == MODE_NOT_MEMBERS && isTrainingStat == 0 && giObj.menuType == GameInfo.MENU_TYPE_SHOP) {
 				giObj.isBuyPlayer = false;
 				goButton.SendMessage("ButtonGoShop");
 			}else if(modePlayerList == MODE_TEAM_MEMBERS && isTrainingStat == 0) {

@@ -10,14 +10,14 @@ public class TeamOrder {
 	/// marks an empty slot.
 	/// </summary>
 	public int   orderNumber;						// 棒グラフの番号
-	public int[] playerIds = new int[4];			// オーダー
+	public int[] playerIds = new int[GameInfo.MAX_ORDER_MEMBER];			// オーダー
 	public int   status;							// オーダーの数に対するオープン済みのオーダーの数
 
 	public TeamOrder() {}
 
 	public void init() {
 		orderNumber = 0;
-		playerIds   = new int[4];
+		playerIds   = new int[GameInfo.MAX_ORDER_MEMBER];
 		status      = 0;
 	}
 
@@ -27,7 +27,7 @@ public class TeamOrder {
 	/// </summary>
 	public void set( TeamOrder objSrc ) {
 		orderNumber = objSrc.orderNumber;
-		for ( int i = 0 ; i < 4 ; i++ ) {
+		for ( int i = 0 ; i < GameInfo.MAX_ORDER_MEMBER ; i++ ) {
 			playerIds[i] = objSrc.playerIds[i];
 		}
 		status      = objSrc.status;
@@ -38,7 +38,7 @@ public class TeamOrder {
 	 */
 	public int getMemberCount() {
 		int count = 0;
-		for ( int i = 0 ; i < 4 ; i++ ) {
+		for ( int i = 0 ; i < GameInfo.MAX_ORDER_MEMBER ; i++ ) {
 			if ( 0 < playerIds[i] ) {
 				count ++ ;
 			}

@@ -115,7 +115,7 @@ public class TrainingManager : MonoBehaviour
 	public IEnumerator getMurtonNoteData(GameObject contentPnl)
 	{
 		// マートンノートを使用した際に、減算されたマートンノートを更新する為に、ここでもユーザーアイテムを更新する
-		yield return StartCoroutine(giObj.getUserItem( null, 2 ));
+		yield return StartCoroutine(giObj.getUserItem( null, UserItem.ITEM_EFFECT_TYPE_GET_EXP ));
 
 		// Fills the note list only after getUserItem has finished, so the displayed amounts
 		// reflect the refresh.
@@ -142,7 +142,7 @@ public class TrainingManager : MonoBehaviour
 
 			// リストが空ならメッセージ表示
 			GameObject goMNMsg = murtonNotePanelObj.transform.FindChild("Message").gameObject;
-			goMNMsg.SetActive (!giObj.userItems.Values.Any (item => item.effectType == 2));
+			goMNMsg.SetActive (!giObj.userItems.Values.Any (item => item.effectType == UserItem.ITEM_EFFECT_TYPE_GET_EXP));
 
 			// リストが３つ未満ならスクロールバーを非表示
 			GameObject goMNMsgSc = murtonNotePanelObj.transform.FindChild("MurtonNoteWindow/MNBase/Scrollbar").gameObject;
@@ -153,7 +153,7 @@ public class TrainingManager : MonoBehaviour
 					UserItem userItem = pair.Value;
 
 					// マートンメモ以外は除外（マートンメモはアラテフ固定）
-					if (userItem.effectType != 2) {
+					if (userItem.effectType != UserItem.ITEM_EFFECT_TYPE_GET_EXP) {
 						continue;
 					}
 
@@ -233,17 +233,17 @@ public class TrainingManager : MonoBehaviour
 					
 					prefabPnl.transform.FindChild("SkillCondition").GetComponent<Text>().text     = conditionDetail;	// 使用条件
 					
-					int efTecVal   = skillM.getEffectValue(1);			// 巧打力
-					int efPowVal   = skillM.getEffectValue(2);			// 長打力
-					int efConVal   = skillM.getEffectValue(3);			// 調子
-					int efBsRnVal  = skillM.getEffectValue(11);		// 走塁発生率
-					int efStBsRnVal= skillM.getEffectValue(12);		// 盗塁成功率
+					int efTecVal   = skillM.getEffectValue(SkillMaster.EFFECT_TARGET_TECHNIQUE);			// 巧打力
+					int efPowVal   = skillM.getEffectValue(SkillMaster.EFFECT_TARGET_POWER);			// 長打力
+					int efConVal   = skillM.getEffectValue(SkillMaster.EFFECT_TARGET_CONDITION);			// 調子
+					int efBsRnVal  = skillM.getEffectValue(SkillMaster.EFFECT_TARGET_BASE_RUN);		// 走塁発生率
+					int efStBsRnVal= skillM.getEffectValue(SkillMaster.EFFECT_TARGET_STEAL_BASE_RUN);		// 盗塁成功率
 					
-					string tec     = 0 < efTecVal  || 0 > efTecVal  ? getStringSkillEffectTarget(1) + efTecVal   + "　" : "";
-					string pow     = 0 < efPowVal  || 0 > efPowVal  ? getStringSkillEffectTarget(2) + efPowVal   + "　" : "";
-					string con     = 0 < efConVal  || 0 > efConVal  ? getStringSkillEffectTarget(3) + efConVal   + "　" : "";
-					string bsrn    = 0 < efBsRnVal || 0 > efBsRnVal ? getStringSkillEffectTarget(11)        + efBsRnVal  + "%　" : "";
-					string stbsrn  = 0 < efStBsRnVal || 0 > efStBsRnVal ? getStringSkillEffectTarget(12) + efStBsRnVal + "%　" : "";
+					string tec     = 0 < efTecVal  || 0 > efTecVal  ? getStringSkillEffectTarget(SkillMaster.EFFECT_TARGET_TECHNIQUE) + efTecVal   + "　" : "";
+					string pow     = 0 < efPowVal  || 0 > efPowVal  ? getStringSkillEffectTarget(SkillMaster.EFFECT_TARGET_POWER) + efPowVal   + "　" : "";
+					string con     = 0 < efConVal  || 0 > efConVal  ? getStringSkillEffectTarget(SkillMaster.EFFECT_TARGET_CONDITION) + efConVal   + "　" : "";
+					string bsrn    = 0 < efBsRnVal || 0 > efBsRnVal ? getStringSkillEffectTarget(SkillMaster.EFFECT_TARGET_BASE_RUN)        + efBsRnVal  + "%　" : "";
+					string stbsrn  = 0 < efStBsRnVal || 0 > efStBsRnVal ? getStringSkillEffectTarget(SkillMaster.EFFECT_TARGET_STEAL_BASE_RUN) + efStBsRnVal + "%　" : "";
 					prefabPnl.transform.FindChild("SkillEffect").GetComponent<Text>().text = "効果：" + tec + pow + con + bsrn + stbsrn;
 					
 					// メガホン必要数
@@ -338,14 +338,14 @@ public class TrainingManager : MonoBehaviour
 
 	private string getStringSkillEffectTarget(int target) {
 		switch ( target ) {
-		case 1: return "巧打力";
-		case 2: return "長打力";
-		case 3: return "調子";
-		case 11:
+		case SkillMaster.EFFECT_TARGET_TECHNIQUE: return "巧打力";
+		case SkillMaster.EFFECT_TARGET_POWER: return "長打力";
+		case SkillMaster.EFFECT_TARGET_CONDITION: return "調子";
+		case SkillMaster.EFFECT_TARGET_BASE_RUN:
 			{
 				return "走塁発生率";
 			}
-		case 12:
+		case SkillMaster.EFFECT_TARGET_STEAL_BASE_RUN:
 			{
 				return "盗塁成功率";
 			}
@@ -430,7 +430,7 @@ public class TrainingManager : MonoBehaviour
 	/// </summary>
 	private void CallbackUpTechnique( int result ) {
 		switch ( result ) {
-		case 1:
+		case MessageBox.RESULT_OK:
 			StartCoroutine( UpAbility( ABILITY_TECHNIQUE, 1 ) );
 			break;
 		}
@@ -438,7 +438,7 @@ public class TrainingManager : MonoBehaviour
 
 	private void CallbackUpPower( int result ) {
 		switch ( result ) {
-		case 1:
+		case MessageBox.RESULT_OK:
 			StartCoroutine( UpAbility( ABILITY_POWER, 1 ) );
 			break;
 		}
@@ -481,7 +481,7 @@ public class TrainingManager : MonoBehaviour
 
 			// 再取得し各項目を最新にする
 			giObj.members[targetPlayerId].exp  			= newExp;
-			if ( targetAbility == 1 ) {
+			if ( targetAbility == ABILITY_TECHNIQUE ) {
 				giObj.members[targetPlayerId].technique = newAbility;
 			} else {
 				giObj.members[targetPlayerId].power     = newAbility;
@@ -497,7 +497,7 @@ public class TrainingManager : MonoBehaviour
 			// UP実行対象の能力表示見直し
 			GameObject pnlAbility = null;
 			string		abilityName = "";
-			if ( targetAbility == 1 ) {
+			if ( targetAbility == ABILITY_TECHNIQUE ) {
 				pnlAbility  = objUpTechniquePanel.gameObject;
 				abilityName = "巧打";
 			} else {
@@ -530,7 +530,7 @@ public class TrainingManager : MonoBehaviour
 			// アビリティ再描画
 			string rankPath  = "";
 			string valuePath = "";
-			if ( targetAbility == 1 ) {
+			if ( targetAbility == ABILITY_TECHNIQUE ) {
 				rankPath  = "ParameterPnl/ParamBase/TecImg/technique_rank";
 				valuePath = "ParameterPnl/ParamBase/TecImg/technique_val";
 			} else {
