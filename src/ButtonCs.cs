@@ -194,7 +194,7 @@ public class ButtonCs : MonoBehaviour {
 
 		GameInfo giObj = GameInfo.getGameInfo();
 		if(giObj) {
-			giObj.menuType = 1;
+			giObj.menuType = GameInfo.MENU_TYPE_HOME;
 			ButtonCs.historySecenName = Application.loadedLevelName;
 			Load("Home");
 		}
@@ -204,7 +204,7 @@ public class ButtonCs : MonoBehaviour {
 	void ButtonGoHomeFromLogin() {
 		GameInfo giObj = GameInfo.getGameInfo();
 		if(giObj) {
-			giObj.menuType = 1;
+			giObj.menuType = GameInfo.MENU_TYPE_HOME;
 			ButtonCs.historySecenName = Application.loadedLevelName;
 			Load("Home");
 		}
@@ -218,7 +218,7 @@ public class ButtonCs : MonoBehaviour {
 
 		GameInfo giObj = GameInfo.getGameInfo();
 		if(giObj) {
-			giObj.menuType = 2;
+			giObj.menuType = GameInfo.MENU_TYPE_QUEST;
 			giObj.quest.selectQuest(1);
 			ButtonCs.historySecenName = Application.loadedLevelName;
 			Load("Quest");
@@ -236,11 +236,11 @@ public class ButtonCs : MonoBehaviour {
 			// While editing a team for a stage with both a quest and a stage selected, Team
 			// returns to Stages rather than opening the Team screen.
 			if(giObj.TeamEditForStageFlg == true && giObj.quest.selectQuestId > 0 && giObj.quest.selectStageId > 0) {
-				giObj.menuType = 2;
+				giObj.menuType = GameInfo.MENU_TYPE_QUEST;
 				ButtonCs.historySecenName = Application.loadedLevelName;
 				Load("Stages");
 			} else {
-				giObj.menuType = 3;
+				giObj.menuType = GameInfo.MENU_TYPE_TEAM;
 				ButtonCs.historySecenName = Application.loadedLevelName;
 				Load("Team");
 			}
@@ -255,7 +255,7 @@ public class ButtonCs : MonoBehaviour {
 		
 		GameInfo giObj = GameInfo.getGameInfo();
 		if(giObj) {
-			giObj.menuType = 4;
+			giObj.menuType = GameInfo.MENU_TYPE_SHOP;
 			ButtonCs.historySecenName = Application.loadedLevelName;
 			Load("Shop");
 		}
@@ -300,7 +300,7 @@ public class ButtonCs : MonoBehaviour {
 			yield return StartCoroutine(giObj.collectGameInfo());
 
 			// ゲーム情報収集完了
-			if(giObj.communicateState == 2) {
+			if(giObj.communicateState == GameInfo.COMM_STAT_SUCCESS) {
 				// 通信状態初期化
 				giObj.initCommunicateState();
 
@@ -308,34 +308,34 @@ public class ButtonCs : MonoBehaviour {
 					// 初回
 					if(giObj.oldTutorialFlg) {
 						// 旧チュートリアル
-						giObj.localData.tutorialState = 0;
+						giObj.localData.tutorialState = GameInfo.TUTORIAL_COMPLETE;
 						Application.LoadLevel("Initial");
 					} else {
 						// チュートリアル
 						Application.LoadLevel("Tutorial1");
 					}
-				} else if(giObj.oldTutorialFlg == false && giObj.localData.tutorialState > 0) {
+				} else if(giObj.oldTutorialFlg == false && giObj.localData.tutorialState > GameInfo.TUTORIAL_COMPLETE) {
 					// チュートリアル中断
 					switch(giObj.localData.tutorialState) {
-					case 1:
+					case GameInfo.TUTORIAL_START:
 						Application.LoadLevel("Tutorial1");
 						break;
-					case 2:
+					case GameInfo.TUTORIAL_USER_INPUT:
 						Application.LoadLevel("Tutorial1");
 						break;
-					case 3:
+					case GameInfo.TUTORIAL_DRAFT:
 						Application.LoadLevel("Tutorial1");
 						break;
-					case 4:
+					case GameInfo.TUTORIAL_TEAM_MEMBER:
 						Application.LoadLevel("Tutorial1");
 						break;
-					case 5:
+					case GameInfo.TUTORIAL_PRE_BATTING:
 						Application.LoadLevel("Tutorial1");
 						break;
-					case 6:
+					case GameInfo.TUTORIAL_BATTING:
 						Application.LoadLevel("Batting");
 						break;
-					case 7:
+					case GameInfo.TUTORIAL_LAST:
 						Application.LoadLevel("Tutorial3");
 						break;
 					}
@@ -514,7 +514,7 @@ public class ButtonCs : MonoBehaviour {
 		if(giObj) {
 			// menuType 3 means the purchase screen was entered from Team; anything else returns to
 			// Shop.
-			if(giObj.menuType == 3) {
+			if(giObj.menuType == GameInfo.MENU_TYPE_TEAM) {
 				this.ButtonGoTeam();
 			} else {
 				this.ButtonGoShop();

@@ -11,7 +11,7 @@ public class EventView : MonoBehaviour
 	void Start ()
     {
         // Expects a WebViewObject on this GameObject; Init must run before loading or sizing.
-        webViewObject = (WebViewObject)GetComponent<WebViewObject>();
+        webViewObject = GetComponent<WebViewObject>();
         webViewObject.Init(null);
         webViewObject.LoadURL(url);
         webViewObject.SetVisibility(true);

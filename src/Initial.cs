@@ -96,7 +96,7 @@ public class Initial : MonoBehaviour {
 		if(giObj){
 
 			//メニューをホーム画面の状態に変更
-			giObj.menuType = 1;
+			giObj.menuType = GameInfo.MENU_TYPE_HOME;
 
 			//ホーム画面へ移動
 			Application.LoadLevel ("Home");

@@ -23,8 +23,7 @@ public class NendAdCs : MonoBehaviour {
 	// ランダム値を取得する
 	public static int RandomVal() {
 		// The upper bound is exclusive, so this returns 1 to 10.
-		int randomNum = Random.Range(1, 11);
-		return randomNum;
+		return Random.Range(1, 11);
 	}
 
 	/// <summary>

@@ -203,12 +203,12 @@ public class Option : MonoBehaviour {
 		// 選択されているメニュー
 		foreach (Transform child in menuPnl.transform) {
 			if (child.gameObject.name == "MENUSIDE") {
-				// The variable names are crossed: the button that matches btnSide gets the "on"
-				// colour, e.g. MENU_SIDE_LEFT lights BtnLeft.
-				string btnRight = (btnSide == MENU_SIDE_LEFT) ? "BtnLeft" : "BtnRight";
-				string btnLeft 	= (btnSide == MENU_SIDE_LEFT) ? "BtnRight" : "BtnLeft";
-				child.transform.FindChild(btnRight).GetComponent<Image> ().color = this.btnOnColor;
-				child.transform.FindChild(btnLeft).GetComponent<Image>().color = this.btnOffColor;
+				// The button that matches btnSide gets the "on" colour, e.g. MENU_SIDE_LEFT lights
+				// BtnLeft.
+				string btnOn = (btnSide == MENU_SIDE_LEFT) ? "BtnLeft" : "BtnRight";
+				string btnOff 	= (btnSide == MENU_SIDE_LEFT) ? "BtnRight" : "BtnLeft";
+				child.transform.FindChild(btnOn).GetComponent<Image> ().color = this.btnOnColor;
+				child.transform.FindChild(btnOff).GetComponent<Image>().color = this.btnOffColor;
 			}
 		}
 	

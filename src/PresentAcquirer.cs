@@ -86,7 +86,7 @@ public class PresentAcquirer : MonoBehaviour
             presentPnl.transform.FindChild("Text").GetComponent<Text>().text = prst.Value.presentName;
             // Status 2 means claimed, and every other status counts as unclaimed. notReceivedCount
             // is never reset here, so running this twice would count the same present twice.
-            if(prst.Value.upStatus == 2) {
+            if(prst.Value.upStatus == GameInfo.USR_PRESENT_STATUS_RECEIVED) {
 				ReceivedResultDisplay(presentPnl);
             } else {
 				//受取前
@@ -107,8 +107,8 @@ public class PresentAcquirer : MonoBehaviour
 		// would send two claims.
 		foreach(Transform childObj in contentsObj.transform)
 		{
-			PresentPanel tmpButtonCs			= childObj.gameObject.GetComponent<PresentPanel>();
-			if(tmpButtonCs.btnUserPresentId == userPresentId)
+			PresentPanel panel			= childObj.gameObject.GetComponent<PresentPanel>();
+			if(panel.btnUserPresentId == userPresentId)
 			{
 				StartCoroutine(ReceivedProcess(userPresentId, childObj.gameObject));
 			}
@@ -122,8 +122,8 @@ public class PresentAcquirer : MonoBehaviour
 	{
 		foreach(Transform childObj in contentsObj.transform)
 		{
-			PresentPanel tmpButtonCs			= childObj.gameObject.GetComponent<PresentPanel>();
-			if(tmpButtonCs.btnReceiveStatus == 1)	//受取前
+			PresentPanel panel			= childObj.gameObject.GetComponent<PresentPanel>();
+			if(panel.btnReceiveStatus == GameInfo.USR_PRESENT_STATUS_NOT_RECEIVED)	//受取前
 			{
 			}
 		}
@@ -198,7 +198,7 @@ public class PresentAcquirer : MonoBehaviour
 			signalResult		= RECEIVE_SUCCESS;
 			// The status is set to 2 before the panel is redrawn, so the panel's state matches the
 			// server.
-			presentPnl.GetComponent<PresentPanel>().btnReceiveStatus = 2;
+			presentPnl.GetComponent<PresentPanel>().btnReceiveStatus = GameInfo.USR_PRESENT_STATUS_RECEIVED;
 			ReceivedResultDisplay(presentPnl);
 			//ヘッダー部の数値増減
 			if(0 < notReceivedCount) {

@@ -28,8 +28,8 @@ public class PresentPanel : MonoBehaviour
 	{
 		// A panel with presentId 0, for example an unfilled prefab, ignores clicks.
 		if(0 < btnPresentId){
-			PresentAcquirer tmpObjectCs	= pAObj.GetComponent<PresentAcquirer>();
-			tmpObjectCs.OnReceivePresent(btnUserPresentId, btnPresentId);
+			PresentAcquirer acquirer	= pAObj.GetComponent<PresentAcquirer>();
+			acquirer.OnReceivePresent(btnUserPresentId, btnPresentId);
 		}
 	}
 }

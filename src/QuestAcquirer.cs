@@ -182,7 +182,7 @@ public class QuestAcquirer : MonoBehaviour
 
 		if(0 < questId) {
 			// Set before the scene change so the Stages scene reads the menu type.
-			giObj.menuType						= 2;
+			giObj.menuType						= GameInfo.MENU_TYPE_QUEST;
 			giObj.quest.selectQuest(questId);
 			ButtonCs.historySecenName           = Application.loadedLevelName;
 			ButtonCs.Load("Stages");

@@ -26,8 +26,8 @@ public class QuestButton : MonoBehaviour
 		// 0, the prefab default, means no quest has been assigned, so the click is ignored.
 		if(0 < btnQuestId){
 			
-			QuestAcquirer        tmpObjectCs	= questAcquirer.GetComponent<QuestAcquirer>();
-			tmpObjectCs.EnterIntoTheQuest(btnQuestId);
+			QuestAcquirer        acquirer	= questAcquirer.GetComponent<QuestAcquirer>();
+			acquirer.EnterIntoTheQuest(btnQuestId);
 		}
 	}
 }

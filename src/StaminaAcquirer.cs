@@ -149,12 +149,12 @@ public class StaminaAcquirer : MonoBehaviour {
             Debug.Log("paramJson: " + paramJson);
             rcObj.clearResult();
             yield return StartCoroutine(rcObj.serverRequest(urlPath, paramJson, "", "", true, false));
-            string getMemberJson = rcObj.getResult();
+            string resJson = rcObj.getResult();
 
             string errmsg = "";
             try
             {
-                JsonData resData = JsonMapper.ToObject(getMemberJson);
+                JsonData resData = JsonMapper.ToObject(resJson);
                 // A result of 0 is an error carrying errmsg, 2 means stamina was already full, and
                 // any other value means it was recovered. Every outcome except the error closes
                 // the panel from the message callback.

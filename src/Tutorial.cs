@@ -64,13 +64,13 @@ public class Tutorial : MonoBehaviour
 		this.alertInputPnl = this.canvas.transform.FindChild ("AlertInputPanel").gameObject;
 		//初期はTutorialPlate2が表示されるので初期データとして右投げ右打ち二塁を入れておく
 		if (null != this.tutorialPlate2) {			
-			this.userDominantArm = 0;
-			this.userDominantBat= 0;
-			this.userPosition = 3;
+			this.userDominantArm = GameInfo.DOM_ARM_RIGHT;
+			this.userDominantBat= GameInfo.DOM_BAT_RIGHT;
+			this.userPosition = GameInfo.POSITION_OUTFIELD;
 			// Runs before the state switch, so it needs tutorialPlate2 to exist even when another
 			// plate is shown first.
 			this.SelectDominantStanceValue (5);
-			this.SelectPositionValue (3);
+			this.SelectPositionValue (GameInfo.POSITION_OUTFIELD);
 			//プレースホルダーにデフォルト値を設定
 			this.tutorialPlate2.transform.FindChild ("HeightInputField").GetComponent<InputField>().text = this.userHeight.ToString();
 			this.tutorialPlate2.transform.FindChild ("WeightInputField").GetComponent<InputField>().text = this.userWeight.ToString();
@@ -82,36 +82,36 @@ public class Tutorial : MonoBehaviour
 		if (null != this.giObj) {
 			// From state 3 the name is already registered, so it is read back from local storage
 			// for the dialogue text.
-			if (this.giObj.localData.tutorialState >= 3) {
+			if (this.giObj.localData.tutorialState >= GameInfo.TUTORIAL_DRAFT) {
 				this.ReadLocalUserData ();
 				ChangeNameOfSerif ();
 			}
 			// States 3 and 4 lead to plate 6, which needs the member images, so they are fetched
 			// again after a restart.
-			if (this.giObj.localData.tutorialState == 3 || this.giObj.localData.tutorialState == 4) {
+			if (this.giObj.localData.tutorialState == GameInfo.TUTORIAL_DRAFT || this.giObj.localData.tutorialState == GameInfo.TUTORIAL_TEAM_MEMBER) {
 				StartCoroutine(GetDefaultMembers ());
 			}
-			if (this.giObj.localData.tutorialState >= 1) {
+			if (this.giObj.localData.tutorialState >= GameInfo.TUTORIAL_START) {
 				switch (this.giObj.localData.tutorialState) {
-				case 1:
+				case GameInfo.TUTORIAL_START:
 					this.nowTutorialPlate = this.tutorialPlate1;
 					break;
-				case 2:
+				case GameInfo.TUTORIAL_USER_INPUT:
 					this.prevPlate = this.tutorialPlate1;
 					this.nextPlate = this.tutorialPlate2;
 					this.nowTutorialPlate = this.tutorialPlate2;
 					break;
-				case 3:
+				case GameInfo.TUTORIAL_DRAFT:
 					this.prevPlate = this.tutorialPlate2;
 					this.nextPlate = this.tutorialPlate3;
 					this.nowTutorialPlate = this.tutorialPlate3;
 					break;
-				case 4:
+				case GameInfo.TUTORIAL_TEAM_MEMBER:
 					this.prevPlate = this.tutorialPlate5;
 					this.nextPlate = this.tutorialPlate6;
 					this.nowTutorialPlate = this.tutorialPlate6;
 					break;
-				case 5:
+				case GameInfo.TUTORIAL_PRE_BATTING:
 					this.prevPlate = this.tutorialPlate6;
 					this.nextPlate = this.tutorialPlate7;
 					this.nowTutorialPlate = this.tutorialPlate7;
@@ -119,7 +119,7 @@ public class Tutorial : MonoBehaviour
 				}
 				// State 1 keeps the scene layout; other states move the previous plate off screen
 				// (y = -1280) and bring the current one to y = 0.
-				if (this.giObj.localData.tutorialState > 1) {
+				if (this.giObj.localData.tutorialState > GameInfo.TUTORIAL_START) {
 					this.prevPlate.GetComponent<RectTransform> ().anchoredPosition = new Vector3 (0, -1280);
 					this.nextPlate.GetComponent<RectTransform> ().anchoredPosition = new Vector3 (0, 0);
 				}
@@ -142,14 +142,14 @@ public class Tutorial : MonoBehaviour
 		this.nowTutorialPlate = this.nextPlate;
 		bool targetFlg = true;
 		switch (this.giObj.localData.tutorialState) {
-		case 1:
+		case GameInfo.TUTORIAL_START:
 			this.prevPlate = this.tutorialPlate1;
 			this.nextPlate = this.tutorialPlate2;
 			//学習フラグを２に
-			ToNextTutrialFlg (2);
+			ToNextTutrialFlg (GameInfo.TUTORIAL_USER_INPUT);
 			this.nowTutorialPlate = this.tutorialPlate2;
 			break;
-		case 2:
+		case GameInfo.TUTORIAL_USER_INPUT:
 			SetInputUserData ();
 			// Invalid input stops here before any plate change, so the player stays on plate 2
 			// with the alert shown.
@@ -167,7 +167,7 @@ public class Tutorial : MonoBehaviour
 			this.ButtonRegName ();
 			targetFlg = false;
 			break;
-		case 3:
+		case GameInfo.TUTORIAL_DRAFT:
 			if (nowTutorialPlate == this.tutorialPlate3) {
 				this.prevPlate = this.tutorialPlate3;
 				this.nextPlate = this.tutorialPlate4;
@@ -183,24 +183,24 @@ public class Tutorial : MonoBehaviour
 				}else{
 					this.prevPlate = this.tutorialPlate5;
 					this.nextPlate = this.tutorialPlate6;
-					ToNextTutrialFlg (4);
+					ToNextTutrialFlg (GameInfo.TUTORIAL_TEAM_MEMBER);
 					this.nowTutorialPlate = this.tutorialPlate6;
 				}
 			}
 			break;
-		case 4:
+		case GameInfo.TUTORIAL_TEAM_MEMBER:
 			this.prevPlate = this.tutorialPlate6;
 			this.nextPlate = this.tutorialPlate7;
-			ToNextTutrialFlg (5);
+			ToNextTutrialFlg (GameInfo.TUTORIAL_PRE_BATTING);
 			this.nowTutorialPlate = this.tutorialPlate7;
 			break;
-		case 5:
+		case GameInfo.TUTORIAL_PRE_BATTING:
 			this.prevPlate = this.tutorialPlate7;
 			this.nextPlate = null;
 			// The last plate marks the tutorial done (6) before the scene change, so the next
 			// start skips it.
 			if(nowTutorialPlate == this.tutorialPlate7){
-				ToNextTutrialFlg (6);
+				ToNextTutrialFlg (GameInfo.TUTORIAL_BATTING);
 				Application.LoadLevel ("Batting");
 				return;
 			}
@@ -211,7 +211,7 @@ public class Tutorial : MonoBehaviour
 			if (null == this.nextPlate) {
 				// Only in the Tutorial1 scene does running out of plates lead to Tutorial2.
 				if(Application.loadedLevelName == "Tutorial1"){
-					ToNextTutrialFlg (6);
+					ToNextTutrialFlg (GameInfo.TUTORIAL_BATTING);
 					Application.LoadLevel ("Tutorial2");
 				}
 			} else {
@@ -257,7 +257,7 @@ public class Tutorial : MonoBehaviour
 		this.giObj.localData.userName = this.userPlayerName;
 		//最初のセリフのプレイヤーネームを変更する
 		ChangeNameOfSerif ();
-		ToNextTutrialFlg (3);
+		ToNextTutrialFlg (GameInfo.TUTORIAL_DRAFT);
 		// prevPlate and nextPlate were set to plates 2 and 3 by ButtonGoTutorial before this
 		// coroutine started.
 		this.prevPlate.GetComponent<RectTransform> ().anchoredPosition = new Vector3 (0f, -1280f, 0f);
@@ -375,38 +375,38 @@ public class Tutorial : MonoBehaviour
 		case 1:
 			resultValue = "左";
 			batValue = "左";
-			armValue = 1;
-			batSideValue = 1;
+			armValue = GameInfo.DOM_ARM_LEFT;
+			batSideValue = GameInfo.DOM_BAT_LEFT;
 			break;
 		case 2:
 			resultValue = "左";
 			batValue = "右";
-			armValue = 1;
-			batSideValue = 0;
+			armValue = GameInfo.DOM_ARM_LEFT;
+			batSideValue = GameInfo.DOM_BAT_RIGHT;
 			break;
 		case 3:
 			resultValue = "左";
 			batValue = "両";
-			armValue = 1;
-			batSideValue = 2;
+			armValue = GameInfo.DOM_ARM_LEFT;
+			batSideValue = GameInfo.DOM_BAT_BOTH;
 			break;
 		case 4:
 			resultValue = "右";
 			batValue = "左";
-			armValue = 0;
-			batSideValue = 1;
+			armValue = GameInfo.DOM_ARM_RIGHT;
+			batSideValue = GameInfo.DOM_BAT_LEFT;
 			break;
 		case 5:
 			resultValue = "右";
 			batValue = "右";
-			armValue = 0;
-			batSideValue = 0;
+			armValue = GameInfo.DOM_ARM_RIGHT;
+			batSideValue = GameInfo.DOM_BAT_RIGHT;
 			break;
 		case 6:
 			resultValue = "右";
 			batValue = "両";
-			armValue = 0;
-			batSideValue = 2;
+			armValue = GameInfo.DOM_ARM_RIGHT;
+			batSideValue = GameInfo.DOM_BAT_BOTH;
 			break;
 		}
 		this.tutorialPlate2.transform.FindChild ("HandResult").GetComponent<Text> ().text = resultValue + "投" + batValue + "打";
@@ -433,13 +433,13 @@ public class Tutorial : MonoBehaviour
 		string resultValue = string.Empty;
 		int numValue = 0;
 		switch (selectedNum) {
-		case 1:
+		case GameInfo.POSITION_CATCHER:
 			resultValue = "捕手";
 			break;
-		case 2:
+		case GameInfo.POSITION_INFIELD:
 			resultValue = "内野手";
 			break;
-		case 3:
+		case GameInfo.POSITION_OUTFIELD:
 			resultValue = "外野手";
 			break;
 		}
