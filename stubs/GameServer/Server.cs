@@ -145,8 +145,6 @@ namespace GameServer {
 						} catch (Exception) {
 							requestJson = param;
 						}
-					} else {
-						encrypted = false;
 					}
 
 					if (string.IsNullOrEmpty(action)) {

@@ -61,9 +61,9 @@ namespace StandInPlayer {
 			var editTeam = new System.Collections.Generic.List<SceneObject> { O("TeamEdit", "CanvasContent", typeof(TeamEdit)),
 				new SceneObject("CanvasConditionRecovery/ConditionRecoveryPanel", null) { inactive = true },
 				O("TeamEditAcquirer", null, typeof(TeamEditAcquirer)) };
-			for (int n = 1; n <= 5; n++) {
+			for (int n = 1; n <= GameInfo.MAX_ORDER_NUMBER; n++) {
 				editTeam.Add(O("BtnOrder" + n, null, typeof(OrderTab)));
-				for (int m = 1; m <= 4; m++)
+				for (int m = 1; m <= GameInfo.MAX_ORDER_MEMBER; m++)
 					editTeam.AddRange(new[] { O("PanelOrder" + n + "/PanelPlayer" + m + "/Player", null, typeof(TeamEditPlayer)), O("PanelOrder" + n + "/PanelPlayer" + m + "/Condition/Button", null, typeof(PlayerCardButton)) });
 			}
 			StandIn.AddScene("EditTeam", Menu(editTeam.ToArray()));
