@@ -322,7 +322,7 @@ public class StageDataNavigation : MonoBehaviour {
 		int maxPlayerNum = GameInfo.MAX_ORDER_MEMBER;
 		Transform pnlMember = panel.FindChild("PartySelectPanel/MaskPanel").transform;
 		//1チーム人数が4人より少ない場合に、不足している分のパネルグレー化処理
-		if ( playerNum < GameInfo.MAX_ORDER_MEMBER ) {
+		if ( playerNum < maxPlayerNum ) {
 			for(int j = 1 ; j <= giObj.localData.orderMax ; ++j) {
 				for(int i = 1 ; i <= maxPlayerNum ; ++i) {
 					pnlMember.FindChild("PanelOrder"+j+"/PanelPlayer"+i+"/Player"+i).GetComponent<RawImage>().color = i <= playerNum ? giObj.btnOnColor : giObj.btnGrayColor;
